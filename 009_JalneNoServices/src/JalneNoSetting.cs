@@ -1,0 +1,40 @@
+using Iop.Api;
+
+namespace JalneNo.Services
+{
+    /// <summary>
+    /// 淘世界API集成
+    /// </summary>
+    public class JalneNoSetting
+    {
+        private static JalneNoSetting _instance;
+        public static JalneNoSetting Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new JalneNoSetting();
+                    _instance.LoadTopSetting();
+                }
+                return _instance;
+            }
+        }
+
+        private void LoadTopSetting()
+        {
+            _topAppKey = "YOUR_APP_KEY";
+            _topAppSecret = "YOUR_APP_SECRET";
+            _topServerUrl = "https://api.taobao.global/rest";
+        }
+
+        private string _topAppKey;
+        private string _topAppSecret;
+        private string _topServerUrl;
+
+        public IIopClient GetIopClient()
+        {
+            return new IopClient(_topServerUrl, _topAppKey, _topAppSecret);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Mellatec.Utilities.Helpers;
+
+namespace Mellatec.Api.Core
+{
+    public class ByteFilter
+    {
+        public static byte RequireByte(string input, string fieldName)
+        {
+            return RequireByte(input, fieldName, "EN");
+        }
+
+        public static byte RequireByte(string input, string fieldName, string language)
+        {
+            if (!DataTypeHelper.IsByte(input))
+                throw new MellatecException(300, 255, 12, language, fieldName, input);
+            return DataTypeHelper.GetByte(input);
+        }
+    }
+}
