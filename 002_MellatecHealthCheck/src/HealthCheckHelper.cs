@@ -183,7 +183,7 @@ namespace Mellatec.HealthCheck
         private static void LogWarning(string message)
         {
             Debug.WriteLine($"[HealthCheck] {message}");
-            Trace.TraceWarning($"[HealthCheck] {message}");
+            System.Diagnostics.Trace.TraceWarning($"[HealthCheck] {message}");
         }
 
         /// <summary>
@@ -192,7 +192,7 @@ namespace Mellatec.HealthCheck
         private static void LogError(string message, Exception ex)
         {
             Debug.WriteLine($"[HealthCheck] {message}: {ex.Message}");
-            Trace.TraceError($"[HealthCheck] {message}: {ex.Message}");
+            System.Diagnostics.Trace.TraceError($"[HealthCheck] {message}: {ex.Message}");
         }
     }
 }
