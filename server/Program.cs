@@ -1,17 +1,30 @@
 using System;
 using System.Threading;
+using Mellatec.Cache.Contracts;
 using Mellatec.HealthCheck;
+using Mellatec.Server.Services;
+using Mellatec.Server.Services.Contracts;
 
 namespace Mellatec.Server
 {
     /// <summary>
     /// 服务端启动程序：建立容器、注册服务与健康检查、输出健康报告，运行直到停止
     /// </summary>
-    internal static class Program
+    public static class Program
     {
+        /// <summary>
+        /// 在容器中注册各部分的服务
+        /// </summary>
+        public static void RegisterServices()
+        {
+            Kernel.AddService<ICenterCacheService, CenterCacheService>();
+            Kernel.AddService<ICacheService, CacheService>();
+            Localization.Services.Register.ServiceRegister.Do();
+        }
+
         private static void Main()
         {
-            var kernel = Kernel.Instance;
+            RegisterServices();
 
             HealthCheckHelper.RegisterStandardChecks();
             var report = HealthCheckRegistry.ExecuteAsync().Result;

@@ -116,6 +116,15 @@ namespace Mellatec.Tests
         }
 
         [Fact]
+        public async Task DatabaseCheck_OpensTheDatabase()
+        {
+            var connectionString = Data.SqlClient.DB.GetConnectionString("Base");
+            Assert.Equal(HealthStatus.Healthy, (await new DatabaseHealthCheck("db", connectionString).CheckAsync()).Status);
+            var closed = await new DatabaseHealthCheck("db", connectionString.Replace("Port=5432", "Port=" + FreePort()), timeoutSeconds: 2).CheckAsync();
+            Assert.Equal(HealthStatus.Unhealthy, closed.Status);
+        }
+
+        [Fact]
         public void Helper_RegistersChecks_AndLogsInsteadOfThrowing()
         {
             HealthCheckHelper.RegisterStandardChecks();

@@ -25,6 +25,7 @@ namespace Mellatec.Tests
                         output += line + "\n";
                     Assert.Contains("健康状态:", output);
                     Assert.Contains("  system: ", output);
+                    Assert.Contains("  database-main: Healthy", output);
                 }
                 finally
                 {

@@ -16,7 +16,7 @@ namespace Mellatec.Api.Core
 
             long _userId = DataTypeHelper.GetLongNull(user_id).Value;
             long _customerId = DataTypeHelper.GetLongNull(customer_id).Value;
-            using (var db = new Data.SqlClient.Db(true))
+            using (var db = new Data.SqlClient.ErpEntities())
             {
                 var shopCustomerList = db.MemberLoginAccounts.FirstOrDefault(o => o.AccountId == _userId && o.CustomerId == _customerId);
                 if (shopCustomerList == null)

@@ -38,9 +38,9 @@ namespace Mellatec.HealthCheck.Checks
             try
             {
                 // 设置连接超时
-                var connectionStringWithTimeout = $"{_connectionString};Connection Timeout={_timeoutSeconds}";
+                var connectionStringWithTimeout = $"{_connectionString};Timeout={_timeoutSeconds}";
 
-                using (var connection = new SqlConnection(connectionStringWithTimeout))
+                using (var connection = new Npgsql.NpgsqlConnection(connectionStringWithTimeout))
                 {
                     await connection.OpenAsync();
 

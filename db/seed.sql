@@ -1,0 +1,25 @@
+-- 运行所需的数据：API 参数校验的消息模板（300.255.N）与 app key 错误（300.152.3）
+INSERT INTO trade.MessageFormats (MainCode, FunctionId, SubCode, CnMessage, EnMessage, ThMessage) VALUES
+(300, 255, 1, '参数{0}的值{1}不是有效的布尔值', 'Parameter {0}: {1} is not a valid boolean', 'พารามิเตอร์ {0}: {1} ไม่ใช่ค่าบูลีนที่ถูกต้อง'),
+(300, 255, 2, '参数{0}不能为空', 'Parameter {0} is required', 'ต้องระบุพารามิเตอร์ {0}'),
+(300, 255, 3, '参数{0}的值{1}不是有效的长整数', 'Parameter {0}: {1} is not a valid long integer', 'พารามิเตอร์ {0}: {1} ไม่ใช่จำนวนเต็มยาวที่ถูกต้อง'),
+(300, 255, 4, '参数{0}的值{1}不是有效的数字', 'Parameter {0}: {1} is not a valid decimal', 'พารามิเตอร์ {0}: {1} ไม่ใช่ตัวเลขที่ถูกต้อง'),
+(300, 255, 5, '参数{0}的值{1}不是有效的整数', 'Parameter {0}: {1} is not a valid integer', 'พารามิเตอร์ {0}: {1} ไม่ใช่จำนวนเต็มที่ถูกต้อง'),
+(300, 255, 6, '参数{0}的长度不能超过{1}', 'Parameter {0} must not be longer than {1}', 'พารามิเตอร์ {0} ต้องยาวไม่เกิน {1}'),
+(300, 255, 7, '参数{0}不是有效的日期', 'Parameter {0} is not a valid date', 'พารามิเตอร์ {0} ไม่ใช่วันที่ที่ถูกต้อง'),
+(300, 255, 8, '参数{0}不是有效的日期时间', 'Parameter {0} is not a valid date and time', 'พารามิเตอร์ {0} ไม่ใช่วันที่และเวลาที่ถูกต้อง'),
+(300, 255, 9, '参数{0}不能小于{1}', 'Parameter {0} must not be less than {1}', 'พารามิเตอร์ {0} ต้องไม่น้อยกว่า {1}'),
+(300, 255, 10, '参数{0}的值{1}不是有效的GUID', 'Parameter {0}: {1} is not a valid GUID', 'พารามิเตอร์ {0}: {1} ไม่ใช่ GUID ที่ถูกต้อง'),
+(300, 255, 11, '参数{0}的值{1}只能是0或1', 'Parameter {0}: {1} must be 0 or 1', 'พารามิเตอร์ {0}: {1} ต้องเป็น 0 หรือ 1'),
+(300, 255, 12, '参数{0}的值{1}不是有效的字节值', 'Parameter {0}: {1} is not a valid byte', 'พารามิเตอร์ {0}: {1} ไม่ใช่ค่าไบต์ที่ถูกต้อง'),
+(300, 255, 13, '参数{0}的值{1}不是有效的网址', 'Parameter {0}: {1} is not a valid URL', 'พารามิเตอร์ {0}: {1} ไม่ใช่ URL ที่ถูกต้อง'),
+(300, 255, 14, '参数{0}的值{1}不是有效的邮箱', 'Parameter {0}: {1} is not a valid email', 'พารามิเตอร์ {0}: {1} ไม่ใช่อีเมลที่ถูกต้อง'),
+(300, 255, 15, '参数{0}的银行{1}不存在', 'Parameter {0}: bank {1} does not exist', 'พารามิเตอร์ {0}: ไม่มีธนาคาร {1}'),
+(300, 255, 16, '参数{0}的值{1}不是有效的币种代码', 'Parameter {0}: {1} is not a valid currency code', 'พารามิเตอร์ {0}: {1} ไม่ใช่รหัสสกุลเงินที่ถูกต้อง'),
+(300, 255, 17, '参数{0}的值{1}不是两位国家代码', 'Parameter {0}: {1} is not a two-letter country code', 'พารามิเตอร์ {0}: {1} ไม่ใช่รหัสประเทศสองตัวอักษร'),
+(300, 255, 18, '参数{0}的国家{1}不存在', 'Parameter {0}: country {1} does not exist', 'พารามิเตอร์ {0}: ไม่มีประเทศ {1}'),
+(300, 255, 19, '客户{0}与用户{1}不匹配', 'Customer {0} does not match user {1}', 'ลูกค้า {0} ไม่ตรงกับผู้ใช้ {1}'),
+(300, 255, 20, '参数{0}的值{1}不在字典{2}中，可选值：{3}', 'Parameter {0}: {1} is not in dictionary {2}; allowed: {3}', 'พารามิเตอร์ {0}: {1} ไม่อยู่ในพจนานุกรม {2} ค่าที่ใช้ได้: {3}'),
+(300, 255, 21, '参数{0}的值{1}长度不能少于{2}', 'Parameter {0}: {1} must not be shorter than {2}', 'พารามิเตอร์ {0}: {1} ต้องยาวไม่น้อยกว่า {2}'),
+(300, 152, 3, '无效的app_key或app_secret', 'Invalid app_key or app_secret', 'app_key หรือ app_secret ไม่ถูกต้อง');
+UPDATE trade.MessageFormats SET KhMessage = EnMessage, VnMessage = EnMessage, IdMessage = EnMessage, PEMessage = EnMessage;
