@@ -22,15 +22,178 @@ CREATE TABLE basic.Dictionaries (
     PRIMARY KEY (DictionaryId, Id, Language)
 );
 
--- ERP（ErpEntities）
+-- ERP（ErpEntities 与 DB.DataBase.ERP）
 CREATE TABLE basic.Countries (
     CountryId bigserial PRIMARY KEY,
-    CountryCode varchar(2) NOT NULL
+    CountryCode varchar(2) NOT NULL,
+    CountryName varchar(100), CnName varchar(100), EnName varchar(100),
+    SortOrder int NOT NULL DEFAULT 0,
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.Regions (
+    RegionId bigserial PRIMARY KEY,
+    CountryId bigint NOT NULL REFERENCES basic.Countries,
+    RegionName varchar(100), CnName varchar(100), EnName varchar(100),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.Provinces (
+    ProvinceId bigserial PRIMARY KEY,
+    RegionId bigint NOT NULL REFERENCES basic.Regions,
+    ProvinceName varchar(100), CnName varchar(100), EnName varchar(100),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.Cities (
+    CityId bigserial PRIMARY KEY,
+    ProvinceId bigint NOT NULL REFERENCES basic.Provinces,
+    CityName varchar(100), CnName varchar(100), EnName varchar(100),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.Districts (
+    DistrictId bigserial PRIMARY KEY,
+    CityId bigint NOT NULL REFERENCES basic.Cities,
+    DistrictName varchar(100), CnName varchar(100), EnName varchar(100),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.Currencies (
+    Code varchar(3) PRIMARY KEY,
+    Name varchar(100), CnName varchar(100), EnName varchar(100),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+-- 汇率：网站、级别、方向、币种对；CustomerId 非空的行为该客户自己的汇率
+CREATE TABLE basic.ExchangeRates (
+    WebsiteId int NOT NULL,
+    LevelId int NOT NULL,
+    DirectionId int NOT NULL,
+    FromCode varchar(3) NOT NULL,
+    ToCode varchar(3) NOT NULL,
+    CustomerId bigint,
+    Rate numeric(18, 6) NOT NULL
+);
+
+CREATE TABLE basic.LogisticsCompanyPaymentMode (
+    LogisticsCompanyPaymentModeId int PRIMARY KEY,
+    Name varchar(100), CnName varchar(100), EnName varchar(100)
 );
 
 CREATE TABLE basic.Companies (
     CompanyId bigserial PRIMARY KEY,
-    CompanyName varchar(200)
+    UniqueId uuid NOT NULL DEFAULT gen_random_uuid(),
+    CompanyName varchar(200), CnName varchar(200), EnName varchar(200),
+    AbbreviationName varchar(100),
+    Intro text, CnIntro text, EnIntro text,
+    Remark text,
+    SortOrder bigint NOT NULL DEFAULT 0,
+    LogisticsCompanyPaymentModeId int,
+    CreatedById bigint NOT NULL DEFAULT 0, CreatedByName varchar(100), CreatedOn timestamp NOT NULL DEFAULT now(),
+    ModifiedById bigint NOT NULL DEFAULT 0, ModifiedByName varchar(100), ModifiedOn timestamp NOT NULL DEFAULT now(),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.Company2CompanyTypes (
+    CompanyId bigint NOT NULL REFERENCES basic.Companies,
+    TypeId int NOT NULL,
+    PRIMARY KEY (CompanyId, TypeId)
+);
+
+CREATE TABLE basic.Logistics2Region (
+    UniqueId uuid PRIMARY KEY,
+    CompanyId bigint NOT NULL REFERENCES basic.Companies,
+    CountryId bigint NOT NULL,
+    RegionId bigint, ProvinceId bigint, CityId bigint, DistrictId bigint,
+    Remark text,
+    CreatedById bigint NOT NULL DEFAULT 0, CreatedByName varchar(100), CreatedOn timestamp NOT NULL DEFAULT now(),
+    ModifiedById bigint NOT NULL DEFAULT 0, ModifiedByName varchar(100), ModifiedOn timestamp NOT NULL DEFAULT now(),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.CompanyAlias (
+    CompanyId bigint NOT NULL REFERENCES basic.Companies,
+    CompanyAlias varchar(200) NOT NULL
+);
+
+CREATE TABLE basic.CompanyAccounts (
+    CompanyId bigint NOT NULL REFERENCES basic.Companies,
+    AccountNo varchar(100), AccountName varchar(200),
+    IsEnable boolean NOT NULL DEFAULT true,
+    IsValid boolean NOT NULL DEFAULT true,
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.LogisticsCompany2AreaPrices (
+    UniqueId uuid PRIMARY KEY DEFAULT gen_random_uuid(),
+    CompanyId bigint NOT NULL REFERENCES basic.Companies,
+    ProvinceId bigint REFERENCES basic.Provinces,
+    CityId bigint REFERENCES basic.Cities,
+    DistrictId bigint REFERENCES basic.Districts
+);
+
+CREATE TABLE basic.Warehouses (
+    WarehouseId bigserial PRIMARY KEY,
+    DistrictId bigint NOT NULL REFERENCES basic.Districts,
+    WareHouseCode varchar(50), WareHouseName varchar(100), CnName varchar(100), EnName varchar(100),
+    Postalcode varchar(20), Address text, Mobile varchar(50), Tel varchar(50),
+    SortOrder int NOT NULL DEFAULT 0,
+    IsAbroad boolean, IsNative boolean, IsForTest boolean,
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.Storages (
+    StorageId bigserial PRIMARY KEY,
+    WarehouseId int NOT NULL,
+    StorageName varchar(100), StorageCode varchar(50),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.StorageZones (
+    ZoneId bigserial PRIMARY KEY,
+    StorageId bigint NOT NULL REFERENCES basic.Storages,
+    ZoneName varchar(100), ZoneCode varchar(50),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.StorageAisles (
+    AisleId bigserial PRIMARY KEY,
+    ZoneId bigint NOT NULL REFERENCES basic.StorageZones,
+    AisleName varchar(100), AisleCode varchar(50),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.StorageFloor (
+    StorageFloorId bigserial PRIMARY KEY,
+    AisleId bigint NOT NULL REFERENCES basic.StorageAisles
+);
+
+CREATE TABLE basic.StorageLocations (
+    LocationId bigserial PRIMARY KEY,
+    FloorId bigint REFERENCES basic.StorageFloor,
+    LocationName varchar(100), LocationCode varchar(50),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.CustomerReceiveAddresses (
+    UniqueId uuid PRIMARY KEY DEFAULT gen_random_uuid(),
+    DistrictId bigint NOT NULL REFERENCES basic.Districts
+);
+
+CREATE TABLE basic.BoxCostConfigures (
+    Price numeric(18, 2) NOT NULL,
+    EndAmount numeric(18, 4) NOT NULL,
+    UnitAmount numeric(18, 4) NOT NULL,
+    UnitPrice numeric(18, 2) NOT NULL,
+    CreatedOn timestamp NOT NULL DEFAULT now(),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.CustomerRank (
+    CustomerRankId bigserial PRIMARY KEY,
+    ShopRate numeric(18, 4),
+    OutShopRate numeric(18, 4)
 );
 
 CREATE TABLE basic.Customers (
@@ -38,7 +201,34 @@ CREATE TABLE basic.Customers (
     UniqueId uuid NOT NULL DEFAULT gen_random_uuid(),
     CustomerCode varchar(50),
     Country varchar(2),
-    FrontWebsiteId int NOT NULL DEFAULT 0
+    FrontWebsiteId int NOT NULL DEFAULT 0,
+    CustomerRankId bigint REFERENCES basic.CustomerRank
+);
+
+CREATE TABLE basic.Customer2Rate (
+    CustomerId bigint NOT NULL REFERENCES basic.Customers,
+    RateTypeId int NOT NULL,
+    Rate numeric(18, 4) NOT NULL
+);
+
+CREATE TABLE basic.BaseRates (
+    ID serial PRIMARY KEY,
+    TypeId int NOT NULL,
+    WebsiteId int NOT NULL,
+    Name varchar(100),
+    Rate numeric(18, 4) NOT NULL,
+    MinimumCharge numeric(18, 2) NOT NULL,
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE basic.Suppliers (
+    SupplierId bigserial PRIMARY KEY,
+    SupplierName varchar(200)
+);
+
+CREATE TABLE basic.Supplier2User (
+    SupplierId bigint NOT NULL REFERENCES basic.Suppliers,
+    UserID bigint NOT NULL
 );
 
 CREATE TABLE basic.MemberLoginAccounts (
@@ -48,4 +238,44 @@ CREATE TABLE basic.MemberLoginAccounts (
     CustomerName varchar(200),
     Username varchar(100),
     Email varchar(200)
+);
+
+-- 存储过程 [dbo].[GetLevelAndDirectExchangeRate]：Code 1 币种不存在，2 无此汇率，0 时带汇率；客户自己的汇率优先
+CREATE FUNCTION dbo.GetLevelAndDirectExchangeRate(WebsiteId int, DirectionId int, LevelId int, FromCode text, ToCode text, Language text, CustomerId bigint DEFAULT NULL)
+RETURNS TABLE (Code text, FromCode text, ToCode text, Rate numeric) AS $$
+    SELECT CASE WHEN NOT EXISTS (SELECT 1 FROM basic.Currencies c WHERE c.Code = $4 AND c.DeletionStateCode = 0)
+                  OR NOT EXISTS (SELECT 1 FROM basic.Currencies c WHERE c.Code = $5 AND c.DeletionStateCode = 0) THEN '1'
+                WHEN r.Rate IS NULL THEN '2' ELSE '0' END,
+           $4::text, $5::text, r.Rate
+    FROM (SELECT NULL) one
+    LEFT JOIN LATERAL (
+        SELECT e.Rate FROM basic.ExchangeRates e
+        WHERE e.WebsiteId = $1 AND e.DirectionId = $2 AND e.LevelId = $3 AND e.FromCode = $4 AND e.ToCode = $5
+          AND (e.CustomerId IS NULL OR e.CustomerId = $7)
+        ORDER BY e.CustomerId NULLS LAST LIMIT 1) r ON true;
+$$ LANGUAGE sql;
+
+-- 存储过程 [dbo].[GetCustomerExchangeRate]：网站的客户汇率（客户自己的优先）；客户不存在时无行
+CREATE FUNCTION dbo.GetCustomerExchangeRate(WebsiteId int, CustomerId bigint DEFAULT NULL)
+RETURNS TABLE (FromCode text, ToCode text, Rate numeric) AS $$
+    SELECT e.FromCode, e.ToCode, e.Rate FROM basic.ExchangeRates e
+    WHERE e.WebsiteId = $1 AND (e.CustomerId IS NULL OR e.CustomerId = $2)
+      AND ($2 IS NULL OR EXISTS (SELECT 1 FROM basic.Customers c WHERE c.CustomerId = $2))
+    ORDER BY e.CustomerId NULLS LAST LIMIT 1;
+$$ LANGUAGE sql;
+
+-- Passport（PassportEntities）
+CREATE SCHEMA passport;
+
+CREATE TABLE passport.Warehouses (
+    WarehouseId bigserial PRIMARY KEY,
+    UniqueId uuid NOT NULL DEFAULT gen_random_uuid(),
+    CountryCode varchar(2),
+    DistrictId bigint NOT NULL,
+    WareHouseCode varchar(50), WareHouseName varchar(100), CnName varchar(100), EnName varchar(100),
+    Postalcode varchar(20), Address text, Mobile varchar(50), Tel varchar(50),
+    SortOrder int NOT NULL DEFAULT 0,
+    CreatedOn timestamp NOT NULL DEFAULT now(),
+    ModifiedOn timestamp NOT NULL DEFAULT now(),
+    DeletionStateCode int NOT NULL DEFAULT 0
 );

@@ -1,4 +1,4 @@
--- 运行所需的数据：API 参数校验的消息模板（300.255.N）与 app key 错误（300.152.3）
+-- 运行所需的数据（其他语言的模板暂用英文）：API 参数校验的消息模板（300.255.N）与 app key 错误（300.152.3）
 INSERT INTO trade.MessageFormats (MainCode, FunctionId, SubCode, CnMessage, EnMessage, ThMessage) VALUES
 (300, 255, 1, '参数{0}的值{1}不是有效的布尔值', 'Parameter {0}: {1} is not a valid boolean', 'พารามิเตอร์ {0}: {1} ไม่ใช่ค่าบูลีนที่ถูกต้อง'),
 (300, 255, 2, '参数{0}不能为空', 'Parameter {0} is required', 'ต้องระบุพารามิเตอร์ {0}'),
@@ -22,4 +22,13 @@ INSERT INTO trade.MessageFormats (MainCode, FunctionId, SubCode, CnMessage, EnMe
 (300, 255, 20, '参数{0}的值{1}不在字典{2}中，可选值：{3}', 'Parameter {0}: {1} is not in dictionary {2}; allowed: {3}', 'พารามิเตอร์ {0}: {1} ไม่อยู่ในพจนานุกรม {2} ค่าที่ใช้ได้: {3}'),
 (300, 255, 21, '参数{0}的值{1}长度不能少于{2}', 'Parameter {0}: {1} must not be shorter than {2}', 'พารามิเตอร์ {0}: {1} ต้องยาวไม่น้อยกว่า {2}'),
 (300, 152, 3, '无效的app_key或app_secret', 'Invalid app_key or app_secret', 'app_key หรือ app_secret ไม่ถูกต้อง');
+
+-- 汇率错误（BasicService：300.67.1 币种不存在，300.67.2 无此汇率）
+INSERT INTO trade.MessageFormats (MainCode, FunctionId, SubCode, CnMessage, EnMessage, ThMessage) VALUES
+(300, 67, 1, '币种{0}或{1}不存在', 'Currency {0} or {1} does not exist', 'ไม่มีสกุลเงิน {0} หรือ {1}'),
+(300, 67, 2, '未设置{0}到{1}的汇率', 'No exchange rate from {0} to {1}', 'ไม่มีอัตราแลกเปลี่ยนจาก {0} เป็น {1}');
 UPDATE trade.MessageFormats SET KhMessage = EnMessage, VnMessage = EnMessage, IdMessage = EnMessage, PEMessage = EnMessage;
+
+-- 异常快递公司（BasicService.GetNoNormalLogisticsCompany）
+INSERT INTO basic.Companies (CompanyId, CompanyName, CnName, EnName) VALUES (1160128, '异常快递公司', '异常快递公司', 'Abnormal logistics company');
+INSERT INTO basic.Company2CompanyTypes VALUES (1160128, 1);

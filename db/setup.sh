@@ -2,7 +2,7 @@
 # 启动 PostgreSQL，建立角色与数据库 mellatec（密码 mellatec），载入 schema.sql 与 seed.sql
 set -e
 cd "$(dirname "$0")"
-pg_ctlcluster $(pg_lsclusters -h | head -n 1 | awk '{print $1, $2}') start 2>/dev/null || true
+pg_ctlcluster $(pg_lsclusters -h | head -n 1 | awk '{print $1, $2}') start >/dev/null 2>&1 || true
 su postgres -c "psql -tAc \"SELECT 1 FROM pg_roles WHERE rolname = 'mellatec'\"" | grep -q 1 \
     || su postgres -c "psql -qc \"CREATE ROLE mellatec LOGIN PASSWORD 'mellatec'\""
 su postgres -c "dropdb --if-exists mellatec && createdb -O mellatec mellatec"

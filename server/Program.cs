@@ -1,5 +1,7 @@
 using System;
 using System.Threading;
+using Mellatec.Basic.Contracts;
+using Mellatec.Basic.Services;
 using Mellatec.Cache.Contracts;
 using Mellatec.HealthCheck;
 using Mellatec.Server.Services;
@@ -19,6 +21,7 @@ namespace Mellatec.Server
         {
             Kernel.AddService<ICenterCacheService, CenterCacheService>();
             Kernel.AddService<ICacheService, CacheService>();
+            Kernel.AddService<IBasicService, BasicService>();
             Localization.Services.Register.ServiceRegister.Do();
         }
 

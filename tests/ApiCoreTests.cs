@@ -98,10 +98,11 @@ namespace Mellatec.Tests
         [Fact]
         public void ErpFilters()
         {
-            TestDb.Execute("DELETE FROM basic.Countries WHERE CountryCode = 'ZZ'; INSERT INTO basic.Countries (CountryCode) VALUES ('ZZ')");
-            var bankId = TestDb.Insert("INSERT INTO basic.Companies (CompanyName) VALUES ('Bangkok Bank') RETURNING CompanyId");
-            var customerId = TestDb.Insert("INSERT INTO basic.Customers (CustomerCode, Country, FrontWebsiteId) VALUES ('C001', 'TH', 4) RETURNING CustomerId");
-            var userId = TestDb.Insert("INSERT INTO basic.MemberLoginAccounts (CustomerId, CustomerCode, CustomerName, Username, Email) " +
+            TestDb.ResetErp();
+            TestDb.Execute("INSERT INTO basic.Countries (CountryCode) VALUES ('ZZ')");
+            var bankId = TestDb.Scalar<long>("INSERT INTO basic.Companies (CompanyName) VALUES ('Bangkok Bank') RETURNING CompanyId");
+            var customerId = TestDb.Scalar<long>("INSERT INTO basic.Customers (CustomerCode, Country, FrontWebsiteId) VALUES ('C001', 'TH', 4) RETURNING CustomerId");
+            var userId = TestDb.Scalar<long>("INSERT INTO basic.MemberLoginAccounts (CustomerId, CustomerCode, CustomerName, Username, Email) " +
                 $"VALUES ({customerId}, 'C001', 'Somchai', 'somchai', 'somchai@example.com') RETURNING AccountId");
 
             Assert.Equal("Bangkok Bank", CompanyFilter.RequiredBankId(bankId.ToString(), "bank").CompanyName);

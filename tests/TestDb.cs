@@ -18,13 +18,22 @@ namespace Mellatec.Tests
             }
         }
 
-        public static long Insert(string sql)
+        /// <summary>
+        /// 清空 ERP 与 Passport 的表（序号从 1 重新开始）
+        /// </summary>
+        public static void ResetErp()
+        {
+            Execute("TRUNCATE basic.Countries, basic.Currencies, basic.ExchangeRates, basic.Companies, basic.LogisticsCompanyPaymentMode, basic.Storages, " +
+                "basic.BoxCostConfigures, basic.CustomerRank, basic.Customers, basic.BaseRates, basic.Suppliers, passport.Warehouses RESTART IDENTITY CASCADE");
+        }
+
+        public static T Scalar<T>(string sql)
         {
             using (var connection = new NpgsqlConnection(DB.GetConnectionString("ERP")))
             using (var command = new NpgsqlCommand(sql, connection))
             {
                 connection.Open();
-                return (long)command.ExecuteScalar();
+                return (T)command.ExecuteScalar();
             }
         }
     }

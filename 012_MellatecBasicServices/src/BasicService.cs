@@ -682,6 +682,7 @@ FROM  basic.Cities WHERE ProvinceId = @ProvinceId AND DeletionStateCode = 0  ORD
                         SortOrder = sort_order
                     };
                     db.Companies.AddObject(c);
+                    db.SaveChanges();
                     Data.SqlClient.Company2CompanyTypes ty = new Data.SqlClient.Company2CompanyTypes
                         {
                             TypeId = 1,

@@ -12,6 +12,14 @@ namespace Mellatec.Api
         {
         }
 
+        public MellatecException(string code, string message) : base(message)
+        {
+        }
+
+        public MellatecException(string format, params object[] args) : base(string.Format(format, args))
+        {
+        }
+
         public MellatecException(int main_code, int function_id, int sub_code, string language, params object[] args)
             : base(string.Format(Kernel.GetService<IMessageFormatService>().GetMessageFormat(main_code, function_id, sub_code).ToString(language), args))
         {

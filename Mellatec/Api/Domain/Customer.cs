@@ -2,12 +2,6 @@ using System;
 
 namespace Mellatec.Api.Domain
 {
-    public class Company
-    {
-        public long CompanyId { get; set; }
-        public string CompanyName { get; set; }
-    }
-
     public class Customer
     {
         public long CustomerId { get; set; }

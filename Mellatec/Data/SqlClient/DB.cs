@@ -1,3 +1,4 @@
+using System;
 using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
@@ -60,7 +61,7 @@ namespace Mellatec.Data.SqlClient
         private static void AddParameters(NpgsqlCommand command, SqlParameter[] parameters)
         {
             foreach (var p in parameters)
-                command.Parameters.AddWithValue(p.ParameterName.TrimStart('@'), p.Value ?? System.DBNull.Value);
+                command.Parameters.AddWithValue(p.ParameterName.TrimStart('@'), p.Value is Enum ? Convert.ToInt32(p.Value) : p.Value ?? DBNull.Value);
         }
     }
 }
