@@ -200,7 +200,13 @@ CREATE TABLE basic.Customers (
     CustomerId bigserial PRIMARY KEY,
     UniqueId uuid NOT NULL DEFAULT gen_random_uuid(),
     CustomerCode varchar(50),
+    CustomerName varchar(200),
+    Email varchar(200),
+    Mobile varchar(50),
+    IsMobileVerified boolean NOT NULL DEFAULT false,
+    Language varchar(8),
     Country varchar(2),
+    DefaultCurrencyCode varchar(3),
     FrontWebsiteId int NOT NULL DEFAULT 0,
     CustomerRankId bigint REFERENCES basic.CustomerRank
 );
@@ -237,7 +243,13 @@ CREATE TABLE basic.MemberLoginAccounts (
     CustomerCode varchar(50),
     CustomerName varchar(200),
     Username varchar(100),
-    Email varchar(200)
+    Email varchar(200),
+    MobileSessionKey varchar(50)
+);
+
+CREATE TABLE basic.JointLogins (
+    CustomerId bigint NOT NULL REFERENCES basic.Customers,
+    OpenId varchar(100) NOT NULL
 );
 
 -- 存储过程 [dbo].[GetLevelAndDirectExchangeRate]：Code 1 币种不存在，2 无此汇率，0 时带汇率；客户自己的汇率优先
@@ -269,6 +281,7 @@ CREATE SCHEMA passport;
 
 CREATE TABLE passport.Warehouses (
     WarehouseId bigserial PRIMARY KEY,
+    WarehouseTypeId int,
     UniqueId uuid NOT NULL DEFAULT gen_random_uuid(),
     CountryCode varchar(2),
     DistrictId bigint NOT NULL,
@@ -278,4 +291,97 @@ CREATE TABLE passport.Warehouses (
     CreatedOn timestamp NOT NULL DEFAULT now(),
     ModifiedOn timestamp NOT NULL DEFAULT now(),
     DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE passport.Applications (
+    ApplicationId serial PRIMARY KEY,
+    UniqueId uuid NOT NULL DEFAULT gen_random_uuid(),
+    ApplicationName varchar(100),
+    HostName varchar(200),
+    PublicKey text,
+    GroupId int,
+    Target varchar(20),
+    IsEnabled boolean NOT NULL DEFAULT true,
+    IsVisible boolean NOT NULL DEFAULT true,
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE passport.ApplicationServers (
+    ApplicationId int NOT NULL REFERENCES passport.Applications,
+    HostName varchar(200) NOT NULL,
+    PortNumber int NOT NULL,
+    AppDir varchar(200),
+    LoginPageFullUrl text,
+    LogoutPageFullUrl text,
+    Version varchar(50),
+    IsEnabled boolean NOT NULL DEFAULT true
+);
+
+CREATE TABLE passport.Modules (
+    ModuleID serial PRIMARY KEY,
+    ApplicationId int NOT NULL REFERENCES passport.Applications,
+    ModuleName varchar(100),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE passport.CustomerSessions (
+    UniqueId uuid PRIMARY KEY,
+    ApplicationId int NOT NULL,
+    CustomerId bigint NOT NULL
+);
+
+CREATE TABLE passport.UserDevices (
+    Id uuid PRIMARY KEY,
+    UserId int NOT NULL,
+    FingerprintJson text,
+    FirstLoginTime timestamp NOT NULL,
+    LastLoginTime timestamp NOT NULL,
+    IsEnabled boolean NOT NULL,
+    DeviceType varchar(50), DeviceOs varchar(50), DeviceModel varchar(100), BrowserName varchar(50),
+    CreatedOn timestamp NOT NULL
+);
+
+CREATE TABLE passport.Users (
+    UserID serial PRIMARY KEY,
+    UniqueId uuid NOT NULL DEFAULT gen_random_uuid(),
+    LoginName varchar(100),
+    Email varchar(200),
+    NativeName varchar(100),
+    EnName varchar(100),
+    CultureInfoName varchar(20),
+    SessionId uuid
+);
+
+CREATE TABLE passport.UserSessions (
+    UniqueId uuid PRIMARY KEY,
+    UserId int NOT NULL REFERENCES passport.Users,
+    SessionIdInApplication uuid
+);
+
+-- 用户在应用中的权限（Passport.Core 的 Enum.Rights）
+CREATE TABLE passport.UserRights (
+    UserId int NOT NULL,
+    ApplicationId int NOT NULL,
+    RightId int NOT NULL
+);
+
+CREATE TABLE passport.User2PurchasingSite (
+    UserID int NOT NULL,
+    PurchasingSiteID int NOT NULL
+);
+
+CREATE TABLE passport.Employees (
+    UserId int,
+    EmployeeNo varchar(50)
+);
+
+CREATE TABLE passport.UserContactInformations (
+    UserID int NOT NULL,
+    Mobile varchar(50)
+);
+
+CREATE TABLE passport.User2Warehouses (
+    UserId int NOT NULL,
+    WarehouseId int NOT NULL,
+    IsWorkingWare boolean
 );

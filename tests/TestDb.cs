@@ -24,7 +24,8 @@ namespace Mellatec.Tests
         public static void ResetErp()
         {
             Execute("TRUNCATE basic.Countries, basic.Currencies, basic.ExchangeRates, basic.Companies, basic.LogisticsCompanyPaymentMode, basic.Storages, " +
-                "basic.BoxCostConfigures, basic.CustomerRank, basic.Customers, basic.BaseRates, basic.Suppliers, passport.Warehouses RESTART IDENTITY CASCADE");
+                "basic.BoxCostConfigures, basic.CustomerRank, basic.Customers, basic.BaseRates, basic.Suppliers, passport.Warehouses, passport.Applications, passport.Users, passport.UserDevices, " +
+                "passport.CustomerSessions, passport.UserRights, passport.Employees, passport.UserContactInformations, passport.User2Warehouses RESTART IDENTITY CASCADE");
         }
 
         public static T Scalar<T>(string sql)

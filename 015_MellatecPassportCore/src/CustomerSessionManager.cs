@@ -7,6 +7,7 @@ using Mellatec.Data.SqlClient;
 using Mellatec.Framework.Entities;
 using Mellatec.Data.Passport.SqlClient;
 using Mellatec.MultiLanguage;
+using User = Mellatec.Framework.Entities.User;
 
 namespace Mellatec.Passport.Core
 {

@@ -94,7 +94,7 @@ namespace Mellatec.Passport.Core
             double tolerance;
 
             // 年代升级场景（升级导致关键指纹变化）
-            if (IsNewerVersion(storedAge, newAge))
+            if (IsNewerVersion(newAge, storedAge))
             {
                 tolerance = 0.60; // 适当降低门槛，允许更多特征变化
                 weights.SystemWeight = 40;       // 提高系统环境权重
@@ -104,7 +104,7 @@ namespace Mellatec.Passport.Core
                 weights.PluginsWeight = 10;      // 保持插件权重
             }
             // 年代降级场景（较少见，但需考虑）
-            else if (IsNewerVersion(newAge, storedAge))
+            else if (IsNewerVersion(storedAge, newAge))
             {
                 tolerance = 0.70; // 较低门槛
                 weights.SystemWeight = 30;

@@ -29,7 +29,7 @@ namespace Mellatec.Passport.Core
         /// 不清除字典缓存
         /// </summary>
         /// <param name="passportSessionId"></param>
-        public void SetCache(PassportEntities db,Data.Passport.SqlClient.User user ,Guid applicationId,Guid passportSessionId)
+        public void SetCache(PassportEntities db,global::Mellatec.Data.Passport.SqlClient.User user ,Guid applicationId,Guid passportSessionId)
         {
             var entity = BuildUserCache(new PassportEntities(), user, applicationId);
 

@@ -23,7 +23,7 @@ namespace Mellatec.Passport.Data
 
             if (reqId != string.Empty)
             {
-                qs += string.Format(" and e.{0}", reqId.ToString());
+                qs += string.Format(" and e.{0} ", reqId.ToString());
             }
 
             if (ddlAppi.SelectedIndex != 0)
@@ -72,7 +72,7 @@ namespace Mellatec.Passport.Data
 
             if (reqId != string.Empty)
             {
-                qs += string.Format(" and e.{0}", reqId.ToString());
+                qs += string.Format(" and e.{0} ", reqId.ToString());
             }
 
             if (ddlAppi.SelectedIndex != 0)

@@ -8,8 +8,10 @@ namespace Mellatec.Api.Domain
         public Guid UniqueId { get; set; }
         public string CustomerCode { get; set; }
         public string Name { get; set; }
+        public string CustomerName { get; set; }
         public string Email { get; set; }
         public string Country { get; set; }
+        public string Currency { get; set; }
         public FrontWebsite Website { get; set; }
     }
 

@@ -37,6 +37,7 @@ namespace Mellatec.Data.SqlClient
         public DbSet<Supplier> Suppliers { get; set; }
         public DbSet<Supplier2User> Supplier2User { get; set; }
         public DbSet<MemberLoginAccount> MemberLoginAccounts { get; set; }
+        public DbSet<JointLogin> JointLogins { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
@@ -55,7 +56,7 @@ namespace Mellatec.Data.SqlClient
             modelBuilder.Entity<StorageLocation>().HasOne(o => o.StorageFloor).WithMany().HasForeignKey(o => o.FloorId);
             modelBuilder.Entity<CustomerReceiveAddress>().HasKey(o => o.UniqueId);
             modelBuilder.Entity<MemberLoginAccount>().HasKey(o => o.AccountId);
-            foreach (var type in new[] { typeof(CompanyAlia), typeof(CompanyAccount), typeof(BoxCostConfigure), typeof(Customer2Rate), typeof(Supplier2User) })
+            foreach (var type in new[] { typeof(CompanyAlia), typeof(CompanyAccount), typeof(BoxCostConfigure), typeof(Customer2Rate), typeof(Supplier2User), typeof(JointLogin) })
                 modelBuilder.Entity(type).HasNoKey();
             modelBuilder.UseLowerCaseNames();
         }
@@ -317,7 +318,13 @@ namespace Mellatec.Data.SqlClient
         public long CustomerId { get; set; }
         public Guid UniqueId { get; set; }
         public string CustomerCode { get; set; }
+        public string CustomerName { get; set; }
+        public string Email { get; set; }
+        public string Mobile { get; set; }
+        public bool IsMobileVerified { get; set; }
+        public string Language { get; set; }
         public string Country { get; set; }
+        public string DefaultCurrencyCode { get; set; }
         public int FrontWebsiteId { get; set; }
         public long? CustomerRankId { get; set; }
         public CustomerRank CustomerRank { get => Load(ref _customerRank); set => _customerRank = value; }
@@ -370,6 +377,16 @@ namespace Mellatec.Data.SqlClient
         public string CustomerName { get; set; }
         public string Username { get; set; }
         public string Email { get; set; }
+        public string MobileSessionKey { get; set; }
         public Customer Customer { get => Load(ref _customer); set => _customer = value; }
+    }
+
+    /// <summary>
+    /// 第三方（微信）登录
+    /// </summary>
+    public class JointLogin
+    {
+        public long CustomerId { get; set; }
+        public string OpenId { get; set; }
     }
 }
