@@ -385,3 +385,41 @@ CREATE TABLE passport.User2Warehouses (
     WarehouseId int NOT NULL,
     IsWorkingWare boolean
 );
+
+-- 商品（ItemsEntities）
+CREATE SCHEMA items;
+
+CREATE TABLE items.Hishop_AttributeValues (
+    ValueId serial PRIMARY KEY,
+    ValueStr varchar(200),
+    ValueKHStr varchar(200), ValueENStr varchar(200), ValueTHStr varchar(200), ValueVNStr varchar(200), ValueIDStr varchar(200)
+);
+
+CREATE TABLE items.Hishop_Attributes (
+    ID serial PRIMARY KEY,
+    AttributeName varchar(200),
+    AttributeKHName varchar(200), AttributeENName varchar(200), AttributeTHName varchar(200), AttributeVNName varchar(200), AttributeIDName varchar(200)
+);
+
+CREATE TABLE items.Hishop_Categories (
+    CategoryId serial PRIMARY KEY,
+    Name varchar(200),
+    KHName varchar(200), ENName varchar(200), THName varchar(200), VNName varchar(200), IDName varchar(200)
+);
+
+CREATE TABLE items.Hishop_Products (
+    ProductId bigserial PRIMARY KEY,
+    ProductName varchar(500),
+    CreatedOn timestamp NOT NULL DEFAULT now(),
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
+CREATE TABLE items.Hishop_ProductsLocalizations (
+    UniqueId uuid PRIMARY KEY,
+    ProductId bigint NOT NULL REFERENCES items.Hishop_Products,
+    ProductName varchar(500),
+    Language varchar(8) NOT NULL,
+    DeletionStateCode int NOT NULL DEFAULT 0,
+    CreatedById bigint NOT NULL, CreatedByName varchar(100), CreatedOn timestamp NOT NULL,
+    ModifiedById bigint NOT NULL, ModifiedByName varchar(100), ModifiedOn timestamp NOT NULL
+);

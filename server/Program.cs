@@ -6,11 +6,12 @@ using Mellatec.Cache.Contracts;
 using Mellatec.HealthCheck;
 using Mellatec.Server.Services;
 using Mellatec.Server.Services.Contracts;
+using Mellatec.Translation.Services;
 
 namespace Mellatec.Server
 {
     /// <summary>
-    /// 服务端启动程序：建立容器、注册服务与健康检查、输出健康报告，运行直到停止
+    /// 服务端启动程序：建立容器、注册服务与健康检查、输出健康报告，按时执行后台工作，运行直到停止
     /// </summary>
     public static class Program
     {
@@ -23,6 +24,7 @@ namespace Mellatec.Server
             Kernel.AddService<ICacheService, CacheService>();
             Kernel.AddService<IBasicService, BasicService>();
             Localization.Services.Register.ServiceRegister.Do();
+            Translation.Services.Register.ServiceRegister.Do();
         }
 
         private static void Main()
@@ -34,6 +36,8 @@ namespace Mellatec.Server
             Console.WriteLine($"健康状态: {report.OverallStatus} ({report.TotalDurationMs}ms)");
             foreach (var result in report.Results)
                 Console.WriteLine($"  {result.Name}: {result.Status} {result.Description} ({result.DurationMs}ms)");
+
+            JobScheduler.Start(new IAsyncWorker[] { new AutoTranslateAttributeValue(), new AutoTranslateAttributes(), new AutoTranslateCategory(), new AutoTranslateProducts() });
 
             var stopped = new ManualResetEvent(false);
             Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stopped.Set(); };
