@@ -9,8 +9,6 @@ namespace Mellatec.Server.Services.Contracts
     public interface IAsyncWorker
     {
         string Name { get; }
-        string Description { get; }
-        string GroupName { get; }
         TimeSpan FromTime { get; }
         TimeSpan EndTime { get; }
         int IntevalSecondes { get; }

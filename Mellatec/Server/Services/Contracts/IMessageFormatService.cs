@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Mellatec.Api.Domain;
 
 namespace Mellatec.Server.Services.Contracts
@@ -9,7 +8,5 @@ namespace Mellatec.Server.Services.Contracts
     public interface IMessageFormatService
     {
         MessageFormat GetMessageFormat(int main_code, int function_id, int sub_code);
-
-        List<MessageFormat> GetMessageFormats();
     }
 }
