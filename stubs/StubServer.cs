@@ -14,14 +14,16 @@ namespace Mellatec.Stubs
     public class StubServer : IDisposable
     {
         private readonly HttpListener _listener = new HttpListener();
-        private readonly Dictionary<string, Func<HttpListenerRequest, Tuple<int, string>>> _hosts;
+        private readonly Dictionary<string, Func<HttpListenerContext, Tuple<int, string>>> _hosts;
 
         public StubServer(int port)
         {
             var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
-            _hosts = new Dictionary<string, Func<HttpListenerRequest, Tuple<int, string>>>
+            var translation = new TranslationHost(Path.Combine(data, "translation.json"));
+            _hosts = new Dictionary<string, Func<HttpListenerContext, Tuple<int, string>>>
             {
-                { "/translate", new TranslationHost(Path.Combine(data, "translation.json")).Answer }
+                { "/translate", context => translation.Answer(context.Request) },
+                { "/shop/", new ShopHost(Path.Combine(data, "shop.json")).Answer }
             };
             _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
         }
@@ -38,7 +40,9 @@ namespace Mellatec.Stubs
                     catch (HttpListenerException) { return; }
                     catch (ObjectDisposedException) { return; }
                     var host = _hosts.FirstOrDefault(h => context.Request.Url.AbsolutePath.StartsWith(h.Key)).Value;
-                    var answer = host == null ? Tuple.Create(404, "{\"error\":\"no such host\"}") : host(context.Request);
+                    var answer = host == null ? Tuple.Create(404, "{\"error\":\"no such host\"}") : host(context);
+                    if (answer == null)
+                        continue;
                     var body = Encoding.UTF8.GetBytes(answer.Item2);
                     context.Response.StatusCode = answer.Item1;
                     context.Response.ContentType = "application/json; charset=utf-8";

@@ -6,11 +6,9 @@ using Mellatec.Basic.Contracts;
 using Mellatec.Utilities.Helpers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Mellatec.Context;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Mellatec;
-using Mellatec.Trace.ServerSide;
 namespace Mellatec.WebCrawler.Service
 {
     public class LinkConst

@@ -111,6 +111,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                             if (str.Length > 1)
                             {
                                 info.IsError = true;
+                                info.ErrorMsg = str;
                                 return info;
                             }
                             // 商品找不到这个sku，可能下架，或者销售属性更换掉

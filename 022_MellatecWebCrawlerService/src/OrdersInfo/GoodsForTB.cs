@@ -142,7 +142,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                     }
                     else
                     {
-                        TaoBaoAndTmallPrice taoBaoAndTmallPrice2 = new TaoBaoAndTmallPrice();
+                        TaoBaoAndTmallPrice taoBaoAndTmallPrice2 = taoBaoAndTmallPrice;
                         taoBaoAndTmallPrice2.OriginalPrice = taoBaoWebCrawlerService.GetDefPrice();
 
                         string sell_type = "";
@@ -460,8 +460,8 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                 json = json.Substring(1, json.IndexOf("\":") - 1);
 
                 var jsonSkuMap = skuJson["skuMap"][json] as JObject;
-                string skuid2 = jsonSkuMap["skuId"].ToString();
-                string originalPrice = jsonSkuMap["RMBPrice"].ToString();
+                string skuid2 = jsonSkuMap["a"].ToString();
+                string originalPrice = jsonSkuMap["c"].ToString();
                 string sell_type = string.Empty;
 
                 string[] skuArr = json.Split(';');

@@ -9,9 +9,7 @@ using Mellatec.Api.Domain;
 using Newtonsoft.Json;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
-using Mellatec.Utilities.Extensions;
 using System.Linq;
-using Mellatec.Server.Services.TorroLio;
 using System.Threading.Tasks;
 
 namespace Mellatec.WebCrawler.Service.OrdersInfo

@@ -315,7 +315,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
         public TaobaoOrder GetOrderPay(string orderId, MallTypeToSyncEnum type)
         {
             TaobaoOrder orderDetail = new TaobaoOrder();
-            orderDetail = GetTBPay(orderId);
+            orderDetail = type == MallTypeToSyncEnum.阿里 ? GetALBBPay(orderId) : GetTBPay(orderId);
             if (orderDetail == null)
             {
                 return null;
@@ -1082,7 +1082,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                 HtmlNode tNode = htmlOrder.SelectSingleNode("./*//span[@class='date']");
                 if (tNode == null)
                     tNode = htmlOrder.SelectSingleNode("./*//span[@class='date col']");
-                System.Convert.ToDateTime(tNode.InnerText.Replace("下单时间：", ""));
+                var createdOn = System.Convert.ToDateTime(tNode.InnerText.Replace("下单时间：", ""));
                 //获取订单号
                 HtmlNode onNode = htmlOrder.SelectSingleNode("./*//span[@class='title-order']");
                 if (onNode == null)
@@ -1105,7 +1105,8 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                     OrderNo = orderId,
                     OrderState = orderState,
                     SumPrice = sumPrice,
-                    Freight = freight
+                    Freight = freight,
+                    CreatedOn = createdOn
                 };
 
                 HtmlNodeCollection logisticsNodes = htmlOrder.SelectNodes("./*//td[@class='s10 yellow']/div/a");
@@ -1435,7 +1436,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                 TaoBaoAndTmallPrice model = new TaoBaoAndTmallPrice();
                 if (type == ItemUrl.阿里巴巴手机端 || type == ItemUrl.阿里巴巴)
                 {
-                    model = GoodsForAlibaba.GetALiGoodsInfo(url, sku_id, _cookie, qty);
+                    model = GoodsForAlibaba.GetALiGoodsInfo(url, sku_id, _albbCookie, qty);
                 }
                 else
                 {
@@ -1456,7 +1457,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
         public TaoBaoItem GetALBBGoods(string outid)
         {
             string url = string.Format("http://detail.1688.com/offer/{0}.html", outid);
-            return GoodsForAlibaba.GetALBBGoods(url, _cookie);
+            return GoodsForAlibaba.GetALBBGoods(url, _albbCookie);
         }
 
         /// <summary>
@@ -1467,7 +1468,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
         public Product GetALBBGoodsDetails(string outid)
         {
             string url = string.Format("http://detail.1688.com/offer/{0}.html", outid);
-            return GoodsForAlibaba.GetALBBGoodsDetails(url, _cookie);
+            return GoodsForAlibaba.GetALBBGoodsDetails(url, _albbCookie);
         }
     }
 }

@@ -1,4 +1,3 @@
-using Mellatec.Api.Domain.Variant;
 using Mellatec.Api.Enums;
 using HtmlAgilityPack;
 using Newtonsoft.Json;
@@ -6,7 +5,6 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
 using Mellatec.Api.Domain;
-using Mellatec.Api.Enums.Variant;
 using Mellatec.Framework;
 using Mellatec.WebCrawler.Service;
 

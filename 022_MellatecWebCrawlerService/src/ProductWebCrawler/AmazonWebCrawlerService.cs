@@ -1,4 +1,3 @@
-using Mellatec.Api.Domain.Variant;
 using Mellatec.Api.Enums;
 using HtmlAgilityPack;
 using Newtonsoft.Json;
@@ -7,9 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mellatec.Api.Domain;
-using Mellatec.Api.Enums.Variant;
 using Mellatec.Framework;
-using Mellatec.Server.Services.Documents;
 using Mellatec.WebCrawler.Service;
 
 namespace Mellatec.WebCrawler.Service.ProductWebCrawler

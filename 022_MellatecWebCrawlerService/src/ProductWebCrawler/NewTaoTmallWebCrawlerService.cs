@@ -10,7 +10,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Mellatec.Api.Domain;
 using Mellatec.Framework;
-using Mellatec.Framework.Trace;
 using Mellatec.Trace;
 
 namespace Mellatec.WebCrawler.Service.ProductWebCrawler

@@ -2,14 +2,6 @@ using System;
 using HtmlAgilityPack;
 using Mellatec.Api.Domain;
 using Mellatec.Api.Enums;
-using Mellatec.Api.IBusiness;
-using Mellatec.Api.Request;
-using Mellatec.Api.Response;
-using Mellatec.Api.Utility.Foundation.Output;
-using MellatecTest;
-using ServiceClient;
-using Mellatec.MembershibCode;
-using MellatecWebSite;
 
 namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 {

@@ -4,14 +4,6 @@ using System.Linq;
 using HtmlAgilityPack;
 using Mellatec.Api.Domain;
 using Mellatec.Api.Enums;
-using Mellatec.Api.IBusiness;
-using Mellatec.Api.Request;
-using Mellatec.Api.Response;
-using Mellatec.Api.Utility.Foundation.Output;
-using MellatecTest;
-using ServiceClient;
-using MellatecWebSite;
-using Mellatec.MembershibCode;
 
 namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 {

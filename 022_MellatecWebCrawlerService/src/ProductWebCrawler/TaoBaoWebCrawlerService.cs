@@ -9,9 +9,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Mellatec.Api.Domain;
 using Mellatec.Api.Enums;
-using Mellatec.Trace.ServerSide;
 using Mellatec.Utilities.Helpers;
-using Mellatec.Api.ToJson;
 
 namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 {

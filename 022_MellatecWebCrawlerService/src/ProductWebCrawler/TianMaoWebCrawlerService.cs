@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Mellatec.Api.Domain;
-using Mellatec.Api.Domain.Product;
 using Mellatec.Api.Enums;
 using Mellatec.Utilities.Helpers;
 

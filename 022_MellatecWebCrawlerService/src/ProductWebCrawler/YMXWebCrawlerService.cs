@@ -5,7 +5,6 @@ using System.Linq;
 using Mellatec.Api.Domain;
 using Mellatec.Api.Enums;
 using HtmlAgilityPack;
-using Mellatec.Api.Helper;
 
 namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 {

@@ -4,7 +4,6 @@ using Mellatec.Api.Enums;
 using HtmlAgilityPack;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using Mellatec.Api.Domain.Product;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.WebCrawler.Service.ProductWebCrawler

@@ -30,7 +30,7 @@ namespace Mellatec.WebCrawler.Service.ProxyIp
                 ProxyIpList.Clear();
                 foreach (HtmlNode node in trNodes)
                 {
-                    string ip = node.ChildNodes[0].InnerText.Trim() + ":" + node.ChildNodes[1].InnerText.Trim();
+                    string ip = node.SelectNodes("td")[0].InnerText.Trim() + ":" + node.SelectNodes("td")[1].InnerText.Trim();
                     ProxyIpList.Add(ip);
                 }
                 LastSysDate = DateTime.Now;

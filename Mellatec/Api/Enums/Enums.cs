@@ -33,3 +33,47 @@ namespace Mellatec.Api.Enums
         ToOverseas = 1
     }
 }
+
+namespace Mellatec.Api.Enums
+{
+    /// <summary>
+    /// 商品来源
+    /// </summary>
+    public enum ProductSourceEnums
+    {
+        TaoBao = 1,
+        TMALL2,
+        NewTaoBao,
+        TaoTmallApi,
+        Taoer,
+        AliBaba1688Item,
+        _1688,
+        _35,
+        JD,
+        DangDang,
+        Amazon,
+        YiCaiShow,
+        YiShangQianXian,
+        Ruyibaoonline,
+        RuyibaoonlineAlibaba,
+        B2CBigc,
+        B2CCentral,
+        KARMART,
+        Konvy,
+        LAZADA,
+        looksi,
+        PowerBuy,
+        LannaSho,
+        StreetSoho,
+        Tops
+    }
+
+    /// <summary>
+    /// 同步订单的商城
+    /// </summary>
+    public enum MallTypeToSyncEnum
+    {
+        淘宝 = 1,
+        阿里
+    }
+}

@@ -15,6 +15,8 @@ namespace Mellatec.Utilities.Helpers
 
         public static int GetInt(string input) => int.Parse(input);
 
+        public static int GetInt(string input, int defaultValue) => int.TryParse(input, out var value) ? value : defaultValue;
+
         public static bool IsLong(string input) => long.TryParse(input, out _);
 
         public static long? GetLongNull(string input) => long.TryParse(input, out var value) ? value : (long?)null;

@@ -1,0 +1,7 @@
+namespace Mellatec.Utilities.Helpers
+{
+    public static class StringHelper
+    {
+        public static bool IsNullOrWhiteSpace(string value) => string.IsNullOrWhiteSpace(value);
+    }
+}
