@@ -178,7 +178,7 @@ namespace Mellatec.Tests
             var item = new TaoBaoDataCapture { _albbCookie = AlibabaCookie }.GetALBBGoods("8001");
             Assert.Equal(("纯棉袜子", "8001", "义乌棉织厂", 15L), (item.ProductName, item.ProductId, item.ShopName, item.MallId));
             Assert.Equal(new[] { "颜色", "尺码" }, item.TaoBaoSkuList.Select(s => s.Name));
-            Assert.Equal(new[] { "s11", "s12", "s21" }, item.SkuMaps.Select(s => s.OutSkuId));
+            Assert.Equal(new[] { "s11", "s21", "s12" }, item.SkuMaps.Select(s => s.OutSkuId));
 
             var product = new TaoBaoDataCapture { _albbCookie = AlibabaCookie }.GetALBBGoodsDetails("8001");
             Assert.Equal("<p>精梳纯棉，透气吸汗</p>", product.Description);

@@ -353,7 +353,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 						}
 					}
 					_product.Skus.Add(productSku);
-					_product.LowestSalePrice = productSku.SalePrice;
+					if (_product.Skus.Count == 1 || productSku.SalePrice < _product.LowestSalePrice) _product.LowestSalePrice = productSku.SalePrice;
 				}
 			}
 		}

@@ -16,7 +16,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
         private string _html;
         private string _productUrl;
         private int _websiteId;
-        private TaoBaoItem _item;
+        private TaoBaoItem _item = new TaoBaoItem();
         public TaoBaoItem Item
         {
             get

@@ -377,6 +377,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 }
                 var price = GetPreferentialPrice(skuId);
                 _item.RmbPrice = price;
+                _item.Price = LinkConst.GetPrice(price, _currencyCode, _language, _country, "RMB");
             }
         }
 

@@ -125,7 +125,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                         sku1.BackgroundUrl = node1.Attributes["data-popup"].Value;
                     }
                    catch(Exception e){}
-                    sku1.Name = sku.NextSibling.InnerHtml;
+                    sku1.Name = sku.InnerText;
                     sku1.Value = sku.Attributes["value"].Value;
                     if (i != 1)
                         taoBao.Skus.Add(sku1);

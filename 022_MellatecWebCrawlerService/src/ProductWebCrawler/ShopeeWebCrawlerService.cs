@@ -104,12 +104,12 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
             if (itemId == null)
             {
                 _item.ShopId = "0";
-                _item.ShopName = "Street";
+                _item.ShopName = "Shopee";
             }
             else
             {
                 _item.ShopId = "1";
-                _item.ShopName = "Street";
+                _item.ShopName = "Shopee";
             }
             
         }

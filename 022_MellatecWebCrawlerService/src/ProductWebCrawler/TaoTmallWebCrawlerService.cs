@@ -135,6 +135,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 else
                 {
                     _item.RmbPrice = priceWho;
+                    _item.Price = LinkConst.GetPrice(priceWho, _currencyCode, _language, _country, "RMB");
                 }
 
                 try

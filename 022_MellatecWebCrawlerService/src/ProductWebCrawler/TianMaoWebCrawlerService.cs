@@ -339,7 +339,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                         }
                     }
 
-                    _product.LowestSalePrice = tms_sku.SalePrice;
+                    if (_product.Skus.Count == 0 || tms_sku.SalePrice < _product.LowestSalePrice) _product.LowestSalePrice = tms_sku.SalePrice;
                     _product.Skus.Add(tms_sku);
                 }
             }
@@ -677,7 +677,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 }
 
                 //店铺动态分数低于阀值算不可信
-                if (desc < 4.7 || serv < 4.8 || post < 4.8)
+                if (desc >= 4.7 && serv >= 4.8 && post >= 4.8)
                 {
                     return true;
                 }

@@ -193,7 +193,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
         private void GetItemSkuMapJson()
         {
-            _item.Price = LinkConst.GetPrice(_item.Price, _currencyCode, _language, _country,"RMB").ToString();
+            _item.Price = LinkConst.GetPrice(_item.Price, _currencyCode, _language, _country,"USD").ToString();
             var jObject = GetSkuMap();
             if (jObject != null && jObject.Count > 0)
             {

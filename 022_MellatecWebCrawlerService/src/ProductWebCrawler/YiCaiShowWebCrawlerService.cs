@@ -113,7 +113,6 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
             if (priceNode != null)
             {
                 string price = priceNode.InnerText.Substring(1);
-                price = price.Substring(0, price.Length - 1);
                 _item.Price = price;
                 _product.LowestSalePrice = Convert.ToDecimal(price);
             }
