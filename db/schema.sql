@@ -293,6 +293,19 @@ CREATE TABLE passport.Warehouses (
     DeletionStateCode int NOT NULL DEFAULT 0
 );
 
+-- 前台网站（租户）：域名、AppKey/AppSecret
+CREATE TABLE passport.FrontWebsites (
+    WebsiteId serial PRIMARY KEY,
+    WebsiteName varchar(100), HomePage varchar(200), SpareHomePage varchar(200),
+    CountryCode varchar(2), DefaultCurrencyCode varchar(8),
+    AppKey varchar(100), AppSecret varchar(100),
+    FacebookAppKey varchar(100), FacebookAppSecret varchar(100),
+    GoogleAppKey varchar(100), GoogleAppSecret varchar(100), GoogleEmailAddress varchar(200),
+    IosPath varchar(200), AndroidPath varchar(200),
+    NativeWarehouseId bigint,
+    DeletionStateCode int NOT NULL DEFAULT 0
+);
+
 CREATE TABLE passport.Applications (
     ApplicationId serial PRIMARY KEY,
     UniqueId uuid NOT NULL DEFAULT gen_random_uuid(),

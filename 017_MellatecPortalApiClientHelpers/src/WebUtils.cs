@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Mellatec.Api;
 using Mellatec.Api.Domain;
 using Mellatec.Cache.Contracts;
-using Mellatec.Utilities.Serializer;
 using Mellatec.Server.Services.Contracts;
 using System.Net.Http;
 using System.Net.Http.Headers;

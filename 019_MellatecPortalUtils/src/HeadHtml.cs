@@ -11,8 +11,6 @@ using Mellatec.Api.Response.Items;
 using Mellatec.Portal.ApiClient.Helpers;
 using Mellatec.Portal.Model;
 using Mellatec.Portal.Model.Enums;
-using Mellatec.Utilities.Common;
-using Mellatec.Utilities.Cryptography;
 
 namespace Mellatec.Portal.Utils
 {

@@ -14,9 +14,6 @@ using Mellatec.Portal.Model;
 using Mellatec.Portal.Model.Enums;
 using Mellatec.Server.Services;
 using Mellatec.Utilities;
-using Mellatec.Utilities.ASPNET;
-using Mellatec.Utilities.Serialization;
-using Mellatec.Web.Security;
 
 namespace Mellatec.Portal.Utils
 {

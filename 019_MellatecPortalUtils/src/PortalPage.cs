@@ -7,7 +7,6 @@ using Mellatec.Portal.ApiClient;
 using Mellatec.Portal.ApiClient.Helpers;
 using Mellatec.Portal.Model.Enums;
 using Mellatec.Server.Services;
-using Mellatec.Trace.ServerSide.Public;
 using Mellatec.Web.UI.Pages;
 
 namespace Mellatec.Portal.Utils

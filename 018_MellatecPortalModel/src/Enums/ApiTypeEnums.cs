@@ -21,7 +21,31 @@ namespace Mellatec.Portal.Model.Enums
         AmazonUser = 17,
         AppActivity = 18,
         Sellers = 19,
-        Auth = 20
+        Auth = 20,
+        // 旧名称（调用方所用）
+        UserApi = User,
+        BankApi = Bank,
+        ShareApi = Share,
+        FuturesApi = Futures,
+        BasicDataApi = Basic,
+        PelbeRexShopCartApi = ShopCart,
+        PelbeRexOrdersApi = Orders,
+        PelbeRexItemApi = Item,
+        PelbeRexArticlesApi = Articles,
+        GrabGoodsApi = GrabGoods,
+        ShopFrontendApi = ShopFrontend,
+        ImagesApi = Images,
+        AmazonProductsApi = AmazonProducts,
+        AmazonUserApi = AmazonUser,
+        AppActivityApi = AppActivity,
+        SellersApi = Sellers,
+        AuthApi = Auth,
+        Portal = User,
+        Customer = User,
+        Post = User,
+        PelbeRex = User,
+        GatewayApi = Basic,
+        Category = Item
     }
 
     /// <summary>
@@ -66,7 +90,8 @@ namespace Mellatec.Portal.Model.Enums
     public enum AccessType
     {
         Post=0,
-        Put=1
+        Put=1,
+        App = Post
     }
     public enum PelbeRexUserMenuEnums
     {
@@ -186,7 +211,18 @@ namespace Mellatec.Portal.Model.Enums
         /// 我的评论
         /// </summary>
         我的评论 = 900,
-        分享LODA = 1000
+        分享LODA = 1000,
+        // 旧名称（调用方所用）
+        我的订单 = 所有订单,
+        我的评价 = 我的评论,
+        我的包裹 = 转运包裹,
+        我的地址 = 收货地址,
+        我的收藏 = 收藏夹,
+        资金明细 = 收支明细,
+        我的银行账户 = 我的银行卡,
+        优惠券 = 我的优惠券,
+        邀请好友 = 分享LODA,
+        个人信息 = 个人资料
 
     }
     public enum PelbeRexHelpCenterMenuEnums
@@ -215,6 +251,9 @@ namespace Mellatec.Portal.Model.Enums
         隐私声明=1160268,
         代购其他问题=1160269,
         公司简介=1160270,
-        联系我们 =1160271
+        联系我们 =1160271,
+        // 旧名称（调用方所用）
+        运费费用参照表 = 运输费用参照表,
+        其他问题 = 代购其他问题
     }
 }

@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Mellatec.Portal.ApiClient.Helpers;
 using Mellatec.Portal.Utils;
-using Mellatec.Portal.Model.Configuration;
 
 namespace Mellatec.Portal.Utils.Controller
 {

@@ -11,6 +11,11 @@ namespace Mellatec.Cache.Contracts
         /// 字典项
         /// </summary>
         List<DictionaryEntry> GetDictionary(Dictionaries dictionary_name, string language);
+
+        /// <summary>
+        /// 按 AppKey 取前台网站（含 AppSecret）
+        /// </summary>
+        Api.Domain.FrontWebsite GetWebsiteSecret(string app_key);
     }
 
     /// <summary>

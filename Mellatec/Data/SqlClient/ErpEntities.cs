@@ -9,7 +9,12 @@ namespace Mellatec.Data.SqlClient
     public class ErpEntities : DbContext
     {
         public ErpEntities()
-            : base(new DbContextOptionsBuilder<ErpEntities>().UseNpgsql(DB.GetConnectionString("ErpEntities")).Options)
+            : this("ErpEntities")
+        {
+        }
+
+        protected ErpEntities(string connectionName)
+            : base(new DbContextOptionsBuilder().UseNpgsql(DB.GetConnectionString(connectionName)).Options)
         {
         }
 

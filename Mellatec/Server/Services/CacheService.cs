@@ -27,5 +27,21 @@ namespace Mellatec.Server.Services
             MemoryCache.Default.Set(cache_key, entries, DateTimeOffset.Now.AddHours(1));
             return entries;
         }
+
+        public Api.Domain.FrontWebsite GetWebsiteSecret(string app_key)
+        {
+            string cache_key = "WebsiteSecret:" + app_key;
+            if (MemoryCache.Default.Get(cache_key) is Api.Domain.FrontWebsite cached)
+                return cached;
+            using (var db = new Data.Passport.SqlClient.PassportEntities())
+            {
+                var website = db.FrontWebsites.Where(w => w.AppKey == app_key && w.DeletionStateCode == 0)
+                    .Select(w => new Api.Domain.FrontWebsite { WebsiteId = w.WebsiteId, WebsiteName = w.WebsiteName, Country = w.CountryCode, HostName = w.HomePage, AppKey = w.AppKey, AppSecret = w.AppSecret })
+                    .FirstOrDefault();
+                if (website != null)
+                    MemoryCache.Default.Set(cache_key, website, DateTimeOffset.Now.AddHours(1));
+                return website;
+            }
+        }
     }
 }

@@ -27,12 +27,14 @@ namespace Mellatec.Data.Passport.SqlClient
         public DbSet<UserContactInformation> UserContactInformations { get; set; }
         public DbSet<User2Warehouse> User2Warehouses { get; set; }
         public DbSet<Warehouse> Warehouses { get; set; }
+        public DbSet<FrontWebsite> FrontWebsites { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
             modelBuilder.HasDefaultSchema("passport");
             modelBuilder.Entity<CustomerSession>().HasKey(o => o.UniqueId);
             modelBuilder.Entity<UserSession>().HasKey(o => o.UniqueId);
+            modelBuilder.Entity<FrontWebsite>().HasKey(o => o.WebsiteId);
             foreach (var type in new[] { typeof(ApplicationServer), typeof(UserRight), typeof(User2PurchasingSite), typeof(Employee), typeof(UserContactInformation), typeof(User2Warehouse) })
                 modelBuilder.Entity(type).HasNoKey();
             modelBuilder.UseLowerCaseNames();
@@ -178,6 +180,27 @@ namespace Mellatec.Data.Passport.SqlClient
         public int UserId { get; set; }
         public int WarehouseId { get; set; }
         public bool? IsWorkingWare { get; set; }
+    }
+
+    public class FrontWebsite
+    {
+        public int WebsiteId { get; set; }
+        public string WebsiteName { get; set; }
+        public string HomePage { get; set; }
+        public string SpareHomePage { get; set; }
+        public string CountryCode { get; set; }
+        public string DefaultCurrencyCode { get; set; }
+        public string AppKey { get; set; }
+        public string AppSecret { get; set; }
+        public string FacebookAppKey { get; set; }
+        public string FacebookAppSecret { get; set; }
+        public string GoogleAppKey { get; set; }
+        public string GoogleAppSecret { get; set; }
+        public string GoogleEmailAddress { get; set; }
+        public string IosPath { get; set; }
+        public string AndroidPath { get; set; }
+        public long? NativeWarehouseId { get; set; }
+        public int DeletionStateCode { get; set; }
     }
 
     public class Warehouse

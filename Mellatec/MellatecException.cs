@@ -1,7 +1,7 @@
 using System;
 using Mellatec.Server.Services.Contracts;
 
-namespace Mellatec.Api
+namespace Mellatec
 {
     /// <summary>
     /// 业务异常：消息取自消息模板（按语言），并以参数格式化
@@ -23,6 +23,12 @@ namespace Mellatec.Api
         public MellatecException(int main_code, int function_id, int sub_code, string language, params object[] args)
             : base(string.Format(Kernel.GetService<IMessageFormatService>().GetMessageFormat(main_code, function_id, sub_code).ToString(language), args))
         {
+            ErrorCode = $"{main_code}.{function_id}.{sub_code}";
         }
+
+        /// <summary>
+        /// 消息编号 main.function.sub
+        /// </summary>
+        public string ErrorCode { get; }
     }
 }
