@@ -32,3 +32,6 @@ UPDATE trade.MessageFormats SET KhMessage = EnMessage, VnMessage = EnMessage, Id
 -- 异常快递公司（BasicService.GetNoNormalLogisticsCompany）
 INSERT INTO basic.Companies (CompanyId, CompanyName, CnName, EnName) VALUES (1160128, '异常快递公司', '异常快递公司', 'Abnormal logistics company');
 INSERT INTO basic.Company2CompanyTypes VALUES (1160128, 1);
+
+-- 国家（未知国家的物流公司按中国查找）
+INSERT INTO basic.Countries (CountryCode, CountryName, CnName, EnName) VALUES ('CN', '中国', '中国', 'China'), ('TH', 'ประเทศไทย', '泰国', 'Thailand');
