@@ -30,7 +30,7 @@ namespace Mellatec.Portal.ApiClient.Helpers
             _website = GetSecureWebsite(request.Key);
 
             var parameters = GetRequestParameters(request);
-            _calculatedSignature = CalculateSignature(parameters, _website.AppSecret);
+            _calculatedSignature = _website == null ? null : CalculateSignature(parameters, _website.AppSecret);
         }
 
         /// <summary>
