@@ -35,3 +35,13 @@ INSERT INTO basic.Company2CompanyTypes VALUES (1160128, 1);
 
 -- 国家（未知国家的物流公司按中国查找）
 INSERT INTO basic.Countries (CountryCode, CountryName, CnName, EnName) VALUES ('CN', '中国', '中国', 'China'), ('TH', 'ประเทศไทย', '泰国', 'Thailand');
+
+-- 门户的前台网站（本机以 localhost 访问时为 hostName=test.storefront.example）与替身后台接口 stubs/data/portal.json 的 app key/secret
+INSERT INTO passport.FrontWebsites (WebsiteId, WebsiteName, HomePage, CountryCode, DefaultCurrencyCode, AppKey, AppSecret, NativeWarehouseId)
+VALUES (1, 'Mellatec Thailand', 'https://test.storefront.example/', 'TH', 'THB', 'th-storefront', '3f9c1e7a5b2d4c68', 1);
+-- Passport 应用（portal/web.config 的 PassportApplicationId）与替身后台的会员 somchai 登录后的会话
+INSERT INTO passport.Applications (ApplicationId, UniqueId, ApplicationName) VALUES (1, '9a4f3c52-0d6e-4c1b-8f57-0c9e2d1b7a10', 'Passport');
+INSERT INTO basic.Customers (CustomerId, CustomerCode, CustomerName, Email, Mobile, IsMobileVerified, Language, Country, DefaultCurrencyCode, FrontWebsiteId)
+VALUES (1, 'C001', 'สมชาย', 'somchai@example.com', '0812345678', true, 'TH', 'TH', 'THB', 1);
+INSERT INTO basic.MemberLoginAccounts (CustomerId, Username) VALUES (1, 'somchai');
+INSERT INTO passport.CustomerSessions VALUES ('6d1f4a8e-2b7c-4e39-9a05-3c8b7f2e1d64', 1, 1);

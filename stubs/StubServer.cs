@@ -23,7 +23,8 @@ namespace Mellatec.Stubs
             _hosts = new Dictionary<string, Func<HttpListenerContext, Tuple<int, string>>>
             {
                 { "/translate", context => translation.Answer(context.Request) },
-                { "/shop/", new ShopHost(Path.Combine(data, "shop.json")).Answer }
+                { "/shop/", new ShopHost(Path.Combine(data, "shop.json")).Answer },
+                { "/portal/", new PortalApiHost(Path.Combine(data, "portal.json")).Answer }
             };
             _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
         }

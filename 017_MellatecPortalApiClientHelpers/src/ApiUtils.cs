@@ -17,7 +17,7 @@ namespace Mellatec.Portal.ApiClient.Helpers
             policy.SetCacheability(HttpCacheability.NoCache);
             policy.SetExpires(DateTime.Now.AddDays(-1));
 
-            policy.GetType().GetField("_maxAge", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(policy, new TimeSpan(0, 0, 30));
+            policy.SetMaxAge(new TimeSpan(0, 0, 30));
         }
 
         public static string GetSplitableString(List<long> ints)

@@ -53,7 +53,7 @@ namespace Mellatec.Portal.ApiClient.Helpers
                     themeCookie.Value = AppKeyHelper.GetAppKey().Country;
                     HttpContext.Current.Response.AppendCookie(themeCookie);
                 }
-                language = HttpContext.Current.Request.Cookies["CookiesLanguage"].Value;
+                if (language.Contains("-")) language = AppKeyHelper.GetAppKey().Country;
             }
             return language;        
         }

@@ -176,7 +176,7 @@ namespace Mellatec.Portal.ApiClient.Helpers
         public static string GetClientIp()
         {
             string ip;
-            if (HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"] != null)
+            if (HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"] != null && HttpContext.Current.Request.ServerVariables["HTTP_VIA"] == null)
             {
                 ip = HttpContext.Current.Request.ServerVariables["REMOTE_ADDR"].ToString();
             }
@@ -211,6 +211,8 @@ namespace Mellatec.Portal.ApiClient.Helpers
             {
                 userAgent = userAgent.Substring(0, userAgent.IndexOf("Mobile"));
             }
+            if (userAgent.Split('(').Length > userAgent.Split(')').Length)
+                userAgent = userAgent.TrimEnd(' ', ';') + ")";
             return userAgent;
         }
 

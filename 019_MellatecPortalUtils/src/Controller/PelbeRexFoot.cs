@@ -162,7 +162,7 @@ namespace Mellatec.Portal.Utils.Controller
             sb.AppendFormat("<li class='title'>{0}</li>",GetText("联系方式"));
             sb.AppendFormat("<li class='title2'>{0}</li>",GetText(""));
 
-            JsonConvert.DeserializeObject<JObject>(PathHelper.GetNewData())["Tel"].ToList();
+            JsonConvert.DeserializeObject<JObject>(PathHelper.GetNewData())["Tel"].ToList().ForEach(tel => sb.AppendFormat("<li>{0}：{1}</li>", GetText((string)tel["name"]), tel["phone"]));
             sb.AppendFormat("<li id='CustomerService' class='foot-phone' style='cursor:pointer;'>{0}</p></li>", GetText("客服热线电话"));
             sb.Append("</ul>");
             sb.Append("<script type='text/javascript'>");
@@ -186,8 +186,8 @@ namespace Mellatec.Portal.Utils.Controller
             sb.AppendFormat("<li>{0}</li>", f3);
             sb.AppendFormat("<li>{0}</li>", data.Company);
             sb.Append("</ul>");
-            sb.Append("<div>");
-            sb.Append("<div>");
+            sb.Append("</div>");
+            sb.Append("</div>");
             sb.AppendFormat(@"<div class=""foot-end main-width clear"">
                                 <a href='/AboutUs.aspx'>{0}</a>
                                 <span>|</span>

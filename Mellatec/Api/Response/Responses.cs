@@ -5,6 +5,10 @@ namespace Mellatec.Api.Response
 {
     public class UserLoginGetResponse : MellatecResponse
     {
+        /// <summary>
+        /// 登录后的会话
+        /// </summary>
+        public System.Guid SessionKey { get; set; }
     }
 
     /// <summary>
