@@ -94,12 +94,13 @@ namespace Mellatec.Tests
                 login.UniqueId = Guid.NewGuid();
                 login.Sign = new SignUtils<UserLoginRequest>(login).SignRequest();
                 var signed = DefaultApiClient.DoPostResult<UserLoginGetResponse, UserLoginRequest>(login, AccessType.Post, Session, "Customer", ApiType.PelbeRex);
+                new PortalPage().LoginForComeMall("somchai", "Passw0rd!", out var comeMall);
                 var cart = DefaultApiClient.DoGetResult<int>("api/ShoppingCartCount/", Session, "Customer", ApiType.PelbeRexShopCartApi);
                 Kernel.GetService<ICenterCacheService>().SetObject("App_Key:vn-storefront", new FrontWebsite { AppKey = "vn-storefront", AppSecret = "not-the-secret" }, DateTime.Now.AddHours(1));
                 var wrong = DefaultApiClient.DoGet<FrontCategoriesListGetResponse, FrontCategoriesListGetRequest>(new FrontCategoriesListGetRequest { ApiName = "api/Categories/", App_Key = "vn-storefront", UniqueId = Guid.NewGuid(), Language = "CN", WebsiteId = 2 }, ApiType.Category);
-                return new object[] { string.Join(",", get.Categories.Select(c => c.CategoryName)), delete.Categories.Count, post.SessionKey.ToString(), unsigned.ErrCode, signed.SessionKey.ToString(), cart, wrong.ErrCode };
+                return new object[] { string.Join(",", get.Categories.Select(c => c.CategoryName)), delete.Categories.Count, post.SessionKey.ToString(), unsigned.ErrCode, signed.SessionKey.ToString(), comeMall.SessionKey.ToString(), cart, wrong.ErrCode };
             });
-            Assert.Equal(new object[] { "女装,鞋子", 2, Session, "300.152.3", Session, 2, "300.152.3" }, answers);
+            Assert.Equal(new object[] { "女装,鞋子", 2, Session, "300.152.3", Session, Session, 2, "300.152.3" }, answers);
         }
 
         [Fact]
