@@ -24,7 +24,8 @@ namespace Mellatec.Stubs
             {
                 { "/translate", context => translation.Answer(context.Request) },
                 { "/shop/", new ShopHost(Path.Combine(data, "shop.json")).Answer },
-                { "/portal/", new PortalApiHost(Path.Combine(data, "portal.json")).Answer }
+                { "/portal/", new PortalApiHost(Path.Combine(data, "portal.json")).Answer },
+                { "/onebound/", new OneBoundHost(Path.Combine(data, "onebound.json")).Answer }
             };
             _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
         }

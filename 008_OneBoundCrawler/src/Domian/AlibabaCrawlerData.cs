@@ -45,7 +45,7 @@ namespace OneBoundCrawler.Domian
         {
 
             var RmbPrice = jsonitem["price"].ToString();
-            RmbPrice = Regex.Matches(RmbPrice, @"[1-9]\d*.\d*|0\.\d*[1-9]\d*")[0].Value;
+            RmbPrice = Regex.Matches(RmbPrice, @"[1-9]\d*\.?\d*|0\.\d*[1-9]\d*")[0].Value;
 
             GoodsSearchItem goodsSearchItem = null;
             goodsSearchItem = new GoodsSearchItem()
@@ -231,7 +231,7 @@ namespace OneBoundCrawler.Domian
             AlibabaItemSearchResponse result = HttpClientRespose.GetResult<AlibabaItemSearchResponse>(Tjson);
             if (result.StateCode == "200")
             {
-                result = JsonConvert.DeserializeObject<AlibabaItemSearchResponse>(Tjson["items"].ToString());
+                JsonConvert.PopulateObject(Tjson["items"].ToString(), result);
             }
 
             return result;

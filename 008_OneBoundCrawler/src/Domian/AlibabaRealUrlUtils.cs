@@ -19,7 +19,7 @@ namespace OneBoundCrawler.Domian
             var result = HttpClientRespose.GetResult<AlibabaRealUrlResponse>(Tjson);
             if (result.StateCode == "200")
             {
-                result = JsonConvert.DeserializeObject<AlibabaRealUrlResponse>(Tjson["item"].ToString());
+                JsonConvert.PopulateObject(Tjson["item"].ToString(), result);
             }
 
             return result;

@@ -4,9 +4,9 @@ namespace OneBoundCrawler.HttpClient
 {
     public class HttpClientConfig
     {
-        private const String Url = "https://api-gw.onebound.cn/";
-        private static readonly String Key = "YOUR_API_KEY";
-        private static readonly String Secret = "YOUR_API_SECRET";
+        private static readonly String Url = System.Configuration.ConfigurationManager.AppSettings["OneBoundApiUrl"] ?? "https://api-gw.onebound.cn/";
+        private static readonly String Key = System.Configuration.ConfigurationManager.AppSettings["OneBoundKey"] ?? "YOUR_API_KEY";
+        private static readonly String Secret = System.Configuration.ConfigurationManager.AppSettings["OneBoundSecret"] ?? "YOUR_API_SECRET";
 
         public static String MontageUrl<TUrl>(TUrl t) where TUrl : BaseRequest
         {

@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+
+namespace Mellatec.Api.Domain.Items
+{
+    /// <summary>
+    /// 采集到的商品（详情、阶梯价、规格与 SKU）
+    /// </summary>
+    public class GoodsSearchItem
+    {
+        public string GoodsName { get; set; }
+        public string OutID { get; set; }
+        public string Url { get; set; }
+        public string RmbPrice { get; set; }
+        public string Description { get; set; }
+        public int MinQuantity { get; set; }
+        public string MallId { get; set; }
+        public string MallName { get; set; }
+        public string MasterImg { get; set; }
+        public string ShopName { get; set; }
+        public string CreatedByName { get; set; }
+        public List<string> Imgs { get; set; } = new List<string>();
+        public List<GoodsSkuItem> Skus { get; set; } = new List<GoodsSkuItem>();
+        public List<GoodsSku> SkuMap { get; set; } = new List<GoodsSku>();
+        public List<LadderPrice> LadderPrices { get; set; } = new List<LadderPrice>();
+        public List<AliGoodsSku> AliValues { get; set; }
+    }
+
+    /// <summary>
+    /// 一个 SKU：规格值组合（pid:vid;pid:vid）、价格与库存
+    /// </summary>
+    public class GoodsSku
+    {
+        public string OutSkuId { get; set; }
+        public string Value { get; set; }
+        public string RmbPrice { get; set; }
+        public string ImgUrl { get; set; }
+        public int StockQty { get; set; }
+    }
+
+    /// <summary>
+    /// 一个规格（如颜色）及其取值
+    /// </summary>
+    public class GoodsSkuItem
+    {
+        public string Name { get; set; }
+        public int Index { get; set; }
+        public List<SkuItemValue> Values { get; set; } = new List<SkuItemValue>();
+    }
+
+    public class SkuItemValue
+    {
+        public string Value { get; set; }
+        public string Name { get; set; }
+        public string ImgUrl { get; set; }
+        public string RmbPrice { get; set; }
+        public string ValueId { get; set; }
+    }
+
+    /// <summary>
+    /// 1688 的两级规格：第一级的值及其下第二级的值
+    /// </summary>
+    public class AliGoodsSku
+    {
+        public string Id { get; set; }
+        public string Name { get; set; }
+        public string Value { get; set; }
+        public string ImgUrl { get; set; }
+        public List<SkuItemValue> Values { get; set; } = new List<SkuItemValue>();
+    }
+
+    /// <summary>
+    /// 阶梯价：起批量（至 EndQuantity）的单价
+    /// </summary>
+    public class LadderPrice
+    {
+        public int StartQuantity { get; set; }
+        public int? EndQuantity { get; set; }
+        public decimal RmbPrice { get; set; }
+    }
+}
