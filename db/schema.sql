@@ -252,6 +252,21 @@ CREATE TABLE basic.JointLogins (
     OpenId varchar(100) NOT NULL
 );
 
+-- 开放平台应用（AppKey/AppSecret，AccountTypeId：2 Dorbetix，3 淘世界）与使用它的商城代理账号（SessionKey 为访问令牌）
+CREATE TABLE basic.Open1688KeyInfos (
+    Id serial PRIMARY KEY,
+    AppKey varchar(100), AppSecret varchar(100),
+    AccountTypeId smallint NOT NULL,
+    MasterAccountId bigint NOT NULL
+);
+
+CREATE TABLE basic.MallAgentAccounts (
+    AccountId bigint PRIMARY KEY,
+    Open1688Id int REFERENCES basic.Open1688KeyInfos,
+    SessionKey varchar(200),
+    RefreshToken varchar(200)
+);
+
 -- 存储过程 [dbo].[GetLevelAndDirectExchangeRate]：Code 1 币种不存在，2 无此汇率，0 时带汇率；客户自己的汇率优先
 CREATE FUNCTION dbo.GetLevelAndDirectExchangeRate(WebsiteId int, DirectionId int, LevelId int, FromCode text, ToCode text, Language text, CustomerId bigint DEFAULT NULL)
 RETURNS TABLE (Code text, FromCode text, ToCode text, Rate numeric) AS $$

@@ -45,3 +45,9 @@ INSERT INTO basic.Customers (CustomerId, CustomerCode, CustomerName, Email, Mobi
 VALUES (1, 'C001', 'สมชาย', 'somchai@example.com', '0812345678', true, 'TH', 'TH', 'THB', 1);
 INSERT INTO basic.MemberLoginAccounts (CustomerId, Username) VALUES (1, 'somchai');
 INSERT INTO passport.CustomerSessions VALUES ('6d1f4a8e-2b7c-4e39-9a05-3c8b7f2e1d64', 1, 1);
+
+-- 淘宝采购的开放平台账号：3001 用 Dorbetix（AccountTypeId 2），3002 用淘宝全球 IOP（AccountTypeId 3，SessionKey 为替身 stubs/data/taobao.json 认可的访问令牌）
+INSERT INTO basic.Open1688KeyInfos (Id, AppKey, AppSecret, AccountTypeId, MasterAccountId) VALUES
+(1, 'dorbetix-mellatec', 'dorbetix-secret-91c2', 2, 3001), (2, '501234', 'iop-secret-5d8e0b', 3, 3002);
+INSERT INTO basic.MallAgentAccounts (AccountId, Open1688Id, SessionKey, RefreshToken) VALUES
+(3001, 1, NULL, NULL), (3002, 2, '50000601a07zRhtz9pFbWq1d2c3e4f5g6h7i8j9k0', NULL);

@@ -25,6 +25,7 @@ namespace Mellatec.Server
             Kernel.AddService<IBasicService, BasicService>();
             Localization.Services.Register.ServiceRegister.Do();
             Translation.Services.Register.ServiceRegister.Do();
+            Galrenex.Taobao.Services.Register.ServiceRegister.Do();
         }
 
         private static void Main()

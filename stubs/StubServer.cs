@@ -20,12 +20,16 @@ namespace Mellatec.Stubs
         {
             var data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data");
             var translation = new TranslationHost(Path.Combine(data, "translation.json"));
+            var taobao = new TaobaoItems(Path.Combine(data, "taobao.json"));
             _hosts = new Dictionary<string, Func<HttpListenerContext, Tuple<int, string>>>
             {
                 { "/translate", context => translation.Answer(context.Request) },
                 { "/shop/", new ShopHost(Path.Combine(data, "shop.json")).Answer },
                 { "/portal/", new PortalApiHost(Path.Combine(data, "portal.json")).Answer },
-                { "/onebound/", new OneBoundHost(Path.Combine(data, "onebound.json")).Answer }
+                { "/onebound/", new OneBoundHost(Path.Combine(data, "onebound.json")).Answer },
+                { "/daji/", new DajiHost(taobao).Answer },
+                { "/dorbetix/", new DorbetixHost(taobao).Answer },
+                { "/iop/rest/", new IopHost(taobao).Answer }
             };
             _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
         }
@@ -42,7 +46,9 @@ namespace Mellatec.Stubs
                     catch (HttpListenerException) { return; }
                     catch (ObjectDisposedException) { return; }
                     var host = _hosts.FirstOrDefault(h => context.Request.Url.AbsolutePath.StartsWith(h.Key)).Value;
-                    var answer = host == null ? Tuple.Create(404, "{\"error\":\"no such host\"}") : host(context);
+                    Tuple<int, string> answer;
+                    try { answer = host == null ? Tuple.Create(404, "{\"error\":\"no such host\"}") : host(context); }
+                    catch (Exception e) { answer = Tuple.Create(500, Newtonsoft.Json.JsonConvert.SerializeObject(new { error = e.Message })); }
                     if (answer == null)
                         continue;
                     var body = Encoding.UTF8.GetBytes(answer.Item2);

@@ -154,7 +154,7 @@ namespace JalneNo.Services
         #endregion
 
         #region Product
-        public ShippingFeeData GetProductLogisticPrice(List<long> mpids, ReceiverAddressInput address)
+        public List<ShippingFeeData> GetProductLogisticPrice(List<long> mpids, ReceiverAddressInput address)
         {
             IopRequest request = new IopRequest();
             request.SetApiName("/product/batchGetProductLogisticPrice");
@@ -175,7 +175,7 @@ namespace JalneNo.Services
             if (response.IsError())
                 throw new AggregateException(response.Message);
 
-            return response.GetData<BatchGetProductLogisticPriceResponse>().Data.FirstOrDefault();
+            return response.GetData<BatchGetProductLogisticPriceResponse>().Data;
         }
 
         public ItemDetailData GetProductsDetails(long itemId)

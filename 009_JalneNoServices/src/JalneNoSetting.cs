@@ -23,9 +23,9 @@ namespace JalneNo.Services
 
         private void LoadTopSetting()
         {
-            _topAppKey = "YOUR_APP_KEY";
-            _topAppSecret = "YOUR_APP_SECRET";
-            _topServerUrl = "https://api.taobao.global/rest";
+            _topAppKey = System.Configuration.ConfigurationManager.AppSettings["IopAppKey"] ?? "YOUR_APP_KEY";
+            _topAppSecret = System.Configuration.ConfigurationManager.AppSettings["IopAppSecret"] ?? "YOUR_APP_SECRET";
+            _topServerUrl = System.Configuration.ConfigurationManager.AppSettings["IopServerUrl"] ?? "https://api.taobao.global/rest";
         }
 
         private string _topAppKey;

@@ -683,7 +683,7 @@ namespace JalneNo.Services
         [JsonProperty("multi_language_info")]
         public DetailMultiLanguageInfo MultiLanguageInfo { get; set; }
         
-        [JsonProperty("itemId")]
+        [JsonProperty("item_id")]
         public string ItemId { get; set; }
         
         [JsonProperty("description")]
@@ -764,7 +764,7 @@ namespace JalneNo.Services
         [JsonProperty("pic_url")]
         public string PicUrl { get; set; }
         
-        [JsonProperty("promotionPrice")]
+        [JsonProperty("promotion_price")]
         public string PromotionPrice { get; set; }
         
         [JsonProperty("properties")]

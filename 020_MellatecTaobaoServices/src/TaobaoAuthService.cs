@@ -1,5 +1,4 @@
 using JalneNo.Services;
-using JalneNo.Sdk;
 using Mellatec.Server.Services.Contracts;
 using Mellatec.Api.JalneNoDtos;
 

@@ -1,7 +1,5 @@
-using Dorbetix.Services.Contracts;
 using System.Linq;
 using Mellatec.Data.SqlClient;
-using Mellatec.Enums;
 using Mellatec.Server.Services;
 using Mellatec.Api;
 using Mellatec.Server.Services.Contracts;

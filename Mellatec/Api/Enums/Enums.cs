@@ -76,4 +76,20 @@ namespace Mellatec.Api.Enums
         淘宝 = 1,
         阿里
     }
+
+    /// <summary>
+    /// 商品列表的排序（两套名称指同一排序）
+    /// </summary>
+    public enum GoodsListSortType
+    {
+        Default,
+        PriceAsc,
+        PriceDesc,
+        SaleQtyAsc,
+        SaleQtyDesc,
+        RMB_PRICE_ASC = PriceAsc,
+        RMB_PRICE_DESC = PriceDesc,
+        SALE_QTY_ASC = SaleQtyAsc,
+        SALE_QTY_DESC = SaleQtyDesc
+    }
 }

@@ -43,6 +43,8 @@ namespace Mellatec.Data.SqlClient
         public DbSet<Supplier2User> Supplier2User { get; set; }
         public DbSet<MemberLoginAccount> MemberLoginAccounts { get; set; }
         public DbSet<JointLogin> JointLogins { get; set; }
+        public DbSet<MallAgentAccount> MallAgentAccounts { get; set; }
+        public DbSet<Open1688KeyInfo> Open1688KeyInfos { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
@@ -61,6 +63,7 @@ namespace Mellatec.Data.SqlClient
             modelBuilder.Entity<StorageLocation>().HasOne(o => o.StorageFloor).WithMany().HasForeignKey(o => o.FloorId);
             modelBuilder.Entity<CustomerReceiveAddress>().HasKey(o => o.UniqueId);
             modelBuilder.Entity<MemberLoginAccount>().HasKey(o => o.AccountId);
+            modelBuilder.Entity<MallAgentAccount>().HasKey(o => o.AccountId);
             foreach (var type in new[] { typeof(CompanyAlia), typeof(CompanyAccount), typeof(BoxCostConfigure), typeof(Customer2Rate), typeof(Supplier2User), typeof(JointLogin) })
                 modelBuilder.Entity(type).HasNoKey();
             modelBuilder.UseLowerCaseNames();
@@ -393,5 +396,28 @@ namespace Mellatec.Data.SqlClient
     {
         public long CustomerId { get; set; }
         public string OpenId { get; set; }
+    }
+
+    /// <summary>
+    /// 商城代理（开放平台）账号：会话令牌与刷新令牌
+    /// </summary>
+    public class MallAgentAccount
+    {
+        public long AccountId { get; set; }
+        public int? Open1688Id { get; set; }
+        public string SessionKey { get; set; }
+        public string RefreshToken { get; set; }
+    }
+
+    /// <summary>
+    /// 开放平台应用：AppKey/AppSecret、账号类型（2 Dorbetix，3 淘世界）与主账号
+    /// </summary>
+    public class Open1688KeyInfo
+    {
+        public int Id { get; set; }
+        public string AppKey { get; set; }
+        public string AppSecret { get; set; }
+        public byte AccountTypeId { get; set; }
+        public long MasterAccountId { get; set; }
     }
 }

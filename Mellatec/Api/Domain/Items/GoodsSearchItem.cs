@@ -8,6 +8,8 @@ namespace Mellatec.Api.Domain.Items
     public class GoodsSearchItem
     {
         public string GoodsName { get; set; }
+        public string ProductNameCN { get; set; }
+        public string ProductNameEN { get; set; }
         public string OutID { get; set; }
         public string Url { get; set; }
         public string RmbPrice { get; set; }
@@ -18,6 +20,8 @@ namespace Mellatec.Api.Domain.Items
         public string MasterImg { get; set; }
         public string ShopName { get; set; }
         public string CreatedByName { get; set; }
+        public long CategoryId { get; set; }
+        public DeclaredInfo DeclaredInfo { get; set; }
         public List<string> Imgs { get; set; } = new List<string>();
         public List<GoodsSkuItem> Skus { get; set; } = new List<GoodsSkuItem>();
         public List<GoodsSku> SkuMap { get; set; } = new List<GoodsSku>();
@@ -35,6 +39,9 @@ namespace Mellatec.Api.Domain.Items
         public string RmbPrice { get; set; }
         public string ImgUrl { get; set; }
         public int StockQty { get; set; }
+        public string Title { get; set; }
+        public string EnTitle { get; set; }
+        public string CnTitle { get; set; }
     }
 
     /// <summary>
@@ -42,7 +49,10 @@ namespace Mellatec.Api.Domain.Items
     /// </summary>
     public class GoodsSkuItem
     {
+        public string Id { get; set; }
         public string Name { get; set; }
+        public string AttributeName { get; set; }
+        public string AttributeEnName { get; set; }
         public int Index { get; set; }
         public List<SkuItemValue> Values { get; set; } = new List<SkuItemValue>();
     }
@@ -54,6 +64,8 @@ namespace Mellatec.Api.Domain.Items
         public string ImgUrl { get; set; }
         public string RmbPrice { get; set; }
         public string ValueId { get; set; }
+        public string AttributeValueName { get; set; }
+        public string AttributeValueEnName { get; set; }
     }
 
     /// <summary>
@@ -76,5 +88,28 @@ namespace Mellatec.Api.Domain.Items
         public int StartQuantity { get; set; }
         public int? EndQuantity { get; set; }
         public decimal RmbPrice { get; set; }
+    }
+
+    /// <summary>
+    /// 报关信息
+    /// </summary>
+    public class DeclaredInfo
+    {
+        public string CategoryName { get; set; }
+    }
+
+    /// <summary>
+    /// 商品列表中的一项
+    /// </summary>
+    public class GoodsListItem
+    {
+        public string OutId { get; set; }
+        public string GoodsName { get; set; }
+        public string ProductEnName { get; set; }
+        public string ProductCnNmae { get; set; }
+        public string ImgUrl { get; set; }
+        public string RMBPrice { get; set; }
+        public int MallId { get; set; }
+        public bool IsSelf { get; set; }
     }
 }
