@@ -252,19 +252,24 @@ CREATE TABLE basic.JointLogins (
     OpenId varchar(100) NOT NULL
 );
 
--- 开放平台应用（AppKey/AppSecret，AccountTypeId：2 Dorbetix，3 淘世界）与使用它的商城代理账号（SessionKey 为访问令牌）
+-- 开放平台应用（AppKey/AppSecret，AccountTypeId：2 Dorbetix，3 淘世界；IsOverseasInterface 用 1688 跨境下单）与使用它的商城代理账号
+-- （SessionKey 为访问令牌；ScopeTypeId 授权范围：1 审核，2 跨境多语言；Is901 分销账号，IsRebate 返利账号）
 CREATE TABLE basic.Open1688KeyInfos (
     Id serial PRIMARY KEY,
     AppKey varchar(100), AppSecret varchar(100),
     AccountTypeId smallint NOT NULL,
-    MasterAccountId bigint NOT NULL
+    MasterAccountId bigint NOT NULL,
+    IsOverseasInterface boolean NOT NULL DEFAULT false
 );
 
 CREATE TABLE basic.MallAgentAccounts (
     AccountId bigint PRIMARY KEY,
     Open1688Id int REFERENCES basic.Open1688KeyInfos,
     SessionKey varchar(200),
-    RefreshToken varchar(200)
+    RefreshToken varchar(200),
+    ScopeTypeId int,
+    Is901 boolean NOT NULL DEFAULT false,
+    IsRebate boolean NOT NULL DEFAULT false
 );
 
 -- 存储过程 [dbo].[GetLevelAndDirectExchangeRate]：Code 1 币种不存在，2 无此汇率，0 时带汇率；客户自己的汇率优先

@@ -51,3 +51,14 @@ INSERT INTO basic.Open1688KeyInfos (Id, AppKey, AppSecret, AccountTypeId, Master
 (1, 'dorbetix-mellatec', 'dorbetix-secret-91c2', 2, 3001), (2, '501234', 'iop-secret-5d8e0b', 3, 3002);
 INSERT INTO basic.MallAgentAccounts (AccountId, Open1688Id, SessionKey, RefreshToken) VALUES
 (3001, 1, NULL, NULL), (3002, 2, '50000601a07zRhtz9pFbWq1d2c3e4f5g6h7i8j9k0', NULL);
+
+-- 1688 开放平台的应用与账号（令牌为替身 stubs/data/alibaba.json 认可的）：1160478 物流同步，1160501 采购，1160502 跨境下单，
+-- 1160510 审核范围，1160520 跨境多语言范围，1160530 分销（901），1160540 返利
+INSERT INTO basic.Open1688KeyInfos (Id, AppKey, AppSecret, AccountTypeId, MasterAccountId, IsOverseasInterface) VALUES
+(3, '1688-purchase', 'purchase-secret-c3d4', 1, 1160501, false), (4, '1688-cross', 'cross-secret-g7h8', 1, 1160502, true),
+(5, '1688-intl', 'intl-secret-e5f6', 1, 1160520, false), (6, '1688-isv-mellatec', 'isv-secret-a1b2', 1, 1160478, false);
+INSERT INTO basic.MallAgentAccounts (AccountId, Open1688Id, SessionKey, RefreshToken, ScopeTypeId, Is901, IsRebate) VALUES
+(1160478, 6, 'tok-wms-1160478', NULL, NULL, false, false), (1160501, 3, 'tok-buyer-1160501', 'refresh-1160501', NULL, false, false),
+(1160502, 4, 'tok-cross-1160502', NULL, NULL, false, false), (1160510, 3, 'tok-audit-1160510', NULL, 1, false, false),
+(1160520, 5, 'tok-intl-1160520', NULL, 2, false, false), (1160530, 6, 'tok-fx-1160530', NULL, NULL, true, false),
+(1160540, 6, 'tok-rebate-1160540', NULL, NULL, false, true);

@@ -26,6 +26,7 @@ namespace Mellatec.Server
             Localization.Services.Register.ServiceRegister.Do();
             Translation.Services.Register.ServiceRegister.Do();
             Galrenex.Taobao.Services.Register.ServiceRegister.Do();
+            Alibaba.Proxy.Services.Register.ServiceRegister.Do();
         }
 
         private static void Main()

@@ -29,7 +29,8 @@ namespace Mellatec.Stubs
                 { "/onebound/", new OneBoundHost(Path.Combine(data, "onebound.json")).Answer },
                 { "/daji/", new DajiHost(taobao).Answer },
                 { "/dorbetix/", new DorbetixHost(taobao).Answer },
-                { "/iop/rest/", new IopHost(taobao).Answer }
+                { "/iop/rest/", new IopHost(taobao).Answer },
+                { "/alibaba/", new AlibabaHost(Path.Combine(data, "alibaba.json")).Answer }
             };
             _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
         }

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System;
 using Mellatec.Server.Services.Contracts;
-using Mellatec.Alibaba.Proxy.Utils;
 using Mellatec.Api;
 
 using Mellatec.Api.Domain.Alibaba;
@@ -125,7 +124,7 @@ namespace Mellatec.Alibaba.Proxy.Service
             {
                 if (exp.Message.Contains("Request need user authorized"))
                 {
-                    RefreshToken(account.AccountId);
+                    orderutils = new OrdersUtils(RefreshToken(account.AccountId), account.AppKey, account.AppSecret);
                     orderResultJson = orderutils.PreviewOrder(address, cargos);
                 }
                 else
@@ -218,7 +217,7 @@ namespace Mellatec.Alibaba.Proxy.Service
             {
                 if (exp.Message.Contains("Request need user authorized"))
                 {
-                    RefreshToken(account.AccountId);
+                    orderutils = new OrdersUtils(RefreshToken(account.AccountId), account.AppKey, account.AppSecret);
                     return orderutils.GetOrder(orderId);
                 }
                 else
@@ -241,7 +240,7 @@ namespace Mellatec.Alibaba.Proxy.Service
             {
                 if (exp.Message.Contains("Request need user authorized"))
                 {
-                    RefreshToken(account.AccountId);
+                    logisticsutils = new LogisticsUtils(RefreshToken(account.AccountId), account.AppKey, account.AppSecret);
                     lo = logisticsutils.GetLogisticsInfos(orderId);
                 }
                 else
@@ -306,11 +305,11 @@ namespace Mellatec.Alibaba.Proxy.Service
                     decimal? rmbprice = null;
                     if (p.getMinPrice() != null)
                     {
-                        rmbprice = (decimal)(p.getMinPrice().Value / 100);
+                        rmbprice = (decimal)p.getMinPrice().Value / 100;
                     }
                     else if (p.getMaxPrice() != null)
                     {
-                        rmbprice = (decimal)(p.getMaxPrice().Value / 100);
+                        rmbprice = (decimal)p.getMaxPrice().Value / 100;
                     }
                     if (rmbprice != null)
                     {
@@ -335,11 +334,11 @@ namespace Mellatec.Alibaba.Proxy.Service
                     decimal? rmbprice = null;
                     if (p.getMinPrice() != null)
                     {
-                        rmbprice = (decimal)(p.getMinPrice().Value / 100);
+                        rmbprice = (decimal)p.getMinPrice().Value / 100;
                     }
                     else if (p.getMaxPrice() != null)
                     {
-                        rmbprice = (decimal)(p.getMaxPrice().Value / 100);
+                        rmbprice = (decimal)p.getMaxPrice().Value / 100;
                     }
                     if (rmbprice != null)
                     {
@@ -412,11 +411,11 @@ namespace Mellatec.Alibaba.Proxy.Service
                     decimal? rmbprice = null;
                     if (p.getMinPrice() != null)
                     {
-                        rmbprice = (decimal)(p.getMinPrice().Value / 100);
+                        rmbprice = (decimal)p.getMinPrice().Value / 100;
                     }
                     else if (p.getMaxPrice() != null)
                     {
-                        rmbprice = (decimal)(p.getMaxPrice().Value / 100);
+                        rmbprice = (decimal)p.getMaxPrice().Value / 100;
                     }
                     if (rmbprice != null)
                     {

@@ -1,8 +1,6 @@
 using System;
-using Mellatec.Alibaba.Proxy.Utils;
 using Mellatec.Api;
 using Mellatec.Api.Domain;
-using Mellatec.Api.Utils;
 using Mellatec.Data.SqlClient;
 using Mellatec.Server.Services.Contracts;
 using NetOceanSDKLib;

@@ -1,9 +1,7 @@
-using com.alibaba.cloud.product;
 using System.Collections.Generic;
 using System.Linq;
 using Mellatec.Api.Domain.Items;
 using Mellatec.Server.Services.Contracts;
-using Mellatec.Api.Domain.Customs;
 using com.alibaba.fenxiao.crossborder.param;
 using Mellatec.Alibaba.Proxy.Service;
 using System.Net;
@@ -38,7 +36,7 @@ namespace Mellatec.Alibaba.Proxy.Services
                     o.PushProducts("galrenex", new long[] { productId });
                     aliproduct = o.GetProduct("galrenex", productId);
                 }));
-                Task.WhenAll(tasks.ToArray()).Wait();
+                Task.WhenAll(tasks.ToArray()).ContinueWith(t => { }).Wait();
                 if (mproduct == null) return null;
                 var catename = string.IsNullOrEmpty(mproduct.getCategoryName()) ? aliproduct?.getCategoryName() : mproduct.getCategoryName();
                 var skus = mproduct.getProductSkuInfos();

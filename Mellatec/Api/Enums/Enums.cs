@@ -87,9 +87,26 @@ namespace Mellatec.Api.Enums
         PriceDesc,
         SaleQtyAsc,
         SaleQtyDesc,
+        /// <summary>
+        /// 按月销量升序
+        /// </summary>
+        Asc,
+        Desc,
         RMB_PRICE_ASC = PriceAsc,
         RMB_PRICE_DESC = PriceDesc,
         SALE_QTY_ASC = SaleQtyAsc,
         SALE_QTY_DESC = SaleQtyDesc
+    }
+
+    public class AlibabaEnums
+    {
+        /// <summary>
+        /// 分销商品的查询方式
+        /// </summary>
+        public enum FXQueryType
+        {
+            关键字,
+            精选货源
+        }
     }
 }

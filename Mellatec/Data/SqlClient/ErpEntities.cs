@@ -407,6 +407,18 @@ namespace Mellatec.Data.SqlClient
         public int? Open1688Id { get; set; }
         public string SessionKey { get; set; }
         public string RefreshToken { get; set; }
+        /// <summary>
+        /// 授权范围（Mellatec.Alibaba.Proxy.ScopeType）
+        /// </summary>
+        public int? ScopeTypeId { get; set; }
+        /// <summary>
+        /// 分销（901）账号
+        /// </summary>
+        public bool Is901 { get; set; }
+        /// <summary>
+        /// 返利（CPS 联盟）账号
+        /// </summary>
+        public bool IsRebate { get; set; }
     }
 
     /// <summary>
@@ -419,5 +431,9 @@ namespace Mellatec.Data.SqlClient
         public string AppSecret { get; set; }
         public byte AccountTypeId { get; set; }
         public long MasterAccountId { get; set; }
+        /// <summary>
+        /// 用跨境（海外）下单接口
+        /// </summary>
+        public bool IsOverseasInterface { get; set; }
     }
 }

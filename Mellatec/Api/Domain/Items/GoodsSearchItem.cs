@@ -22,6 +22,12 @@ namespace Mellatec.Api.Domain.Items
         public string CreatedByName { get; set; }
         public long CategoryId { get; set; }
         public DeclaredInfo DeclaredInfo { get; set; }
+        /// <summary>
+        /// 已下架
+        /// </summary>
+        public bool IsShelves { get; set; }
+        public int? BatchNumber { get; set; }
+        public Unit ProUnit { get; set; }
         public List<string> Imgs { get; set; } = new List<string>();
         public List<GoodsSkuItem> Skus { get; set; } = new List<GoodsSkuItem>();
         public List<GoodsSku> SkuMap { get; set; } = new List<GoodsSku>();
@@ -88,6 +94,16 @@ namespace Mellatec.Api.Domain.Items
         public int StartQuantity { get; set; }
         public int? EndQuantity { get; set; }
         public decimal RmbPrice { get; set; }
+    }
+
+    /// <summary>
+    /// 计量单位
+    /// </summary>
+    public class Unit
+    {
+        public string UnitName { get; set; }
+        public string EnName { get; set; }
+        public string CnName { get; set; }
     }
 
     /// <summary>
