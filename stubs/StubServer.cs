@@ -30,7 +30,8 @@ namespace Mellatec.Stubs
                 { "/daji/", new DajiHost(taobao).Answer },
                 { "/dorbetix/", new DorbetixHost(taobao).Answer },
                 { "/iop/rest/", new IopHost(taobao).Answer },
-                { "/alibaba/", new AlibabaHost(Path.Combine(data, "alibaba.json")).Answer }
+                { "/alibaba/", new AlibabaHost(Path.Combine(data, "alibaba.json")).Answer },
+                { "/es", new ElasticsearchHost().Answer }
             };
             _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
         }

@@ -16,6 +16,7 @@ public static class JiebaResourceManager
     {
         "char_state_tab.json",
         "cn_synonym.txt",
+        "dict.txt",
         "pos_prob_emit.json", 
         "pos_prob_start.json",
         "pos_prob_trans.json",
@@ -61,7 +62,7 @@ public static class JiebaResourceManager
     {
         // 设置资源目录为程序根目录下的resources文件夹
         string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-        string resourceDir = Path.Combine(baseDirectory, "resources");
+        string resourceDir = Path.Combine(baseDirectory, "Resources");
         
         // 如果resources文件夹不存在，创建它
         bool needExtraction = false;

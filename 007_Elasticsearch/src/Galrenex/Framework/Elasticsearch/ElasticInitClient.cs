@@ -139,13 +139,13 @@ namespace Galrenex.Framework.Elasticsearch
                             case "date":
                                 property = new DateProperty();
                                 break;
-                            case "number":
+                            case "float": case "double": case "integer": case "long":
                                 property = new NumberProperty();
                                 break;
                             case "boolean":
                                 property = new BooleanProperty();
                                 break;
-                            case "geoPoint":
+                            case "geo_point":
                                 property = new GeoPointProperty();
                                 break;
                             default:
@@ -202,7 +202,7 @@ namespace Galrenex.Framework.Elasticsearch
         public async Task<UpdateResponse<T>> UpdateAsync<T>(T document, object id) where T : class
         {
             var indexName = _elasticClient.ConnectionSettings.DefaultIndex;
-            return await _elasticClient.UpdateAsync<T>(new Id(id), u => u.Index(indexName).Doc(document).DocAsUpsert(true));
+            return await _elasticClient.UpdateAsync<T>(new Id(id.ToString()), u => u.Index(indexName).Doc(document).DocAsUpsert(true));
         }
 
         
