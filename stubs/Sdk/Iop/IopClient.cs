@@ -55,7 +55,7 @@ namespace Iop.Api
             }
             catch (Exception e) when (e is AggregateException || e is HttpRequestException || e is JsonException)
             {
-                return new IopResponse { Type = "ISP", Code = "IopClientError", Message = e.Message };
+                return new IopResponse { Code = "IopClientError", Message = e.Message };
             }
         }
 
@@ -90,17 +90,11 @@ namespace Iop.Api
 
     public class IopResponse
     {
-        [JsonProperty("type")]
-        public string Type { get; set; }
-
         [JsonProperty("code")]
         public string Code { get; set; }
 
         [JsonProperty("message")]
         public string Message { get; set; }
-
-        [JsonProperty("request_id")]
-        public string RequestId { get; set; }
 
         [JsonIgnore]
         public string Body { get; set; }
