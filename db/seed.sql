@@ -36,6 +36,12 @@ INSERT INTO basic.Company2CompanyTypes VALUES (1160128, 1);
 -- 国家（未知国家的物流公司按中国查找）
 INSERT INTO basic.Countries (CountryCode, CountryName, CnName, EnName) VALUES ('CN', '中国', '中国', 'China'), ('TH', 'ประเทศไทย', '泰国', 'Thailand');
 
+-- 币种与网站 1 的汇率（人民币换算到各国币种；爬虫无 rateJson 时按此换算）
+INSERT INTO basic.Currencies (Code, Name, CnName, EnName) VALUES ('RMB', '人民币', '人民币', 'Yuan'), ('THB', 'บาท', '泰铢', 'Baht'),
+('VND', 'đồng', '越南盾', 'Dong'), ('IDR', 'rupiah', '印尼盾', 'Rupiah'), ('KHR', 'រៀល', '柬埔寨瑞尔', 'Riel');
+INSERT INTO basic.ExchangeRates (WebsiteId, LevelId, DirectionId, FromCode, ToCode, Rate) VALUES
+(1, 1, 1, 'RMB', 'RMB', 1), (1, 1, 1, 'RMB', 'THB', 4.8), (1, 1, 1, 'RMB', 'VND', 3500), (1, 1, 1, 'RMB', 'IDR', 2250), (1, 1, 1, 'RMB', 'KHR', 560);
+
 -- 门户的前台网站（本机以 localhost 访问时为 hostName=test.storefront.example）与替身后台接口 stubs/data/portal.json 的 app key/secret
 INSERT INTO passport.FrontWebsites (WebsiteId, WebsiteName, HomePage, CountryCode, DefaultCurrencyCode, AppKey, AppSecret, NativeWarehouseId)
 VALUES (1, 'Mellatec Thailand', 'https://test.storefront.example/', 'TH', 'THB', 'th-storefront', '3f9c1e7a5b2d4c68', 1);

@@ -156,7 +156,7 @@ namespace Mellatec.Tests
 
             string Ids(IEnumerable<Mellatec.Api.Domain.Items.GoodsListItem> items) => string.Join(",", items.Select(i => i.OutId.Substring(7)));
             Assert.Equal(("01,02", "02,01", "01,02", "02,01"), (Ids(service.GetProductList("dress", 1, 10, GoodsListSortType.PriceAsc, "en")), Ids(service.GetProductList("dress", 1, 10, GoodsListSortType.PriceDesc, "en")),
-                Ids(service.GetProductList("dress", 1, 10, GoodsListSortType.Asc, "en")), Ids(service.GetProductList("dress", 1, 10, GoodsListSortType.Desc, "en"))));
+                Ids(service.GetProductList("dress", 1, 10, GoodsListSortType.SaleQtyAsc, "en")), Ids(service.GetProductList("dress", 1, 10, GoodsListSortType.SaleQtyDesc, "en"))));
             Assert.Equal("Long chiffon dress", service.GetProductList("chiffon", 1, 10, GoodsListSortType.Default, "en").Single().ProductEnName);
             Assert.Equal("03,01", Ids(service.GetProductForSellerId("b2b-seller-01", "", 1, 10, "en", GoodsListSortType.PriceAsc)));
             Assert.Equal("02", Ids(service.GetRecommendForOfferId(620001001, 1, 10, "en")));

@@ -32,6 +32,7 @@ namespace Mellatec.Tests
 
             var shoes = new AlibabaCrawlerData("EN").GetItem(623581904417).GoodsSearchItem;
             Assert.Equal(("Men's breathable mesh sneakers", "8", 1, "jinjiang-shoes", 0), (shoes.GoodsName, shoes.RmbPrice, shoes.MinQuantity, shoes.ShopName, shoes.LadderPrices.Count));
+            Assert.Equal(new[] { "0:1=shoe-white", "0:10=shoe-black" }, shoes.SkuMap.Select(s => $"{s.Value}={s.ImgUrl.Split('/').Last().Replace(".jpg", "")}"));
 
             var unknown = new AlibabaCrawlerData("EN").GetItem(1);
             Assert.Equal(("2000", "商品 1 不存在或已下架", null), (unknown.StateCode, unknown.Error_Msg, unknown.GoodsSearchItem));
@@ -51,6 +52,7 @@ namespace Mellatec.Tests
         {
             var result = new AlibabaRealUrlUtils().GetRealUrl("【1688】女装连衣裙 https://m.1688.com/offer/635012877240.html?spm=a26g8 复制打开");
             Assert.Equal(("200", 635012877240L, "https://detail.1688.com/offer/635012877240.html"), (result.StateCode, result.num_iid, result.url));
+            Assert.Equal("https://detail.1688.com/offer/635012877240.html", new AlibabaRealUrlUtils().GetRealUrl("https://detail.1688.com/offerDetail.html?spm=a2615.7691456&offerId=635012877240").url);
             Assert.Equal("2000", new AlibabaRealUrlUtils().GetRealUrl("没有链接的文字").StateCode);
         }
 

@@ -95,6 +95,7 @@ namespace Mellatec.Tests
         [InlineData("Ruyibaoonline", "ruyibaoonline.html", "http://www.ruyibaoonline.com/buyforme/l688/801", "保温杯|801|https://cbu01.alicdn.com/img/r801.jpg|18.50|92.50|RMB|永康杯业|15|RuyibaoonlineAlibaba|False|颜色:红色,蓝色;容量:350ml,500ml|")]
         [InlineData("RuyibaoonlineTmall", "ruyibaoonline-tmall.html", "http://www.ruyibaoonline.com/p/901", "羊毛围巾|901|https://img.alicdn.com/r901.jpg|57.4|344.40|RMB|天猫店铺|2|Ruyibaoonline|False|颜色:驼色,灰色|")]
         [InlineData("JD", "jd.html", "https://item.jd.com/100012.html", "机械键盘 K8|100012|//img14.360buyimg.com/n1/k8.jpg|3999.00|23994.00|RMB|键盘旗舰店|3|JD|False||")]
+        [InlineData("JD", "jd-colours.html", "https://item.jd.com/100012.html", "机械键盘 K8|100012|//img14.360buyimg.com/n1/k8.jpg|3999.00||RMB|键盘旗舰店|3|JD|False|颜色:黑色,白色|[{\"SkuId\":\"100012\",\"Price\":null,\"RMBPrice\":\"3999.00\"},{\"SkuId\":\"100013\",\"Price\":null,\"RMBPrice\":\"4199.00\"}]")]
         [InlineData("YMX", "ymx.html", "https://www.amazon.com/dp/B08KTZ8249", "Kindle Paperwhite|B08KTZ8249|https://m.media-amazon.com/images/I/kindle.jpg||5879.58||亚马逊|60|Amazon|False|Color:Black,AgaveGreen;Storage:8GB,16GB|{\"0_0\":\"B08KTZ8249\",\"1_1\":\"B08KTZ8250\"}")]
         [InlineData("TaoTmall", "mtop-5.json", "https://hws.m.taobao.com/cache/wdetail/5.0/?id=6101", "羊绒围巾|6101|https://img.alicdn.com/imgextra/m6101.jpg|299.00|1794.00|RMB|羊绒旗舰店|2|TaoTmallApi|False|颜色:黑色,白色|3001=299.00;3002=319.00")]
         [InlineData("NewTaoTmall", "mtop-5.json", "https://hws.m.taobao.com/cache/wdetail/5.0/?id=6101", "羊绒围巾|6101|https://img.alicdn.com/imgextra/m6101.jpg|299.00|1794.00|RMB|羊绒旗舰店|1|NewTaoBao|False|颜色:黑色,白色|3001=299.00;3002=319.00")]
@@ -198,7 +199,7 @@ namespace Mellatec.Tests
         [Fact]
         public void Pinduoduo_WithCookie_AndTheLoginWall()
         {
-            var url = "http://127.0.0.1:18090/shop/mobile.yangkeduo.com/goods.html?goods_id=9101";
+            var url = "https://mobile.yangkeduo.com/goods.html?goods_id=9101";
             var item = new PddWebCrawlerService("PDDAccessToken=7d1f").GetItem(url);
             Assert.Equal(("收纳盒", "9101", "拼拼家居", "9.90", 121446L), (item.ProductName, item.ProductId, item.ShopName, item.RmbPrice, item.MallId));
             Assert.Equal("1:11", item.SkuMaps.Single().SkuValue);

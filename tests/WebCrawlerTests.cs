@@ -94,8 +94,8 @@ namespace Mellatec.Tests
 
             Server.Program.RegisterServices();
             TestDb.ResetErp();
-            TestDb.Execute("INSERT INTO basic.Currencies VALUES ('THB', 'บาท', '泰铢', 'Baht', 0), ('RMB', '人民币', '人民币', 'Yuan', 0);" +
-                "INSERT INTO basic.ExchangeRates VALUES (1, 1, 1, 'RMB', 'THB', NULL, 4.8)");
+            var seed = System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../db/seed.sql"));
+            TestDb.Execute(System.Text.RegularExpressions.Regex.Match(seed, @"INSERT INTO basic\.Currencies[^;]*;\s*INSERT INTO basic\.ExchangeRates[^;]*;").Value);
             var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
             config.AppSettings.Settings.Remove("rateJson");
             var file = System.IO.Path.GetTempFileName();
@@ -234,7 +234,7 @@ namespace Mellatec.Tests
         {
             // new WebBrowser() 在没有 X 显示的 Mono 上抛出 "Could not open display"：登录不能运行，以公开的 _cookie 无界面抓取
             var capture = new PddDataCapture(null) { _cookie = "PDDAccessToken=7d1f" };
-            var url = "http://127.0.0.1:18090/shop/mobile.yangkeduo.com/goods.html?goods_id=9101";
+            var url = "https://mobile.yangkeduo.com/goods.html?goods_id=9101";
             var item = capture.GetItem(url, true);
             Assert.Equal(("收纳盒", "拼拼家居", "9.90", "https://img.pddpic.com/9101.jpg"), (item.ProductName, item.ShopName, item.RmbPrice, item.Background));
             Assert.Equal("1:11", item.SkuMaps.Single().SkuValue);

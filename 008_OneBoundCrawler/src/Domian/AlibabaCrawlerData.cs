@@ -164,7 +164,7 @@ namespace OneBoundCrawler.Domian
                         var value = js["properties"].ToString();
                         var img = js["url"].ToString();
                         goodsSkuItems.SelectMany(p => p.Values).First(v => v.Value == value).ImgUrl = img;
-                        foreach (var sku in goodsSkus.Where(p => p.Value.Contains(value)))
+                        foreach (var sku in goodsSkus.Where(p => p.Value.Split(';').Contains(value)))
                         {
                             sku.ImgUrl = img;
                         }

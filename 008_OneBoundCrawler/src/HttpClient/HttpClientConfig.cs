@@ -16,7 +16,7 @@ namespace OneBoundCrawler.HttpClient
             {
                 if (p != null)
                 {
-                    Rst += p.Name + "=" + p.GetValue(t) + "&";
+                    Rst += p.Name + "=" + Uri.EscapeDataString(Convert.ToString(p.GetValue(t))) + "&";
                 }
             }
             return Rst;

@@ -233,6 +233,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
             string strResult = "";
             try
             {
+                Mellatec.Utilities.Helpers.HttpHelper.MapHost(ref Url);
                 HttpWebRequest hwr = (HttpWebRequest)WebRequest.Create(Url);
                 hwr.Timeout = 30000;
                 hwr.Headers.Set("Pragma", "no-cache");

@@ -263,6 +263,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
             foreach (HtmlNode htmlNode in htmlNodes)
             {
+                _item.TaoBaoSkuList.Add(GetSkuNew(htmlNode));
             }
 
         }

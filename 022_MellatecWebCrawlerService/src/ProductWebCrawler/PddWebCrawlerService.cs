@@ -162,6 +162,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
             string strResult = "";
             try
             {
+                Mellatec.Utilities.Helpers.HttpHelper.MapHost(ref Url);
                 System.Net.HttpWebRequest hwr = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(Url);
                 hwr.Timeout = 30000;
                 hwr.Headers.Set("Pragma", "no-cache");

@@ -820,7 +820,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 {
                     nodes = shopRankNode.SelectNodes("dl/dd/a/i");
                 }
-                if ((nodes != null && nodes.Count >= 2) && (desc >= 4.7 && service >= 4.8 && send >= 4.8))
+                if ((nodes != null && nodes.Count >= 2) && (desc >= 4.7f && service >= 4.8f && send >= 4.8f))
                 {
                     return true;
                 }

@@ -677,7 +677,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 }
 
                 //店铺动态分数低于阀值算不可信
-                if (desc >= 4.7 && serv >= 4.8 && post >= 4.8)
+                if (desc >= 4.7f && serv >= 4.8f && post >= 4.8f)
                 {
                     return true;
                 }

@@ -90,8 +90,8 @@ namespace Mellatec.Api.Enums
         /// <summary>
         /// 按月销量升序
         /// </summary>
-        Asc,
-        Desc,
+        Asc = SaleQtyAsc,
+        Desc = SaleQtyDesc,
         RMB_PRICE_ASC = PriceAsc,
         RMB_PRICE_DESC = PriceDesc,
         SALE_QTY_ASC = SaleQtyAsc,

@@ -126,7 +126,7 @@ namespace Mellatec.Utilities.Helpers
             catch (ArgumentException) { return Encoding.UTF8; }
         }
 
-        private static bool MapHost(ref string url)
+        internal static bool MapHost(ref string url)
         {
             var map = ConfigurationManager.AppSettings["HttpHostMap"];
             var uri = new Uri(url);
