@@ -1,7 +1,8 @@
 // 1688 开放平台网关的替身（/alibaba/openapi/param2/1/<namespace>/<api>/<appKey>）：以该 appKey 的 secret 校验 _aop_signature（HMAC-SHA1，URL 路径加按名排序的 名+值），
 // 校验访问令牌（data/alibaba.json 中账号的令牌与自己发出的；过期的令牌答 "Request need user authorized"），以刷新令牌换新令牌；
 // 商品（推送关注、详情、关键词、类目、翻译词表、以图搜、同款链接）、订单（预览按商品价与运费计算、快速与跨境下单、取消、详情、付款链接、物流）、
-// 物流事件同步（存下，GET /alibaba/synced?orderId= 可读回）、分销与精选货源、CPS 联盟、活动令牌、跨境多语言详情与列表、图片上传都按数据与内存中的状态作答。
+// 物流事件同步（存下，GET /alibaba/synced?orderId= 可读回）、分销与精选货源、CPS 联盟、活动令牌、跨境多语言详情与列表、图片上传都按数据与内存中的状态作答；
+// 缺少接口所需的参数时给网关的错误应答（error_code/error_message）。
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +10,7 @@ using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -45,24 +47,31 @@ namespace Mellatec.Stubs
             var secret = (string)_data["apps"][parts[4]];
             if (secret == null || !p.TryGetValue("_aop_signature", out var signature) || signature != Sign(path, p, secret))
                 return Error("gw.SignatureInvalid", "Invalid signature");
-            lock (_orders)
+            try
             {
-                if (parts[3] == "getToken")
+                lock (_orders)
                 {
-                    var owner = (string)_data["refreshTokens"][p["refresh_token"]];
-                    if (owner == null)
-                        return Error("invalid_grant", "Invalid refresh token");
-                    var token = "tok-" + Guid.NewGuid().ToString("N");
-                    _tokens[token] = owner;
-                    return Reply(new JObject { ["access_token"] = token, ["refresh_token"] = p["refresh_token"], ["expires_in"] = "36000" });
+                    if (parts[3] == "getToken")
+                    {
+                        var owner = (string)_data["refreshTokens"][p["refresh_token"]];
+                        if (owner == null)
+                            return Error("invalid_grant", "Invalid refresh token");
+                        var token = "tok-" + Guid.NewGuid().ToString("N");
+                        _tokens[token] = owner;
+                        return Reply(new JObject { ["access_token"] = token, ["refresh_token"] = p["refresh_token"], ["expires_in"] = "36000" });
+                    }
+                    if (parts[3] == "alibaba.landingpage.accessInfo.getAuthToken")
+                        return _data["userTokens"][p["userToken"]] is JObject user ? Reply(new JObject { ["result"] = user }) : Error("401", "Invalid user token");
+                    if (p.TryGetValue("access_token", out var accessToken) && _data["expiredTokens"][accessToken] != null)
+                        return Error("401", "Request need user authorized");
+                    if (accessToken == null || !_tokens.TryGetValue(accessToken, out var account))
+                        return Error("gw.AccessTokenInvalid", "Invalid access_token");
+                    return Call(parts[3], p, account);
                 }
-                if (parts[3] == "alibaba.landingpage.accessInfo.getAuthToken")
-                    return _data["userTokens"][p["userToken"]] is JObject user ? Reply(new JObject { ["result"] = user }) : Error("401", "Invalid user token");
-                if (p.TryGetValue("access_token", out var accessToken) && _data["expiredTokens"][accessToken] != null)
-                    return Error("401", "Request need user authorized");
-                if (accessToken == null || !_tokens.TryGetValue(accessToken, out var account))
-                    return Error("gw.AccessTokenInvalid", "Invalid access_token");
-                return Call(parts[3], p, account);
+            }
+            catch (KeyNotFoundException e)
+            {
+                return Error("gw.MissingParameter", "Missing required parameter " + Regex.Match(e.Message, "'(.+)'").Groups[1].Value);
             }
         }
 

@@ -1,8 +1,8 @@
 // Elasticsearch 7 的替身（/es/...）：答 NEST 对 ElasticInitClient 各功能发出的 REST 调用——产品检查（GET /，带 X-elastic-product 头）、
-// 索引的创建/是否存在/读取（按匹配的模板套用映射与别名）、索引模板、_doc 读写删、_update（upsert）、_bulk、_search 与 _delete_by_query。
+// 索引的创建/是否存在/读取（显式创建或写入时自动创建，都按匹配的模板套用映射与别名）、索引模板、_doc 读写删、_update（upsert）、_bulk、_search 与 _delete_by_query。
 // 文档存在内存中；查询按 bool（must/filter/should/must_not）、match、match_phrase(_prefix)、multi 词的 term/terms、range、wildcard、prefix、exists、
 // query_string、geo_distance 在文档上求值：text 字段按标准分词（拉丁字母词小写，汉字逐字），keyword 字段整值比较；from/size 分页。
-// 未知的索引或文档给 Elasticsearch 的 not found 应答。
+// 未知的索引或文档给 Elasticsearch 的 not found 应答。开启了安全功能：只认 data/elasticsearch.json 的用户与密码（Basic），否则 401 security_exception。
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +27,13 @@ namespace Mellatec.Stubs
 
         private readonly Dictionary<string, Index> _indices = new Dictionary<string, Index>();
         private readonly Dictionary<string, JObject> _templates = new Dictionary<string, JObject>();
+        private readonly string _authorization;
+
+        public ElasticsearchHost(string dataPath)
+        {
+            var user = JObject.Parse(File.ReadAllText(dataPath));
+            _authorization = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user["user"] + ":" + user["password"]));
+        }
 
         public Tuple<int, string> Answer(HttpListenerContext context)
         {
@@ -35,8 +42,15 @@ namespace Mellatec.Stubs
             string body;
             using (var reader = new StreamReader(request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
             Tuple<int, JToken> answer;
-            lock (_indices)
-                answer = Route(request.HttpMethod, parts, body);
+            if (request.Headers["Authorization"] != _authorization)
+            {
+                var reason = $"unable to authenticate user for REST request [{request.Url.AbsolutePath.Substring("/es".Length)}]";
+                answer = Tuple.Create(401, (JToken)new JObject { ["error"] = new JObject { ["root_cause"] = new JArray(new JObject { ["type"] = "security_exception", ["reason"] = reason }), ["type"] = "security_exception", ["reason"] = reason }, ["status"] = 401 });
+                context.Response.AddHeader("WWW-Authenticate", "Basic realm=\"security\" charset=\"UTF-8\"");
+            }
+            else
+                lock (_indices)
+                    answer = Route(request.HttpMethod, parts, body);
             context.Response.StatusCode = answer.Item1;
             context.Response.AddHeader("X-elastic-product", "Elasticsearch");
             context.Response.ContentType = "application/json; charset=UTF-8";
@@ -75,7 +89,7 @@ namespace Mellatec.Stubs
                 return Bulk(name, body);
             if (index == null && !(method == "PUT" || method == "POST") || index == null && parts[1] != "_doc" && parts[1] != "_update")
                 return NotFound("index_not_found_exception", $"no such index [{name}]");
-            index = index ?? (_indices[name] = new Index());
+            index = index ?? NewIndex(name);
             switch (parts[1])
             {
                 case "_doc":
@@ -114,15 +128,24 @@ namespace Mellatec.Stubs
         {
             if (_indices.ContainsKey(name))
                 return Tuple.Create(400, (JToken)new JObject { ["error"] = new JObject { ["type"] = "resource_already_exists_exception", ["reason"] = $"index [{name}/stub] already exists", ["index"] = name }, ["status"] = 400 });
+            var index = NewIndex(name);
+            index.Mappings.Merge(settings["mappings"]);
+            index.Aliases.Merge(settings["aliases"]);
+            return Ok(new JObject { ["acknowledged"] = true, ["shards_acknowledged"] = true, ["index"] = name });
+        }
+
+        /// <summary>
+        /// 新索引（显式创建或写入时自动创建）：套用名称相符的模板的映射与别名
+        /// </summary>
+        private Index NewIndex(string name)
+        {
             var index = _indices[name] = new Index();
             foreach (var template in _templates.Values.Where(t => t["index_patterns"].Values<string>().Any(p => Regex.IsMatch(name, "^" + Regex.Escape(p).Replace("\\*", ".*") + "$"))))
             {
                 index.Mappings.Merge(template["mappings"]);
                 index.Aliases.Merge(template["aliases"]);
             }
-            index.Mappings.Merge(settings["mappings"]);
-            index.Aliases.Merge(settings["aliases"]);
-            return Ok(new JObject { ["acknowledged"] = true, ["shards_acknowledged"] = true, ["index"] = name });
+            return index;
         }
 
         /// <summary>
@@ -160,7 +183,7 @@ namespace Mellatec.Stubs
                 var action = lines[i].Properties().First();
                 var name = (string)action.Value["_index"] ?? defaultIndex;
                 var id = (string)action.Value["_id"] ?? Guid.NewGuid().ToString("N");
-                var index = Resolve(name) ?? (_indices[name] = new Index());
+                var index = Resolve(name) ?? NewIndex(name);
                 Tuple<int, JToken> result;
                 if (action.Name == "delete")
                     result = Write(name, index, id, null, false);

@@ -1,5 +1,5 @@
 // 淘宝全球 IOP 开放平台的替身（/iop/rest/<API 名>）：校验 app_key 与签名（同 Iop.Api 的 HMAC-SHA256），授权码换令牌、刷新令牌（只认自己发出的），
-// 其余 API 须带有效的 access_token：采购单创建（按店铺分单）、取消、付款、查询，物流详情，批量运费，商品详情、搜索、图片上传与以图搜商品、商品查询，
+// 其余 API 须带有效的 access_token：采购单创建（按店铺分单；不存在或库存不足的 SKU 给错误；收货人按查询应答的字段名存下）、取消、付款、查询，物流详情，批量运费，商品详情、搜索、图片上传与以图搜商品、商品查询，
 // 商品取自 data/taobao.json（详情为下划线命名），采购单存在内存中（起始的单取自数据）。未知的授权码、令牌、商品、采购单或图片给 IOP 的错误应答。
 using System;
 using System.Collections.Generic;
@@ -71,6 +71,11 @@ namespace Mellatec.Stubs
                     var unknown = lines.FirstOrDefault(l => _items.Item((string)l["mp_id"]) == null);
                     if (unknown != null)
                         return Error("ItemNotFound", $"Item {unknown["mp_id"]} does not exist");
+                    var unavailable = lines.FirstOrDefault(l => _items.Item((string)l["mp_id"]) is var i && (i["skus"].Any()
+                        ? (long?)i["skus"].FirstOrDefault(s => (string)s["skuId"] == (string)l["mp_skuId"])?["quantity"] ?? 0 : (long)i["stock"]) < (long)l["purchase_quantity"]);
+                    if (unavailable != null)
+                        return Error("SkuUnavailable", $"SKU {unavailable["mp_skuId"]} of item {unavailable["mp_id"]} does not exist or is out of stock");
+                    var receiver = JObject.Parse(p["receiver"]);
                     var orders = lines.GroupBy(l => (string)_items.Item((string)l["mp_id"])["shopName"]).Select(shop =>
                     {
                         var id = (_nextId++).ToString();
@@ -78,7 +83,8 @@ namespace Mellatec.Stubs
                             new JProperty("title", l["item_title"]), new JProperty("quantity", l["purchase_quantity"]), new JProperty("status", "WAIT_PAY")));
                         var order = _orders[id] = new JObject(new JProperty("purchase_id", id), new JProperty("outer_purchase_id", p["outer_purchase_id"]), new JProperty("status", "WAIT_PAY"),
                             new JProperty("supplier_nick", shop.Key), new JProperty("purchase_amount", p["purchase_amount"]), new JProperty("order_remark", Get("order_remark")),
-                            new JProperty("receiver", JObject.Parse(p["receiver"])), new JProperty("sub_purchase_orders", new JArray(subs)));
+                            new JProperty("receiver", new JObject { ["name"] = receiver["receiver_name"], ["address"] = receiver["detail_address"], ["province"] = receiver["receiver_state"], ["city"] = receiver["receiver_city"],
+                                ["district"] = receiver["receiver_district"], ["phone"] = receiver["phone"] ?? receiver["mobile"], ["zip_code"] = receiver["zip"] }), new JProperty("sub_purchase_orders", new JArray(subs)));
                         return new JObject(new JProperty("purchase_id", long.Parse(id)), new JProperty("supplier_nick", shop.Key), new JProperty("order_line_list", new JArray(subs.Select(s => new JObject(
                             new JProperty("item_id", s["item_id"]), new JProperty("sku_id", s["sku_id"]), new JProperty("quantity", s["quantity"]), new JProperty("sub_purchase_order_id", s["sub_purchase_order_id"]))))));
                     }).ToList();

@@ -1,6 +1,6 @@
 // 商城网站的替身（淘宝、天猫、1688、拼多多、快代理等）：HttpHelper 按 HttpHostMap 把这些主机的请求发到 /shop/<主机>/<路径>。
 // 页面取自 data/shop.json 列出的 data/shop/ 文件，按主机、路径及请求中某参数（查询串、表单或 JSON 里的商品号、订单号、偏移量）的值查找；
-// 同一主机中最先匹配的条目作答（value 为 null 的参数须不在请求中；cookie 为须带的 Cookie 名），没有路径与参数的条目是该站的“找不到”页或登录页。
+// 同一主机中最先匹配的条目作答（多个参数写作 "q&s" 与 "袜子&0"；value 为 null 的参数须不在请求中；cookie 为须带的 Cookie 名），没有路径与参数的条目是该站的“找不到”页或登录页。
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -52,7 +52,7 @@ namespace Mellatec.Stubs
             var parameters = GetParameters(request.Url.Query.TrimStart('?') + "&" + body);
             var cookie = request.Headers["Cookie"] ?? "";
             var page = _pages.FirstOrDefault(p => p.Host == host && (p.Path == null || p.Path == path)
-                && (p.Key == null || (parameters.TryGetValue(p.Key, out var value) ? value : null) == p.Value)
+                && (p.Key == null || p.Key.Split('&').Select((key, i) => (parameters.TryGetValue(key, out var value) ? value : null) == p.Value?.Split('&')[i]).All(match => match))
                 && (p.Cookie == null || Regex.IsMatch(cookie, @"(^|;\s*)" + Regex.Escape(p.Cookie) + "=")));
             if (page == null)
                 return Tuple.Create(404, "{\"error\":\"no such site\"}");

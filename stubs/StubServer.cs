@@ -31,7 +31,7 @@ namespace Mellatec.Stubs
                 { "/dorbetix/", new DorbetixHost(taobao).Answer },
                 { "/iop/rest/", new IopHost(taobao).Answer },
                 { "/alibaba/", new AlibabaHost(Path.Combine(data, "alibaba.json")).Answer },
-                { "/es", new ElasticsearchHost().Answer }
+                { "/es", new ElasticsearchHost(Path.Combine(data, "elasticsearch.json")).Answer }
             };
             _listener.Prefixes.Add($"http://127.0.0.1:{port}/");
         }

@@ -94,6 +94,7 @@ namespace Mellatec.Tests
             cargo.setQuantity(1);
             Assert.Equal(2490L, service.CreateAliOrder("YOUR_ALIBABA_ACCESS_TOKEN", address, new List<AlibabaTradeFastCargo> { cargo }, "").getTotalSuccessAmount());
             Assert.Equal("customerId is required for a cross-border order", Error(() => service.CreateAliOrder("YOUR_ALIBABA_ACCESS_TOKEN", "", address, new List<AlibabaTradeFastCargo> { cargo }, "")));
+            Assert.Equal("Missing required parameter customerId", Error(() => service.CreateAliOrder("YOUR_ALIBABA_ACCESS_TOKEN", null, address, new List<AlibabaTradeFastCargo> { cargo }, "")));
 
             Assert.EndsWith("orderIdList=" + cross.OrderId, service.GetPayUrl("tok-cross-1160502", new List<long> { long.Parse(cross.OrderId) }));
             Assert.Equal("单次获取付款链接的订单不能超过10个。", Error(() => service.GetPayUrl(Buyer, Enumerable.Range(1, 11).Select(i => (long)i).ToList())));

@@ -110,13 +110,20 @@ namespace Mellatec.Tests
             Assert.True(client.CreateIndexByTemplate("archive_2026", "archive_latest").IsValid);
             Assert.False(client.CreateIndexByTemplate("archive_2026").IsValid);
             var stub = new Uri(System.Configuration.ConfigurationManager.AppSettings["ESearchUrl"]);
-            var archive = JObject.Parse(new HttpClient().GetStringAsync(new Uri(stub, "archive_2026")).Result)["archive_2026"];
+            var http = new HttpClient();
+            http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("elastic:mellatec-es")));
+            var archive = JObject.Parse(http.GetStringAsync(new Uri(stub, "archive_2026")).Result)["archive_2026"];
             Assert.Equal(("text", "keyword", "float", "date", "geo_point"), ((string)archive["mappings"]["properties"]["title"]["type"], (string)archive["mappings"]["properties"]["category"]["type"],
                 (string)archive["mappings"]["properties"]["price"]["type"], (string)archive["mappings"]["properties"]["listedOn"]["type"], (string)archive["mappings"]["properties"]["warehouse"]["type"]));
             Assert.Equal(new[] { "archive", "archive_latest" }, ((JObject)archive["aliases"]).Properties().Select(p => p.Name));
             Assert.True(client.CreateIndex<ProductDocument>("products_v2").IsValid);
-            var automapped = JObject.Parse(new HttpClient().GetStringAsync(new Uri(stub, "products_v2")).Result)["products_v2"]["mappings"]["properties"];
+            var automapped = JObject.Parse(http.GetStringAsync(new Uri(stub, "products_v2")).Result)["products_v2"]["mappings"]["properties"];
             Assert.Equal(("keyword", "geo_point"), ((string)automapped["category"]["type"], (string)automapped["warehouse"]["type"]));
+
+            var daily = new ElasticInitClient("notes", new DateTime(2026, 12, 10));
+            Assert.True(daily.CreateIndexTemplate<ProductDocument>("notes_template", new List<string> { "mellatec_notes_*" }, new List<string>()).IsValid);
+            daily.Insert(Product(7, "格子衬衫", "Summer Dress", 79));
+            Assert.Equal(1, daily.Search(daily.CreateSearchDescriptor<ProductDocument>().AddTermFilter(p => p.Category, "Summer Dress") as Galrenex.Framework.Elasticsearch.Models.MergeSearchDescriptor<ProductDocument>).Total);
         }
 
         [Fact]

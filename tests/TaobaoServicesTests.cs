@@ -98,6 +98,9 @@ namespace Mellatec.Tests
             var global = service.CreatePurchaseOrder(3002, Order(("652874391022", "4880001", 1)));
             var globalOther = service.CreatePurchaseOrder(3002, Order(("688410275536", null, 1)));
             Assert.NotEqual(global.PurchaseOrderId, globalOther.PurchaseOrderId);
+            var receiver = new JalneNoManager(IopToken).GetPurchaseOrderList(global.PurchaseOrderId.ToString()).Data.PurchaseOrders.Single().Receiver;
+            Assert.Equal(("王仓库", "广东省", "广州市", "白云区", "集运仓 3 号", "13800000000"), (receiver.Name, receiver.Province, receiver.City, receiver.District, receiver.Address, receiver.Phone));
+            Assert.Equal("SKU 4880004 of item 652874391022 does not exist or is out of stock", Assert.Throws<AggregateException>(() => service.CreatePurchaseOrder(3002, Order(("652874391022", "4880004", 1)))).Message);
             Assert.Null(service.PayOrder(3002, global.PurchaseOrderId.ToString(), "").Code);
             Assert.Equal("0", service.CancelOrder(3002, globalOther.PurchaseOrderId.ToString(), "不要了").Code);
             Assert.Equal("PurchaseOrderStatusError", service.CancelOrder(3002, global.PurchaseOrderId.ToString(), "不要了").Code);

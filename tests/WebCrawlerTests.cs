@@ -112,6 +112,7 @@ namespace Mellatec.Tests
         {
             var urls = new TaoBaoCatWebCrawler("https://s.taobao.com/search?q=%E8%A2%9C%E5%AD%90&s=120", 2).GetProductUrls();
             Assert.Equal(new[] { "https://item.taobao.com/item.htm?id=6001", "https://item.taobao.com/item.htm?id=6002", "https://detail.tmall.com/item.htm?id=6003" }, urls);
+            Assert.Empty(new TaoBaoCatWebCrawler("https://s.taobao.com/search?q=%E5%B8%BD%E5%AD%90", 2).GetProductUrls());
         }
 
         [Fact]
