@@ -132,6 +132,8 @@ namespace Mellatec.Tests
             Assert.Equal("白色(1627207:28320),", sku.SkuTitle);
             Assert.Equal("9001", buyer.GetGoodsInfo("1627207:28341", "https://item.taobao.com/item.htm?id=6001").SkuId);
             Assert.Equal("商品没有找到对应SKU，判断下架。", buyer.GetGoodsInfo("9999", "https://item.taobao.com/item.htm?id=6001").ErrorMsg);
+            Assert.Equal("9401", buyer.GetGoodsInfo("1627207:28320;20509:28315", "https://item.taobao.com/item.htm?id=6004").SkuId);
+            Assert.Equal("商品没有找到对应SKU，判断下架。", buyer.GetGoodsInfo("1627207:28320;20509:28317", "https://item.taobao.com/item.htm?id=6004").ErrorMsg);
 
             var plain = buyer.GetGoodsInfo("", "https://item.taobao.com/item.htm?id=6002");
             Assert.Equal((false, false, 35m, 0m), (plain.IsError, plain.IsSoldOut, plain.OriginalPrice, plain.Feight));
@@ -227,7 +229,7 @@ namespace Mellatec.Tests
             Assert.Equal(("3100001", "2026120122001100", new DateTime(2026, 12, 1, 10, 5, 0)), (taobao.OrderNo, taobao.ZFBTranNo, taobao.PaymentTime));
 
             var alibaba = buyer.GetAlBBBuyerList(new DateTime(2026, 12, 1)).Single();
-            Assert.Equal(("3300001", "2026120322001300", new DateTime(2026, 12, 3, 10, 30, 0), "YD3001"), (alibaba.OrderNo, alibaba.ZFBTranNo, alibaba.PaymentTime, alibaba.Trades.Single().TrackingNumber));
+            Assert.Equal(("3300001", "2026120322001300", new DateTime(2026, 12, 3, 10, 0, 0), new DateTime(2026, 12, 3, 10, 30, 0), "YD3001"), (alibaba.OrderNo, alibaba.ZFBTranNo, alibaba.CreatedOn, alibaba.PaymentTime, alibaba.Trades.Single().TrackingNumber));
         }
 
         [Fact]

@@ -415,7 +415,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                 }
             }
 
-            return skuItem;
+            return skuItem != null && ids.All(((JProperty)skuItem).Name.Contains) ? skuItem : null;
         }
         #endregion
         #region api版本

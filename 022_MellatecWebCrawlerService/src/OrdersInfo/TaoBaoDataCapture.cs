@@ -1303,7 +1303,8 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                                 SumPrice = sumPrice,
                                 Freight = freight,
                                 ZFBTranNo = zfb,
-                                PaymentTime = paymentTime
+                                PaymentTime = paymentTime,
+                                CreatedOn = createonDate
                             };
                             HtmlNodeCollection logisticsNodes = htmlOrder.SelectNodes("./*//td[@class='s10 yellow']/div/a");
                             if (logisticsNodes != null)
