@@ -46,7 +46,6 @@ namespace Mellatec.Stubs
             {
                 var reason = $"unable to authenticate user for REST request [{request.Url.AbsolutePath.Substring("/es".Length)}]";
                 answer = Tuple.Create(401, (JToken)new JObject { ["error"] = new JObject { ["root_cause"] = new JArray(new JObject { ["type"] = "security_exception", ["reason"] = reason }), ["type"] = "security_exception", ["reason"] = reason }, ["status"] = 401 });
-                context.Response.AddHeader("WWW-Authenticate", "Basic realm=\"security\" charset=\"UTF-8\"");
             }
             else
                 lock (_indices)

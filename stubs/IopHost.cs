@@ -84,7 +84,7 @@ namespace Mellatec.Stubs
                         var order = _orders[id] = new JObject(new JProperty("purchase_id", id), new JProperty("outer_purchase_id", p["outer_purchase_id"]), new JProperty("status", "WAIT_PAY"),
                             new JProperty("supplier_nick", shop.Key), new JProperty("purchase_amount", p["purchase_amount"]), new JProperty("order_remark", Get("order_remark")),
                             new JProperty("receiver", new JObject { ["name"] = receiver["receiver_name"], ["address"] = receiver["detail_address"], ["province"] = receiver["receiver_state"], ["city"] = receiver["receiver_city"],
-                                ["district"] = receiver["receiver_district"], ["phone"] = receiver["phone"] ?? receiver["mobile"], ["zip_code"] = receiver["zip"] }), new JProperty("sub_purchase_orders", new JArray(subs)));
+                                ["district"] = receiver["receiver_district"], ["phone"] = receiver["phone"], ["zip_code"] = receiver["zip"] }), new JProperty("sub_purchase_orders", new JArray(subs)));
                         return new JObject(new JProperty("purchase_id", long.Parse(id)), new JProperty("supplier_nick", shop.Key), new JProperty("order_line_list", new JArray(subs.Select(s => new JObject(
                             new JProperty("item_id", s["item_id"]), new JProperty("sku_id", s["sku_id"]), new JProperty("quantity", s["quantity"]), new JProperty("sub_purchase_order_id", s["sub_purchase_order_id"]))))));
                     }).ToList();
