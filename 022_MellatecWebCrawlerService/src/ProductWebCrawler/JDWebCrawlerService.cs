@@ -356,6 +356,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                     TaoBaoSkuMap taoBaoSkuMap = new TaoBaoSkuMap();
                     var realPrice = GetPreferentialPrice(item.SkuId);
                     taoBaoSkuMap.Price = item.RMBPrice = realPrice;
+                    item.Price = LinkConst.GetPrice(realPrice, _currencyCode, _language, _country, "RMB");
                     taoBaoSkuMap.OutSkuId = item.SkuId;
                     taoBaoSkuMap.SkuValue = value.Trim(';');
                     skuMap.Add(taoBaoSkuMap);
