@@ -161,7 +161,7 @@ namespace Mellatec.Tests
             Assert.Equal(5, _service.GetLogisticCompany("顺丰", "KH", "").CompanyId);
             Assert.Equal(5, _service.GetLogisticCompany("SF Express", "KH", "").CompanyId);
             Assert.Throws<Exception>(() => _service.GetLogisticCompany("快递物流", "KH", ""));
-            Assert.Contains("找不到这个物流公司", Assert.Throws<Exception>(() => _service.GetLogisticCompany("顺丰速运", "KH", "")).Message);
+            Assert.Equal(5, _service.GetLogisticCompany("顺丰速运", "KH", "").CompanyId);
 
             var added = _service.GetLogisticCompany("圆通快递", "KH", "来自订单");
             Assert.Equal("圆通快递", added.CompanyName);
@@ -174,6 +174,11 @@ namespace Mellatec.Tests
             Assert.Equal(added.CompanyId, _service.GetLogisticCompanyBySynSystem("圆通快递有限公司", "KH", "").CompanyId);
             Assert.Equal(1160128, _service.GetLogisticCompanyBySynSystem("中通快递", "KH", "").CompanyId);
             Assert.Equal(1160128, _service.GetLogisticCompanyBySynSystem("Kerry", "KH", "").CompanyId);
+            Assert.Equal(("顺丰", "SF"), (_service.GetLogisticsCompanies("KH", "CN").Single(c => c.CompanyId == 5).CompanyName, _service.GetLogisticsCompanies("KH", "EN").Single(c => c.CompanyId == 5).CompanyName));
+
+            Geography("CN", "中国");
+            Assert.Contains("ZZ", Assert.Throws<Exception>(() => _service.GetLogisticCompany("极兔快递", "ZZ", "")).Message);
+            Assert.Equal(0L, TestDb.Scalar<long>("SELECT count(*) FROM basic.Companies WHERE CompanyName = '极兔快递'"));
         }
 
         [Fact]

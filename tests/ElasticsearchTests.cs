@@ -21,6 +21,7 @@ namespace Mellatec.Tests
             [Text] public string Title { get; set; }
             [Keyword] public string Category { get; set; }
             [Number] public double Price { get; set; }
+            [Number(NumberType.Long)] public long Stock { get; set; }
             [Date] public DateTime ListedOn { get; set; }
             [GeoPoint] public GeoLocation Warehouse { get; set; }
         }
@@ -113,8 +114,8 @@ namespace Mellatec.Tests
             var http = new HttpClient();
             http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("elastic:mellatec-es")));
             var archive = JObject.Parse(http.GetStringAsync(new Uri(stub, "archive_2026")).Result)["archive_2026"];
-            Assert.Equal(("text", "keyword", "float", "date", "geo_point"), ((string)archive["mappings"]["properties"]["title"]["type"], (string)archive["mappings"]["properties"]["category"]["type"],
-                (string)archive["mappings"]["properties"]["price"]["type"], (string)archive["mappings"]["properties"]["listedOn"]["type"], (string)archive["mappings"]["properties"]["warehouse"]["type"]));
+            Assert.Equal(("text", "keyword", "float", "long", "date", "geo_point"), ((string)archive["mappings"]["properties"]["title"]["type"], (string)archive["mappings"]["properties"]["category"]["type"],
+                (string)archive["mappings"]["properties"]["price"]["type"], (string)archive["mappings"]["properties"]["stock"]["type"], (string)archive["mappings"]["properties"]["listedOn"]["type"], (string)archive["mappings"]["properties"]["warehouse"]["type"]));
             Assert.Equal(new[] { "archive", "archive_latest" }, ((JObject)archive["aliases"]).Properties().Select(p => p.Name));
             Assert.True(client.CreateIndex<ProductDocument>("products_v2").IsValid);
             var automapped = JObject.Parse(http.GetStringAsync(new Uri(stub, "products_v2")).Result)["products_v2"]["mappings"]["properties"];

@@ -36,6 +36,7 @@ namespace Mellatec.Tests
 
             var unknown = new AlibabaCrawlerData("EN").GetItem(1);
             Assert.Equal(("2000", "商品 1 不存在或已下架", null), (unknown.StateCode, unknown.Error_Msg, unknown.GoodsSearchItem));
+            Assert.Throws<System.Net.WebException>(() => OneBoundCrawler.HttpClient.HttpClientRespose.Execute("http://127.0.0.1:1/onebound/alibaba/item_get/", "GET"));
         }
 
         [Fact]

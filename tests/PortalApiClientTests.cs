@@ -31,7 +31,7 @@ namespace Mellatec.Tests
             new SignUtils<FrontCategoriesListGetRequest>(request).VerificationReq(sign);
 
             request.Language = "EN";
-            Assert.StartsWith("签名参数有误", Assert.Throws<Exception>(() => new SignUtils<FrontCategoriesListGetRequest>(request).VerificationReq(sign)).Message);
+            Assert.Equal($"签名参数有误，请检查后重新尝试提交。客户端请求签名:{sign}。", Assert.Throws<Exception>(() => new SignUtils<FrontCategoriesListGetRequest>(request).VerificationReq(sign)).Message);
             request.UniqueId = Guid.Empty;
             Assert.Equal("请求对应的UniqueID不可为空。", Assert.Throws<Exception>(() => new SignUtils<FrontCategoriesListGetRequest>(request).VerificationReq(sign)).Message);
             request.App_Key = "no-such-key";

@@ -43,7 +43,7 @@ namespace Mellatec.Tests
         {
             TestDb.ResetErp();
             TestDb.Execute("INSERT INTO passport.Applications (ApplicationId, UniqueId, ApplicationName) VALUES (1, '9a4f3c52-0d6e-4c1b-8f57-0c9e2d1b7a10', 'Passport');" +
-                "INSERT INTO basic.Customers (CustomerId, CustomerCode, CustomerName, Language, Country) VALUES (1, 'C001', 'สมชาย', 'TH', 'TH');" +
+                "INSERT INTO basic.Customers (CustomerId, CustomerCode, CustomerName, Language, Country) VALUES (1, 'C001', 'สมชาย O''Neil', 'TH', 'TH');" +
                 $"INSERT INTO passport.CustomerSessions VALUES ('{Session}', 1, 1)");
             var cookies = new CookieContainer();
             var browser = PortalSite.Browser(cookies);
@@ -52,7 +52,7 @@ namespace Mellatec.Tests
                 Assert.Contains(control, guest);
             Assert.Contains("เสื้อผ้าผู้หญิง", guest);
             Assert.Contains("เข้าสู่ระบบ", guest);
-            Assert.Contains("ชุดเดรส", guest);
+            Assert.Contains("&value=" + Uri.EscapeDataString("ชุดเดรส").ToLower(), guest);
             Assert.Contains("081 234 5678", guest);
             Assert.Contains("<li>Chiang Mai：053 123 456</li>", guest);
             Assert.Equal(guest.Split(new[] { "<div" }, StringSplitOptions.None).Length, guest.Split(new[] { "</div>" }, StringSplitOptions.None).Length);
@@ -64,7 +64,8 @@ namespace Mellatec.Tests
             var login = browser.PostAsync("Login.aspx", new FormUrlEncodedContent(new Dictionary<string, string> { { "LoginName", "somchai" }, { "Password", "Passw0rd!" } })).Result.Content.ReadAsStringAsync().Result;
             Assert.Contains("<p id=\"result\">登录成功</p>", login);
             var customer = browser.GetStringAsync("Default.aspx").Result;
-            Assert.Contains("<span class='u-name'>สมชาย</span>", customer);
+            Assert.Contains("<span class='u-name'>สมชาย O&#39;Neil</span>", customer);
+            Assert.Contains("<li title='สมชาย O&#39;Neil'><a href=\"/user/CustomerSecureInfo.aspx\">สมชาย O&#39;Neil</a></li>", customer);
             Assert.Contains("cartCount_top'>2", customer);
             Assert.Contains("red_d.png", customer);
         }

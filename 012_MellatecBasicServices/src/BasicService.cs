@@ -453,7 +453,7 @@ FROM  basic.Cities WHERE ProvinceId = @ProvinceId AND DeletionStateCode = 0  ORD
 
         public List<Company> GetLogisticsCompanies(string country_code, string language)
         {
-            string cache_key = String.Format("LogisticsCompanies:{0}", country_code);
+            string cache_key = String.Format("LogisticsCompanies:{0}:{1}", country_code, language);
             ICenterCacheService cacheService = Kernel.GetService<ICenterCacheService>();
             if (cacheService.Contains(cache_key))
             {
@@ -644,6 +644,10 @@ FROM  basic.Cities WHERE ProvinceId = @ProvinceId AND DeletionStateCode = 0  ORD
                 return o.CompanyName.Contains(name) || o.Aliases.Exists(a => a.Alias == company_name);
             }))
             {
+                if (country == null)
+                {
+                    throw new Exception(String.Format("找不到这个国家。country_code: {0}", country_code));
+                }
 
                 using (ErpEntities db = new ErpEntities())
                 {
@@ -722,7 +726,7 @@ FROM  basic.Cities WHERE ProvinceId = @ProvinceId AND DeletionStateCode = 0  ORD
             company = companies.FirstOrDefault(o =>
             {
                 return o.CompanyName == company_name || o.Aliases.Exists(a => a.Alias == company_name);
-            });
+            }) ?? companies.FirstOrDefault(o => o.CompanyName.Contains(name));
             if (company != null)
             { return company; }
             else

@@ -110,7 +110,7 @@ namespace Mellatec.Portal.ApiClient.Helpers
             if (!old_sign.Equals(new_sign))
             {
                 Mellatec.Trace.ServerSide.Instance.Info(string.Format("签名错误。组合后参数:{0}", logstr));
-                throw new Exception(string.Format("签名参数有误，请检查后重新尝试提交。客户端请求签名:{0},服务器验证签名:{1}。", old_sign, new_sign));
+                throw new Exception(string.Format("签名参数有误，请检查后重新尝试提交。客户端请求签名:{0}。", old_sign));
             }
         }
     }

@@ -57,7 +57,7 @@ namespace Mellatec.Portal.Utils
             if (base.User.IsAuthenticated)
             {
                 //获取客户购物车数量
-                loginHtml = string.Format(@"<li title='{1}'><a href=""{0}"">{1}</a></li>", base.UserLoginCenter, this.User.NativeName);
+                loginHtml = string.Format(@"<li title='{1}'><a href=""{0}"">{1}</a></li>", base.UserLoginCenter, HttpUtility.HtmlEncode(this.User.NativeName));
                 CartCount = PageHelper.GetCartCount();
                 //退出
                 logoutHtml =string.Format(@"<li>|</li>
@@ -193,7 +193,7 @@ namespace Mellatec.Portal.Utils
                     sb.Append("<p class='keywords'>");
                     foreach (var item in keys.Keys)
                     {
-                        sb.AppendFormat("<a href='{0}'>{1}</a>", "/MoreOtherProducts.aspx?key=" + item.Key + "&value=" + item.Value, item.Key);
+                        sb.AppendFormat("<a href='{0}'>{1}</a>", "/MoreOtherProducts.aspx?key=" + HttpUtility.UrlEncode(item.Key) + "&value=" + HttpUtility.UrlEncode(item.Value), HttpUtility.HtmlEncode(item.Key));
                     }
                     sb.Append("</p>");
                 }

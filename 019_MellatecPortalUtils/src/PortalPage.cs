@@ -63,7 +63,7 @@ namespace Mellatec.Portal.Utils
 
         public void GetTitle(string ApiServerUrl,Guid SessionKey, string AuthType, string Language, out HttpResponseMessage response, out ArticleGetResponse products)
         {
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.BaseAddress = new Uri(ApiServerUrl);
             httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
             httpClient.DefaultRequestHeaders.Add("Custom-Auth-Name", SessionKey.ToString());
@@ -88,7 +88,7 @@ namespace Mellatec.Portal.Utils
         public void GetArticleList(string ApiServerUrl, Guid SessionKey, string AuthType, string CatalogueId, int PageSize, int PageIndex, out HttpResponseMessage response)
         {
             response = null;
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.BaseAddress = new Uri(ApiServerUrl);
             httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
             httpClient.DefaultRequestHeaders.Add("Custom-Auth-Name", SessionKey.ToString());
@@ -104,7 +104,7 @@ namespace Mellatec.Portal.Utils
         {
             response = null;
             products = null;
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.BaseAddress = new Uri(ApiServerUrl);
             httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
             if (!string.IsNullOrEmpty(CatalogueId))
@@ -117,7 +117,7 @@ namespace Mellatec.Portal.Utils
 
         public void GetSetMenu(string ApiServerUrl, Guid website_id, string BrowserLanguage, out HttpResponseMessage response, out ArticleCataLoguesGetResponse products)
         {
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.BaseAddress = new Uri(ApiServerUrl);
             httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
             response = httpClient.GetAsync("api/articlecatalogue/?website_id=" + website_id.ToString() + "&language=" + BrowserLanguage).Result;
@@ -126,7 +126,7 @@ namespace Mellatec.Portal.Utils
 
         public void GetArticle(string ApiServerUrl, Guid articleId, out HttpResponseMessage response, out ArticleGetResponse products)
         {
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.BaseAddress = new Uri(ApiServerUrl);
             httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
             response = httpClient.GetAsync("api/Article/?id=" + articleId.ToString()).Result;

@@ -46,7 +46,7 @@ namespace OneBoundCrawler.Domian
                 };
                 goodsSearchItem.CreatedByName = "OneBoundCrawler";
 
-            var jimg = jsonitem["prop_imgs"]["prop_img"];
+            var jimg = jsonitem["prop_imgs"]?["prop_img"];
             var desc = "";
             if (jimg != null)
             {

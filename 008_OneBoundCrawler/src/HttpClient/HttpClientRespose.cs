@@ -42,7 +42,7 @@ namespace OneBoundCrawler.HttpClient
             {
                 response = (HttpWebResponse)request.GetResponse();
             }
-            catch (WebException ex)
+            catch (WebException ex) when (ex.Response != null)
             {
                 response = (HttpWebResponse)ex.Response;
             }

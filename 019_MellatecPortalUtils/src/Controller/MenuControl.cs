@@ -22,7 +22,7 @@ namespace Mellatec.Portal.Utils.Controller
                             <dd class='float_j' data-val='move_cygz.png'><a target='_blank' href='/s/ShareRule.aspx'></a></dd>
                             <dd class='float_z' data-val='move_zxts.png'><a target='_blank' href='/user/FAQ.aspx'></a></dd>
                             <dd class='float_d' data-val='move_dhfw.png'><a href='javascript:void(0)'></a></dd>
-                            <dd class='float_h'><a href='javascript:void()'></a></dd>
+                            <dd class='float_h'><a href='javascript:void(0)'></a></dd>
                         </dl>");
         }
 

@@ -140,7 +140,7 @@ namespace Galrenex.Framework.Elasticsearch
                                 property = new DateProperty();
                                 break;
                             case "float": case "double": case "integer": case "long":
-                                property = new NumberProperty();
+                                property = new NumberProperty((NumberType)Enum.Parse(typeof(NumberType), propertyTypeAttr.Type, true));
                                 break;
                             case "boolean":
                                 property = new BooleanProperty();

@@ -122,7 +122,7 @@ namespace Mellatec.Portal.ApiClient
 
             string apiurl = GetApiConfig(apiType);
 
-            HttpClient httpClient = new HttpClient
+            using HttpClient httpClient = new HttpClient
             {
                 BaseAddress = new Uri(apiurl),
             };
@@ -148,7 +148,7 @@ namespace Mellatec.Portal.ApiClient
             SignUtils<V> sign = new SignUtils<V>(req);
             req.Sign = sign.SignRequest();
 
-            HttpClient httpClient = new HttpClient
+            using HttpClient httpClient = new HttpClient
             {
                 BaseAddress = new Uri(apiUrl),
             };
@@ -180,7 +180,7 @@ namespace Mellatec.Portal.ApiClient
 
             string url = WebUtils.BuildGetUrl(req);
 
-            HttpClient httpClient = new HttpClient
+            using HttpClient httpClient = new HttpClient
             {
                 BaseAddress = new Uri(apiurl),
             };
@@ -213,7 +213,7 @@ namespace Mellatec.Portal.ApiClient
 
             string apiurl = GetApiConfig(apiType);
 
-            HttpClient httpClient = new HttpClient
+            using HttpClient httpClient = new HttpClient
             {
                 BaseAddress = new Uri(apiurl),
             };
@@ -239,7 +239,7 @@ namespace Mellatec.Portal.ApiClient
                 throw new Exception("ApiName初始化异常,请检查Request");
             }
             string apiurl = GetApiConfig(apiType);
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
 
 
             SignUtils<V> sign = new SignUtils<V>(req);
@@ -283,7 +283,7 @@ namespace Mellatec.Portal.ApiClient
 
             string apiurl = GetApiConfig(apiType);
 
-            HttpClient httpClient = new HttpClient
+            using HttpClient httpClient = new HttpClient
             {
                 BaseAddress = new Uri(apiurl),
             };
@@ -308,7 +308,7 @@ namespace Mellatec.Portal.ApiClient
                 throw new Exception("ApiName初始化异常,请检查Request");
             }
             string apiurl = GetApiConfig(apiType);
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
 
             httpClient.DefaultRequestHeaders.Add("ClientIp", WebUtils.GetClientIp());
             httpClient.DefaultRequestHeaders.Add("User-Agent", WebUtils.GetUserAgent());
@@ -338,7 +338,7 @@ namespace Mellatec.Portal.ApiClient
            
             
             string apiurl = GetApiConfig(apiType);
-            HttpClient httpClient = new HttpClient
+            using HttpClient httpClient = new HttpClient
             {
                 BaseAddress = new Uri(apiurl),
             };
@@ -361,7 +361,7 @@ namespace Mellatec.Portal.ApiClient
         {
             
             string apiurl = GetApiConfig(apiType);
-            HttpClient httpClient = new HttpClient
+            using HttpClient httpClient = new HttpClient
             {
                 BaseAddress = new Uri(apiurl),
             };
@@ -381,7 +381,7 @@ namespace Mellatec.Portal.ApiClient
         public static T DoGetResult<T>(string controllerPath, string apiUrl)
         {
 
-            HttpClient httpClient = new HttpClient
+            using HttpClient httpClient = new HttpClient
             {
                 BaseAddress = new Uri(apiUrl),
             };
@@ -408,7 +408,7 @@ namespace Mellatec.Portal.ApiClient
                 throw new Exception("ApiName初始化异常,请检查Request");
             }
             string apiurl = GetApiConfig(apiType);
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
 
             HttpContent content = new StringContent(JsonConvert.SerializeObject(req));
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
@@ -440,7 +440,7 @@ namespace Mellatec.Portal.ApiClient
                 throw new Exception("ApiName初始化异常,请检查Request");
             }
             string apiurl = GetApiConfig(apiType);
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
 
             HttpContent content = new StringContent(JsonConvert.SerializeObject(req));
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
@@ -478,7 +478,7 @@ namespace Mellatec.Portal.ApiClient
                 throw new Exception("ApiName初始化异常,请检查Request");
             }
           
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
 
 
             SignUtils<V> sign = new SignUtils<V>(req);
@@ -517,7 +517,7 @@ namespace Mellatec.Portal.ApiClient
                 throw new Exception("ApiName初始化异常,请检查Request");
             }
 
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.DefaultRequestHeaders.Add("ClientIp", WebUtils.GetClientIp());
             httpClient.DefaultRequestHeaders.Add("User-Agent", WebUtils.GetUserAgent());
 
@@ -545,9 +545,9 @@ namespace Mellatec.Portal.ApiClient
 
         public static string GetStringForUrl(string url)
         {
-            WebClient wc = new WebClient();
-            Stream sr = wc.OpenRead(url);//接收服务器返回的XML数据
-            StreamReader reader = new StreamReader(sr, Encoding.UTF8);
+            using WebClient wc = new WebClient();
+            using Stream sr = wc.OpenRead(url);//接收服务器返回的XML数据
+            using StreamReader reader = new StreamReader(sr, Encoding.UTF8);
             string xmlstring = reader.ReadToEnd();
 
             return xmlstring;
