@@ -14,6 +14,7 @@ namespace Mellatec
 
         public MellatecException(string code, string message) : base(message)
         {
+            ErrorCode = code;
         }
 
         public MellatecException(string format, params object[] args) : base(string.Format(format, args))

@@ -30,13 +30,13 @@ namespace Mellatec.Server
         }
 
         /// <summary>
-        /// 时间是否在 from 至 end 之间；24:00 即零点，from 晚于 end 时跨过零点
+        /// 时间是否在 from 至 end 之间；24:00 即零点，from 晚于 end 时跨过零点，二者相同时为全天
         /// </summary>
         public static bool IsInWindow(TimeSpan now, TimeSpan from, TimeSpan end)
         {
             var start = TimeSpan.FromTicks(from.Ticks % TimeSpan.TicksPerDay);
             var stop = TimeSpan.FromTicks(end.Ticks % TimeSpan.TicksPerDay);
-            return start <= stop ? now >= start && now < stop : now >= start || now < stop;
+            return start < stop ? now >= start && now < stop : now >= start || now < stop;
         }
 
         /// <summary>

@@ -153,6 +153,7 @@ namespace Mellatec.Tests
             Assert.Equal(new[] { "Color: 红色", "Size: S,M" }, dress.Skus.Select(a => $"{a.AttributeEnName}: " + string.Join(",", a.Values.Select(v => v.Name))));
             var shorts = service.GetProductDetials(620001003, "es");
             Assert.Equal(("Pantalones cortos deportivos", "19.90", 0), (shorts.GoodsName, shorts.RmbPrice, shorts.SkuMap.Count));
+            Assert.Equal("c7d2-grey 48.00 Grey", service.GetProductDetials(620001004, "en").SkuMap.Select(s => $"{s.OutSkuId} {s.RmbPrice} {s.EnTitle}").Single());
             Assert.Null(service.GetProductDetials(1, "en"));
 
             string Ids(IEnumerable<Mellatec.Api.Domain.Items.GoodsListItem> items) => string.Join(",", items.Select(i => i.OutId.Substring(7)));

@@ -140,7 +140,8 @@ namespace Mellatec.Tests
             Assert.Equal(("介绍", 2, "到付"), (withInfo.Introduce, withInfo.PaymentModeId, withInfo.PaymentModeName));
             var byId = _service.GetLogisticsCompany(1, "TH");
             Assert.Equal(("Giao Hàng", "giới thiệu", "trả sau"), (byId.CompanyName, byId.Introduce, byId.PaymentModeName));
-            Assert.Contains("没有id为9", Assert.Throws<MellatecException>(() => _service.GetLogisticsCompany(9, "EN")).Message);
+            var missing = Assert.Throws<MellatecException>(() => _service.GetLogisticsCompany(9, "EN"));
+            Assert.Equal(("500", true), (missing.ErrorCode, missing.Message.Contains("没有id为9")));
             var area = _service.GetLogisticsCompanyCoverageAreas(1, "EN").Single();
             Assert.Equal(("P-EN", "C-EN", "D-EN"), (area.ProvinceName, area.CityName, area.DistrictName));
             Assert.Equal(new[] { "VN Bank", "VN Express" }, _service.GetCompanies(new[] { 1L, 2L }.ToList(), "EN").Select(c => c.CompanyName));

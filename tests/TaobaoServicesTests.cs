@@ -105,6 +105,8 @@ namespace Mellatec.Tests
             Assert.Equal("0", service.CancelOrder(3002, globalOther.PurchaseOrderId.ToString(), "不要了").Code);
             Assert.Equal("PurchaseOrderStatusError", service.CancelOrder(3002, global.PurchaseOrderId.ToString(), "不要了").Code);
             Assert.Equal("PAY_FAILED", service.PayOrder(3002, globalOther.PurchaseOrderId.ToString(), "").Code);
+            var globalOrder = service.GetPurchaseOrder(3002, global.PurchaseOrderId.ToString());
+            Assert.Equal((global.PurchaseOrderId, "WAIT_SELLER_SEND_GOODS", "652874391022 4880001 1"), (globalOrder.PurchaseOrderId, globalOrder.Status, string.Join(";", globalOrder.Lines.Select(l => $"{l.ProductId} {l.SkuId} {l.Qty}"))));
         }
 
         [Fact]

@@ -115,6 +115,7 @@ namespace Mellatec.Tests
             Assert.True(JobScheduler.IsInWindow(At(23), At(22), At(6)));
             Assert.True(JobScheduler.IsInWindow(At(1), At(22), At(6)));
             Assert.False(JobScheduler.IsInWindow(At(12), At(22), At(6)));
+            Assert.True(JobScheduler.IsInWindow(At(12), At(0), new TimeSpan(24, 0, 0)));
         }
     }
 }

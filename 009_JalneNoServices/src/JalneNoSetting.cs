@@ -14,8 +14,9 @@ namespace JalneNo.Services
             {
                 if (_instance == null)
                 {
-                    _instance = new JalneNoSetting();
-                    _instance.LoadTopSetting();
+                    var setting = new JalneNoSetting();
+                    setting.LoadTopSetting();
+                    _instance = setting;
                 }
                 return _instance;
             }

@@ -13,7 +13,7 @@ namespace Mellatec.Api.Core
 
         public static Company RequiredBankId(string bank_id, string fieldName, string language)
         {
-            var bankId = DataTypeHelper.GetLongNull(bank_id).Value;
+            var bankId = DataTypeHelper.GetLongNull(bank_id);
             using (var db = new Data.SqlClient.ErpEntities())
             {
                 var shopBank = db.Companies.FirstOrDefault(o => o.CompanyId == bankId);

@@ -44,13 +44,19 @@ namespace Mellatec.Passport.Core
                 }).ToList().Count > 0;
             }).ToList();
 
+            //同一主机上根路径与子路径的应用都匹配时，取子路径的应用
+            var subPathSites = list.Where(o => o.ApplicacionPaths.Any(p => p.Host == uri.Host.ToLower() && p.Port == uri.Port && p.AppPath == localpath.ToLower())).ToList();
+            if (list.Count > 1 && subPathSites.Count == 1)
+            {
+                list = subPathSites;
+            }
 
             if (list.Count > 1)
             {
                 throw new Exception("根据分站点信息，找出了两个网站。无法确定分站点的身份，请检查Passport中心的站点设置，不能有重复的站点。");
             }
 
-            var siteinfo = list.FirstOrDefault();
+            var siteinfo = list.FirstOrDefault()?.Copy();
 
             if (siteinfo == null)
             {

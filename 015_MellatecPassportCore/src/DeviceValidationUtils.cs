@@ -341,7 +341,7 @@ namespace Mellatec.Passport.Core
         {
             double diff = Math.Abs(value1 - value2);
             double max = (value1 + value2) / 2;
-            return (diff / max * 100) <= tolerancePercent;
+            return diff == 0 || (diff / max * 100) <= tolerancePercent;
         }
     }
 } 

@@ -17,7 +17,8 @@ namespace Mellatec.Passport.Core
             //如果是PassportClient，要从数据库中读取所需信息，存入缓存中。供别人远程调用。
             var user = GetUserBySession(applicationId, passportSessionId, out purchasingsiteid);
 
-            var entity = BuildUserCache(new PassportEntities(), user, applicationId);
+            using var db = new PassportEntities();
+            var entity = BuildUserCache(db, user, applicationId);
 
             //设置字典缓存
             string _SessionKey = string.Format(UserKeyFormat, passportSessionId.ToString());
@@ -31,7 +32,7 @@ namespace Mellatec.Passport.Core
         /// <param name="passportSessionId"></param>
         public void SetCache(PassportEntities db,global::Mellatec.Data.Passport.SqlClient.User user ,Guid applicationId,Guid passportSessionId)
         {
-            var entity = BuildUserCache(new PassportEntities(), user, applicationId);
+            var entity = BuildUserCache(db, user, applicationId);
 
             //设置字典缓存
             string _SessionKey = string.Format(UserKeyFormat, passportSessionId.ToString());

@@ -22,6 +22,11 @@ namespace Mellatec.Passport.Core
         /// 本次请求的主机名
         /// </summary>
         public string CurrentHost { get; set; }
+
+        /// <summary>
+        /// 本次请求用的副本（缓存中的站点不被改动）
+        /// </summary>
+        public MemberSite Copy() => (MemberSite)MemberwiseClone();
     }
 
     /// <summary>

@@ -112,6 +112,30 @@ namespace Mellatec.Taobao.Services
 
         public PurchaseOrderDto GetPurchaseOrder(long accountid, string purchaseOrderId, bool force = false)
         {
+            var acmodel = TaobaoOpenAccountUtils.GetAccountForId(accountid);
+            if (acmodel.AccountTypeId != 2)
+            {
+                var order = new JalneNoManager(acmodel.Token).GetPurchaseOrderList(purchaseOrderId).Data.PurchaseOrders.First();
+                return new PurchaseOrderDto()
+                {
+                    PurchaseOrderId = long.Parse(order.PurchaseId),
+                    Status = order.Status,
+                    Lines = order.SubPurchaseOrders.Select(l => new PurchaseOrderLineDto()
+                    {
+                        OriginalOrderId = l.SubPurchaseOrderId,
+                        ProductId = l.ItemId,
+                        Qty = long.Parse(l.Quantity),
+                        Title = l.Title,
+                        SkuId = l.SkuId,
+                        StatusText = l.Status,
+                    }).ToList(),
+                    Packages = order.SubPurchaseOrders.Where(l => !string.IsNullOrEmpty(l.LogisticNumber)).Select(l => new PurchaseOrderPackageDto()
+                    {
+                        Company = l.LogisticCompanyName,
+                        TrackingNumber = l.LogisticNumber,
+                    }).ToList(),
+                };
+            }
             var data = Dorbetix.Services.DefaultClient.GetPurchaseOrder(purchaseOrderId, force);
             return new PurchaseOrderDto()
             {

@@ -75,7 +75,7 @@ namespace Mellatec.Alibaba.Proxy.Services
                 {
                     rmb = prices[0].getPrice();
                 }
-                else
+                else if (prices.Length > 1)
                 {
                     var ladders = new List<LadderPrice>();
                     foreach (var price in prices)

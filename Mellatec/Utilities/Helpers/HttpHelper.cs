@@ -17,7 +17,6 @@ namespace Mellatec.Utilities.Helpers
         static HttpHelper()
         {
             ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
-            ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => true;
         }
 
         /// <summary>
