@@ -96,7 +96,7 @@ namespace Mellatec.Tests
         [InlineData("RuyibaoonlineTmall", "ruyibaoonline-tmall.html", "http://www.ruyibaoonline.com/p/901", "羊毛围巾|901|https://img.alicdn.com/r901.jpg|57.4|344.40|RMB|天猫店铺|2|Ruyibaoonline|False|颜色:驼色,灰色|")]
         [InlineData("JD", "jd.html", "https://item.jd.com/100012.html", "机械键盘 K8|100012|//img14.360buyimg.com/n1/k8.jpg|3999.00|23994.00|RMB|键盘旗舰店|3|JD|False||")]
         [InlineData("JD", "jd-colours.html", "https://item.jd.com/100012.html", "机械键盘 K8|100012|//img14.360buyimg.com/n1/k8.jpg|3999.00|23994.00|RMB|键盘旗舰店|3|JD|False|颜色:黑色,白色|[{\"SkuId\":\"100012\",\"Price\":\"23994.00\",\"RMBPrice\":\"3999.00\"},{\"SkuId\":\"100013\",\"Price\":\"25194.00\",\"RMBPrice\":\"4199.00\"}]")]
-        [InlineData("YMX", "ymx.html", "https://www.amazon.com/dp/B08KTZ8249", "Kindle Paperwhite|B08KTZ8249|https://m.media-amazon.com/images/I/kindle.jpg||5879.58||亚马逊|60|Amazon|False|Color:Black,AgaveGreen;Storage:8GB,16GB|{\"0_0\":\"B08KTZ8249\",\"1_1\":\"B08KTZ8250\"}")]
+        [InlineData("YMX", "ymx.html", "https://www.amazon.com/dp/B08KTZ8249", "Kindle Paperwhite|B08KTZ8249|https://m.media-amazon.com/images/I/kindle.jpg||5879.58||亚马逊|60|Amazon|False|Color:Black,Agave Green;Storage:8 GB,16 GB|{\"0_0\":\"B08KTZ8249\",\"1_1\":\"B08KTZ8250\"}")]
         [InlineData("TaoTmall", "mtop-5.json", "https://hws.m.taobao.com/cache/wdetail/5.0/?id=6101", "羊绒围巾|6101|https://img.alicdn.com/imgextra/m6101.jpg|299.00|1794.00|RMB|羊绒旗舰店|2|TaoTmallApi|False|颜色:黑色,白色|3001=299.00;3002=319.00")]
         [InlineData("NewTaoTmall", "mtop-5.json", "https://hws.m.taobao.com/cache/wdetail/5.0/?id=6101", "羊绒围巾|6101|https://img.alicdn.com/imgextra/m6101.jpg|299.00|1794.00|RMB|羊绒旗舰店|1|NewTaoBao|False|颜色:黑色,白色|3001=299.00;3002=319.00")]
         [InlineData("NewTaoTmall", "shop/mtop-6001.json", "https://acs.m.taobao.com/h5/mtop.taobao.detail.getdetail/6.0/?data={}", "纯棉短袖T恤|6001|//img.alicdn.com/imgextra/t6001.jpg|59.00-62.00|354.00-372.00|RMB|棉品小店|1|NewTaoBao|False|颜色:黑色,白色|9001=59.00;9002=62.00")]
@@ -114,7 +114,7 @@ namespace Mellatec.Tests
         [InlineData("JD", "jd.html", "https://item.jd.com/100012.html", "机械键盘 K8|100012|键盘旗舰店|RMB|0|http://img13.360buyimg.com/n1/jfs/t1/k8-1.jpg,http://img13.360buyimg.com/n1/jfs/t1/k8-2.jpg|<div><img src=\"//img30.360buyimg.com/desc1.jpg\"></div>\"|连接方式=有线;轴体=青轴|100012=3999.00/0/")]
         [InlineData("TaoBao", "taobao.html", "https://item.taobao.com/item.htm?id=5002", "纯棉卫衣|5002|卫衣工厂店|RMB|45.00|https://img.alicdn.com/t5002-1_400x400.jpg|<p>全棉面料</p>|材质=棉;厚薄=常规|5102=43.00/10/颜色:黑色;;5103=45.00/0/颜色:白色;")]
         [InlineData("TianMao", "tmall.html", "https://detail.tmall.com/item.htm?id=4002", "桑蚕丝连衣裙|4002|丝绸旗舰店|RMB|239.00|https://img.alicdn.com/m4002-1_480x480.jpg,https://img.alicdn.com/m4002-2_480x480.jpg|<p>桑蚕丝</p>|面料=桑蚕丝|4201=239.00/3/尺码:S;;4202=259.00/2/尺码:M;")]
-        [InlineData("NewTaoTmall", "shop/mtop-6001.json", "https://acs.m.taobao.com/h5/mtop.taobao.detail.getdetail/6.0/?data={}", "纯棉短袖T恤|6001|棉品小店|RMB|62.00|https://img.alicdn.com/imgextra/t6001.jpg|<p style=\"white-space: normal;\"><img alt=\"\" id=\"id\" class=\"\" src=\"https://img.alicdn.com/imgextra/t6001.jpg\" style=\"margin: 0px; padding: 0px; border: 0px; vertical-align: middle;\"/></p>|颜色=黑色;颜色=白色|")]
+        [InlineData("NewTaoTmall", "shop/mtop-6001.json", "https://acs.m.taobao.com/h5/mtop.taobao.detail.getdetail/6.0/?data={}", "纯棉短袖T恤|6001|棉品小店|RMB|59.00|https://img.alicdn.com/imgextra/t6001.jpg|<p style=\"white-space: normal;\"><img alt=\"\" id=\"id\" class=\"\" src=\"https://img.alicdn.com/imgextra/t6001.jpg\" style=\"margin: 0px; padding: 0px; border: 0px; vertical-align: middle;\"/></p>|颜色=黑色;颜色=白色|")]
         [InlineData("AiLiYo", "ailiyo.html", "http://ailiyo.com/products/a105.html", "Lace Dress A-105|Lace Dress A-105|AILIYO||128.00||||")]
         [InlineData("YMX", "ymx.html", "https://www.amazon.com/dp/B08KTZ8249", "Kindle Paperwhite|B08KTZ8249|亚马逊||139.99||||")]
         [InlineData("YiCaiShow", "yicaishow.html", "http://www.yicaishow.com/shop_gmw1/products.aspx?sku=Y201", "雪纺连衣裙|Y201|衣偲Show||149||||")]
@@ -159,6 +159,24 @@ namespace Mellatec.Tests
         }
 
         [Fact]
+        public void PagesWithAPartMissing_StillRead()
+        {
+            var street = Page("street.html");
+            Assert.Equal("ST-6001", Item("Street", street.Replace("<tbody>", "").Replace("</tbody>", ""), "https://www.11street.co.th/sneakers.html").ProductId);
+            Assert.Equal("0", Item("Street", street.Replace("m_price", "sold-out"), "https://www.11street.co.th/sneakers.html").Price);
+            Assert.Null(Item("Street", street.Replace(" title=\"Size \"", ""), "https://www.11street.co.th/sneakers.html").TaoBaoSkuList.Single().Name);
+
+            Assert.Null(Item("JD", Page("jd.html").Replace("spec-n1", "spec-none"), "https://item.jd.com/100012.html").ProductName);
+            Assert.Empty(Product("JD", Page("jd.html").Replace("parameter2", "parameter-none"), "https://item.jd.com/100012.html").Propertys);
+            Assert.Equal("0", Item("YMX", Page("ymx.html").Replace("priceblock_ourprice", "price-none"), "https://www.amazon.com/dp/B08KTZ8249").Price);
+            Assert.Equal(new[] { "0=0" }, new ALBBWebCrawlerService("<html><div id='mod-detail-price'><div class='d-content'><table></table></div></div></html>", "https://detail.1688.com/offer/8003.html", 1m).GetDefPrice().Select(p => p.MixNum + "=" + p.Price));
+
+            var tmall = Page("tmall.html").Replace("itemId=4002", "itemId=4001");
+            Assert.Equal("4201=299.00;4202=269.00", string.Join(";", Item("TianMao", tmall, "https://detail.tmall.com/item.htm?id=4002").SkuMaps.Select(m => m.OutSkuId + "=" + m.Price)));
+            Assert.Equal("4201=299.00;4202=269.00", string.Join(";", Product("TianMao", tmall, "https://detail.tmall.com/item.htm?id=4002").Skus.Select(s => s.OutSkuId + "=" + s.SalePrice)));
+        }
+
+        [Fact]
         public void LoginPage_IsRefused()
         {
             const string login = "<html><body><div id='J_Quick2Static'><input id='TPL_password_2'></div></body></html>";
@@ -176,6 +194,10 @@ namespace Mellatec.Tests
             Assert.Equal(("0", false), (soap.GetProductFreight(), soap.GetProductActivity()));
             Assert.True(new NewTaoTmallWebCrawlerService(Page("shop/mtop-6003.json"), url, 1m).GetProductActivity());
             Assert.True(new NewTaoTmallWebCrawlerService(Page("shop/mtop-notfound.json"), url, 1m).Item.IsShelves);
+            _ = shirt.Product;
+            Assert.Equal(1, shirt.Item.Imgs.Count);
+            var broken = new NewTaoTmallWebCrawlerService("{\"data\":{\"trade\":{}}}", url, 1m);
+            Assert.Equal((null, null), (broken.Item, broken.Item));
 
             Assert.Equal("12.00", new TaoTmallWebCrawlerService(Page("mtop-5.json"), "https://hws.m.taobao.com/cache/wdetail/5.0/?id=6101").GetProductFreight());
             var gone = new TaoTmallWebCrawlerService("{\"ret\":[\"ERRCODE_QUERY_DETAIL_FAIL::宝贝不存在\"],\"data\":{}}", "https://hws.m.taobao.com/cache/wdetail/5.0/?id=6199").Item;
@@ -188,12 +210,15 @@ namespace Mellatec.Tests
             var amazon = new AmazonWebCrawlerService();
             var tree = amazon.GetAmazonCategory(Page("amazon-home.html")).Single();
             Assert.Equal("Electronics", tree.categoryname);
-            Assert.Equal(new[] { "Accessories", "Camera" }, tree.sublist.Select(c => c.categoryname));
+            Assert.Equal(new[] { "Accessories", "Camera", "Headphones" }, tree.sublist.Select(c => c.categoryname));
+            Assert.All(tree.sublist, c => Assert.NotNull(c.sublist));
 
             var list = amazon.GetAmazonCategoryProduct("https://www.amazon.com/zgbs/electronics/ref=zg_bs_nav_0");
             Assert.Equal("Electronics", list.category);
             Assert.Equal(new[] { "1|Echo Dot|$49.99|4.7 out of 5 stars|https://www.amazon.com/dp/B0A1", "51|USB-C Cable|$9.99||https://www.amazon.com/dp/B0A2" },
                 list.productlist.Select(p => string.Join("|", p.ranking, p.name, p.price, p.score, p.href)));
+            Assert.Equal(2, amazon.GetAmazonCategoryProduct("https://www.amazon.com/zgbs/electronics").productlist.Count);
+            Assert.Null(amazon.GetAmazonCategoryProduct("https://www.amazon.com/zgbs/electronics/281407/ref=zg_bs_nav_1"));
         }
 
         [Fact]

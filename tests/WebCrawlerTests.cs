@@ -69,10 +69,28 @@ namespace Mellatec.Tests
 
             var unreachable = "http://127.0.0.1:1/item.htm";
             Assert.NotEmpty(LinkConst.HttpGet(ref unreachable));
+
+            var loop = "https://m.tb.cn/h.loop";
+            Assert.True(System.Threading.Tasks.Task.Run(() => LinkConst.HttpGet("", ref loop)).Wait(20000));
         }
 
         /// <summary>
-        /// 在去掉 rateJson 的配置下（如 server/App.config）取汇率：另起一个应用程序域
+        /// 在改过的配置下另起一个应用程序域，执行 callBack
+        /// </summary>
+        private static AppDomain DomainWithSettings(Action<KeyValueConfigurationCollection> change, CrossAppDomainDelegate callBack)
+        {
+            var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            change(config.AppSettings.Settings);
+            var file = System.IO.Path.GetTempFileName();
+            config.SaveAs(file, ConfigurationSaveMode.Full, true);
+            var domain = AppDomain.CreateDomain("settings", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
+            domain.DoCallBack(callBack);
+            System.IO.File.Delete(file);
+            return domain;
+        }
+
+        /// <summary>
+        /// 在去掉 rateJson 的配置下（如 server/App.config）取汇率
         /// </summary>
         private static void RateFromTheDatabase()
         {
@@ -96,15 +114,9 @@ namespace Mellatec.Tests
             TestDb.ResetErp();
             var seed = System.IO.File.ReadAllText(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../db/seed.sql"));
             TestDb.Execute(System.Text.RegularExpressions.Regex.Match(seed, @"INSERT INTO basic\.Currencies[^;]*;\s*INSERT INTO basic\.ExchangeRates[^;]*;").Value);
-            var config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            config.AppSettings.Settings.Remove("rateJson");
-            var file = System.IO.Path.GetTempFileName();
-            config.SaveAs(file, ConfigurationSaveMode.Full, true);
-            var domain = AppDomain.CreateDomain("rate", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
-            domain.DoCallBack(RateFromTheDatabase);
+            var domain = DomainWithSettings(settings => settings.Remove("rateJson"), RateFromTheDatabase);
             Assert.Equal((4.8m, "57.60"), ((decimal)domain.GetData("rate"), (string)domain.GetData("price")));
             AppDomain.Unload(domain);
-            System.IO.File.Delete(file);
         }
 
         [Fact]
@@ -113,6 +125,7 @@ namespace Mellatec.Tests
             var urls = new TaoBaoCatWebCrawler("https://s.taobao.com/search?q=%E8%A2%9C%E5%AD%90&s=120", 2).GetProductUrls();
             Assert.Equal(new[] { "https://item.taobao.com/item.htm?id=6001", "https://item.taobao.com/item.htm?id=6002", "https://detail.tmall.com/item.htm?id=6003" }, urls);
             Assert.Empty(new TaoBaoCatWebCrawler("https://s.taobao.com/search?q=%E5%B8%BD%E5%AD%90", 2).GetProductUrls());
+            Assert.Equal(3, new TaoBaoCatWebCrawler("https://s.taobao.com/search?q=%E8%A2%9C%E5%AD%90", 3).GetProductUrls().Count);
         }
 
         [Fact]
@@ -121,6 +134,11 @@ namespace Mellatec.Tests
             var proxies = GetProxyIp.GetProxyIpList();
             Assert.Equal(new[] { "203.0.113.10:8080", "203.0.113.11:3128" }, proxies);
             Assert.Same(proxies, GetProxyIp.GetProxyIpList());
+
+            var failing = DomainWithSettings(settings => settings["HttpHostMap"].Value = "www.kuaidaili.com=" + new Uri(new Uri(settings["TranslateApiUrl"].Value), "/shop/www.kuaidaili.com/gone"),
+                () => AppDomain.CurrentDomain.SetData("proxies", GetProxyIp.GetProxyIpList().Count));
+            Assert.Equal(0, (int)failing.GetData("proxies"));
+            AppDomain.Unload(failing);
         }
 
         [Fact]
@@ -159,6 +177,8 @@ namespace Mellatec.Tests
 
             var twoSkus = buyer.GetGoodsInfo("红色", "https://detail.1688.com/offer/8001.html", "5");
             Assert.Equal((true, "获取SKU数量超过1条，返回给CS审核。"), (twoSkus.IsError, twoSkus.ErrorMsg));
+            var noSuchSku = buyer.GetGoodsInfo("蓝色,L", "https://detail.1688.com/offer/8001.html", "5");
+            Assert.Equal((true, "商品没有找到对应SKU，判断下架。"), (noSuchSku.IsSoldOut, noSuchSku.ErrorMsg));
         }
 
         [Fact]
@@ -170,6 +190,8 @@ namespace Mellatec.Tests
             var tmall = GoodsForTB.GetTmallGoodsInfo("https://detail.tmall.com/item.htm?id=4001", "4101", TaobaoCookie);
             Assert.Equal((99m, 89m, 10m, "店铺优惠", "红色(1627207:3232483),"), (tmall.OriginalPrice, tmall.PromotionPrice, tmall.Feight, tmall.SellType, tmall.SkuTitle));
             Assert.True(GoodsForTB.GetTmallGoodsInfo("https://detail.tmall.com/item.htm?id=4001", "4102", TaobaoCookie).IsSoldOut);
+            var noSkus = GoodsForTB.GetTmallGoodsInfo("https://detail.tmall.com/item.htm?id=4003", "", TaobaoCookie);
+            Assert.Equal((59m, 49m, 6m, "限时优惠"), (noSkus.OriginalPrice, noSkus.PromotionPrice, noSkus.Feight, noSkus.SellType));
 
             var gone = GoodsForTB.GetTBGoodsInfo("https://item.taobao.com/item.htm?id=5999", "", TaobaoCookie);
             Assert.Equal((true, "页面不是宝贝详情页，页面已重定向到其他页面"), (gone.IsError, gone.ErrorMsg));
@@ -225,7 +247,9 @@ namespace Mellatec.Tests
         public void BuyerOrderLists_OnePage()
         {
             var buyer = Buyer();
-            var taobao = buyer.GetTaoBaoBuyerList(new DateTime(2026, 11, 25), new DateTime(2026, 12, 10)).Single();
+            var orders = buyer.GetTaoBaoBuyerList(new DateTime(2026, 11, 25), new DateTime(2026, 12, 10));
+            Assert.Equal(("3100003", null), (orders[0].OrderNo, orders[0].ZFBTranNo));
+            var taobao = orders.Skip(1).Single();
             Assert.Equal(("3100001", "2026120122001100", new DateTime(2026, 12, 1, 10, 5, 0)), (taobao.OrderNo, taobao.ZFBTranNo, taobao.PaymentTime));
 
             var alibaba = buyer.GetAlBBBuyerList(new DateTime(2026, 12, 1)).Single();

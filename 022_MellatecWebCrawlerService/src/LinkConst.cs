@@ -303,10 +303,10 @@ namespace Mellatec.WebCrawler.Service
                 httpItem.Encoding = System.Text.Encoding.GetEncoding(encoding);
             }
             HttpResult response;
-            while (true)
+            for (int hops = 0; ; hops++)
             {
                 response = http.GetHtml(httpItem);
-                if (string.IsNullOrEmpty(response.RedirectUrl))
+                if (string.IsNullOrEmpty(response.RedirectUrl) || hops >= 20)
                 {
                     break;
                 }
@@ -351,10 +351,10 @@ namespace Mellatec.WebCrawler.Service
                 httpItem.Encoding = System.Text.Encoding.GetEncoding(encoding);
             }
             HttpResult response;
-            while (true)
+            for (int hops = 0; ; hops++)
             {
                 response = http.GetHtml(httpItem);
-                if (string.IsNullOrEmpty(response.RedirectUrl))
+                if (string.IsNullOrEmpty(response.RedirectUrl) || hops >= 20)
                 {
                     break;
                 }
@@ -483,10 +483,10 @@ namespace Mellatec.WebCrawler.Service
                 httpItem.Encoding = System.Text.Encoding.GetEncoding(encoding);
             }
             HttpResult response;
-            while (true)
+            for (int hops = 0; ; hops++)
             {
                 response = http.GetHtml(httpItem);
-                if (string.IsNullOrEmpty(response.RedirectUrl))
+                if (string.IsNullOrEmpty(response.RedirectUrl) || hops >= 20)
                 {
                     break;
                 }

@@ -49,7 +49,7 @@ namespace Mellatec.WebCrawler.Service.CatWebCrawler
                 var catJson = GetJson(html);
                 if (catJson != null)
                 {
-                    JArray mods = catJson["mods"]["itemlist"]["data"]["auctions"] as JArray;
+                    JArray mods = catJson.SelectToken("mods.itemlist.data.auctions") as JArray ?? new JArray();
                     for (int i = 0; i < mods.Count; i++)
                     {
                         JObject auctions = mods[i] as JObject;

@@ -193,10 +193,10 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                 item.Encoding = System.Text.Encoding.GetEncoding(charset);
             }
             HttpResult result;
-            while (true)
+            for (int hops = 0; ; hops++)
             {
                 result = http.GetHtml(item);
-                if (string.IsNullOrEmpty(result.RedirectUrl))
+                if (string.IsNullOrEmpty(result.RedirectUrl) || hops >= 20)
                 {
                     break;
                 }
@@ -238,14 +238,11 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
 
                     }
                 }
-                if (temp_list.Count > 1)
+                token = temp_list.Count == 1 ? temp_list.First() : null;
+                if (temp_list.Count > 0)
                 {
                     list = temp_list;
                     temp_list = new List<Newtonsoft.Json.Linq.JToken>();
-                }
-                if (temp_list.Count == 1)
-                {
-                    token = temp_list.First();
                 }
             }
             if (list.Count > 1)

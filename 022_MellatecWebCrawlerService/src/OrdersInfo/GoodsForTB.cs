@@ -56,13 +56,13 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                         //获取商品异常时重试
                         System.Threading.Thread.Sleep(2000);// 休眠2秒
                         strHtmlDetail = GetTaoBaoItemHtmlByItemUrl(strUrl, "https://www.taobao.com/");
+                        taoBaoWebCrawlerService = new ProductWebCrawler.TaoBaoWebCrawlerService(strHtmlDetail, strUrl);
                         if (!taoBaoWebCrawlerService.IsItemPage() && taoBaoWebCrawlerService.IsShelves())
                         {
                             taoBaoAndTmallPrice.IsError = true;
                             taoBaoAndTmallPrice.ErrorMsg = "页面不是宝贝详情页，页面已重定向到其他页面";
                             return taoBaoAndTmallPrice;
                         }
-                        taoBaoWebCrawlerService = new ProductWebCrawler.TaoBaoWebCrawlerService(strHtmlDetail, strUrl);
                     }
                     if (taoBaoWebCrawlerService.IsShelves())
                     {
@@ -147,7 +147,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
 
                         string sell_type = "";
                         string promotionPriceInfo = "";
-                        if (jsonPostage != null && jsonPostage["def"].Count() > 0 && jsonPostage["def"][0]["price"] != null)
+                        if (jsonPostage != null && jsonPostage["def"] != null && jsonPostage["def"].Count() > 0 && jsonPostage["def"][0]["price"] != null)
                         {
                             promotionPriceInfo = jsonPostage["def"][0]["price"].ToString();
                             sell_type = jsonPostage["def"][0]["type"].ToString();
@@ -231,7 +231,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
 
                         freight = SubStringHelper.GetSubMidStr(str, "\"postage\":\"", "\"");
                         int index = freight.IndexOf("快递:") + 3;
-                        if (freight != "")
+                        if (freight.Contains("快递:"))
                         {
                             freight = freight.Substring(index);
                             index = freight.IndexOf(":");
@@ -277,7 +277,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                         string stock = jsonSkuMap["stock"].ToString();
                         string sell_type = string.Empty;
                         string promotionPrice = string.Empty;
-                        if (jsonPriceInfo != null && jsonPriceInfo["skuMap"][skuid2]["promotionList"] != null)
+                        if (jsonPriceInfo != null && jsonPriceInfo["skuMap"][skuid2]?["promotionList"] != null)
                         {
                             promotionPrice = jsonPriceInfo["skuMap"][skuid2]["promotionList"][0]["price"].ToString();
                             sell_type = jsonPriceInfo["skuMap"][skuid2]["promotionList"][0]["type"].ToString();
@@ -316,7 +316,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                     }
                     else
                     {
-                        TaoBaoAndTmallPrice taoBaoAndTmallPrice2 = new TaoBaoAndTmallPrice();
+                        TaoBaoAndTmallPrice taoBaoAndTmallPrice2 = taoBaoAndTmallPrice;
                         taoBaoAndTmallPrice2.OriginalPrice = taoBaoWebCrawlerService.GetDefPrice();
                         string sell_type = "";
                         string promotionPriceInfo = "";

@@ -416,7 +416,7 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                             TaobaoOrder model = GetTBOrder(order);
                             System.Threading.Thread.Sleep(random.Next(10, 15) * 1000);
                             //获取付款信息
-                            TaobaoOrder model1 = GetTBPay(model.OrderNo);
+                            TaobaoOrder model1 = GetTBPay(model.OrderNo) ?? new TaobaoOrder();
                             model.PaymentTime = model1.PaymentTime;
                             model.CreatedOn = createOn;
                             model.ZFBTranNo = model1.ZFBTranNo;

@@ -234,7 +234,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 				return obj;
 			}
 			var osd = document.DocumentNode.SelectNodes("//*[@id='mod-detail-price']/div[@class='d-content']/table/tr[@class='price']/td");
-			foreach (HtmlNode item in osd)
+			foreach (HtmlNode item in osd ?? Enumerable.Empty<HtmlNode>())
 			{
 				try
 				{
@@ -261,7 +261,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 				{
 					priceNode = document.DocumentNode.SelectSingleNode("//*[@id='mod-detail-price']/div[@class='d-content']/table/tr[@class='price']/td[@class='ladder-1-1']/div[@class='price-original-sku']/span[@class='value']"); //原价
 				}
-				stepPrice2.Price = decimal.Parse(priceNode.InnerHtml.ToString());
+				stepPrice2.Price = priceNode == null ? 0m : decimal.Parse(priceNode.InnerHtml.ToString());
 				stepPrice2.MixNum = 0;
 				obj.Add(stepPrice2);
 			}

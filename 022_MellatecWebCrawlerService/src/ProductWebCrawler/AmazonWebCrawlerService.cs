@@ -166,7 +166,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
             HtmlAgilityPack.HtmlDocument documentAmazon = new HtmlAgilityPack.HtmlDocument();
             documentAmazon.LoadHtml(html);
             AmazonProductItem amazonProductItem = new AmazonProductItem();
-            amazonProductItem.category = documentAmazon.DocumentNode.SelectSingleNode("//*[@id='zg-right-col']/h1/span[@class='category']").InnerHtml;
+            amazonProductItem.category = documentAmazon.DocumentNode.SelectSingleNode("//*[@id='zg-right-col']/h1/span[@class='category']")?.InnerHtml;
             amazonProductItem.productlist = new List<AmazonProduct>();
             var list = documentAmazon.DocumentNode.SelectNodes("//*[@id='zg-ordered-list']/li");
             if (list == null)
@@ -223,7 +223,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
                 }
             }
-            url = url.Substring(0, url.LastIndexOf("ref")) + "ref=zg_bs_pg_2?_encoding=UTF8&pg=2";
+            url = (url.LastIndexOf("ref") == -1 ? url.TrimEnd('/') + "/" : url.Substring(0, url.LastIndexOf("ref"))) + "ref=zg_bs_pg_2?_encoding=UTF8&pg=2";
             string htmltwo = Mellatec.WebCrawler.Service.LinkConst.GetTaoBaoItemHtmlByItemUrl(url, "", null);
             HtmlAgilityPack.HtmlDocument documenttwo = new HtmlAgilityPack.HtmlDocument();
             documenttwo.LoadHtml(htmltwo);
@@ -310,24 +310,13 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
             }
             try
             {
-                int count = 0;
                 foreach (var li in lis)
                 {
-                    count++;
-                    num = num + 1;
-                    if (count == lis.Count)
-                    {
-                        num = num - 1;
-                    }
                     AmazonCategory amazonCategory = new AmazonCategory();
                     var url = li.SelectSingleNode("a").Attributes["href"].Value;
                     amazonCategory.url = url;
                     amazonCategory.categoryname = li.InnerText;
-                    amazonCategory.sublist = GetAmazonSubCategory(url, num);
-                    if (amazonCategory.sublist == null)
-                    {
-                        num = num - 1;
-                    }
+                    amazonCategory.sublist = GetAmazonSubCategory(url, num + 1);
                     list.Add(amazonCategory);
                 }
             }

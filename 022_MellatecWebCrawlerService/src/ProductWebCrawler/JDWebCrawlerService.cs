@@ -106,6 +106,10 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
         private void GetProductInfo()
         {
             var img = document.DocumentNode.SelectSingleNode("//*[@id='spec-n1']/img");
+            if (img == null)
+            {
+                return;
+            }
             _item.ProductName = _product.ProductName = img.Attributes["alt"].Value;
             var overClass = document.DocumentNode.SelectSingleNode("//*[@class='itemover-tip']");
             if (overClass != null && overClass.InnerText.IndexOf("下柜") > -1)
@@ -466,7 +470,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
         private void GetProductPropertys()
         {
             var propertysNode = document.DocumentNode.SelectNodes("//*[@id='parameter2']/li");
-            foreach (var item in propertysNode)
+            foreach (var item in propertysNode ?? Enumerable.Empty<HtmlNode>())
             {
                 string[] valueStr = item.InnerText.Split('：');
                 var property = new Attributes();

@@ -33,6 +33,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
         private decimal _rate;//汇率
         private Product _product;//产品表
         private TaoBaoItem _item;//淘宝产品表
+        private bool _parsed;//已解析
         #endregion
 
         /// <summary>
@@ -91,6 +92,10 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
         {
             get
             {
+                if (_item == null)
+                {
+                    return null;
+                }
                 _item.ProductSource = Api.Enums.ProductSourceEnums.NewTaoBao;
                 _item.PurchasingSiteId = 1;
                 _item.Currency = "RMB";
@@ -186,6 +191,11 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
         /// </summary>
         private void GetProductInfo()
         {
+            if (_parsed)
+            {
+                return;
+            }
+            _parsed = true;
             string imagePath = "images";
             string shopName = "shopName";
             bool isNewTao = false;
@@ -471,7 +481,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 string highPrice = LinkConst.GetPrice(PriceArray[1], _rate, _country, _currencyCode);
                 _item.RmbPrice = taoPrice;
                 _item.Price = lowPrice + "-" + highPrice;
-                _product.LowestSalePrice = decimal.Parse(highPrice);
+                _product.LowestSalePrice = decimal.Parse(lowPrice);
             }
             else
             {

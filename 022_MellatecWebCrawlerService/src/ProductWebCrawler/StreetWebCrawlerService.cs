@@ -81,7 +81,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
             _item.ProductName = title.InnerHtml.Trim();
             _item.Background = img.Attributes["src"].Value;
-            _item.ProductId = document.DocumentNode.SelectSingleNode("//*[@id='secDetail']/div/table/tbody/tr/td/strong").InnerHtml;
+            _item.ProductId = document.DocumentNode.SelectSingleNode("//*[@id='secDetail']/div/table//tr/td/strong")?.InnerHtml;
             _item.ProductUrl =this._productUrl;
             _item.MallId = 44;
 
@@ -91,7 +91,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 price = document.DocumentNode.SelectSingleNode("//*[@class='m_price discount']");
             }
 
-            _item.RmbPrice = _item.Price = price.InnerText.Trim().Replace("฿", "");
+            _item.RmbPrice = _item.Price = price?.InnerText.Trim().Replace("฿", "");
             _item.Price = LinkConst.GetPrice(_item.Price, this._currencyCode, this._language, this._country, "THB");
             _item.CategoryId = "0";
         }
@@ -127,8 +127,8 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 sku.Name = node.Attributes["opt_txt"].Value;
                 taoBao.Skus.Add(sku);
             }
-            var name = document.DocumentNode.SelectSingleNode("//*[@class='select_option required']/ul[2]/li/span").Attributes["title"].Value;
-            taoBao.Name = name.Trim();
+            var name = document.DocumentNode.SelectSingleNode("//*[@class='select_option required']/ul[2]/li/span")?.Attributes["title"]?.Value;
+            taoBao.Name = name?.Trim();
             _item.TaoBaoSkuList.Add(taoBao);
         }
     }

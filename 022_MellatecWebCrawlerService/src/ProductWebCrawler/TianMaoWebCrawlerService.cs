@@ -307,7 +307,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                     key = key.Substring(1, key.IndexOf("\":") - 1);
                     string skuId = rms["skuMap"][key]["skuId"].ToString();
                     string rmb = string.Empty;
-                    if (priceJson != null && priceJson["skuMap"][skuId]["promotionList"] != null)
+                    if (priceJson != null && priceJson["skuMap"][skuId]?["promotionList"] != null)
                     {
                         rmb = priceJson["skuMap"][skuId]["promotionList"][0]["price"].ToString();
                     }
@@ -432,7 +432,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                     key = key.Substring(1, key.IndexOf("\":") - 1);
                     string skuId = rms["skuMap"][key]["skuId"].ToString();
                     string rmb = string.Empty;
-                    if (priceJson != null && priceJson.Count > 0 && priceJson["skuMap"][skuId]["promotionList"] != null)
+                    if (priceJson != null && priceJson.Count > 0 && priceJson["skuMap"][skuId]?["promotionList"] != null)
                     {
                         rmb = priceJson["skuMap"][skuId]["promotionList"][0]["price"].ToString();
                     }

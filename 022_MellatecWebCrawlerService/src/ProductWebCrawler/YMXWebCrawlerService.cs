@@ -139,7 +139,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 }
                 else
                 {
-                    offerBlock = document.GetElementbyId("tmmSwatches").SelectSingleNode("//span[@class='a-color-price']");
+                    offerBlock = document.GetElementbyId("tmmSwatches")?.SelectSingleNode(".//span[@class='a-color-price']");
                     if (offerBlock != null)
                     {
                         var price = offerBlock.InnerText.Substring(1);
@@ -213,7 +213,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 {
                     //sku操作
                     sku = "{" + sku + "}";
-                    sku = sku.Replace(" ", "").Replace("\r\n", "");
+                    sku = sku.Replace("\r\n", "");
                     _jObject = (JObject)JsonConvert.DeserializeObject(sku);
                 }
             }

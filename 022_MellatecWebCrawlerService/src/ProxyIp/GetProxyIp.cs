@@ -27,6 +27,10 @@ namespace Mellatec.WebCrawler.Service.ProxyIp
                 HtmlAgilityPack.HtmlDocument docHtml = new HtmlAgilityPack.HtmlDocument();
                 docHtml.LoadHtml(result.Html);
                 HtmlNodeCollection trNodes = docHtml.DocumentNode.SelectNodes("//*[@id=\"list\"]/table/tbody/tr");
+                if (trNodes == null)
+                {
+                    return ProxyIpList;
+                }
                 ProxyIpList.Clear();
                 foreach (HtmlNode node in trNodes)
                 {
