@@ -171,9 +171,19 @@ namespace Mellatec.Tests
             Assert.Equal("0", Item("YMX", Page("ymx.html").Replace("priceblock_ourprice", "price-none"), "https://www.amazon.com/dp/B08KTZ8249").Price);
             Assert.Equal(new[] { "0=0" }, new ALBBWebCrawlerService("<html><div id='mod-detail-price'><div class='d-content'><table></table></div></div></html>", "https://detail.1688.com/offer/8003.html", 1m).GetDefPrice().Select(p => p.MixNum + "=" + p.Price));
 
-            var tmall = Page("tmall.html").Replace("itemId=4002", "itemId=4001");
+            var tmall = Page("tmall.html").Replace("itemId=4002", "itemId=4001").Replace("/i7/4002/", "/i7/4999/");
             Assert.Equal("4201=299.00;4202=269.00", string.Join(";", Item("TianMao", tmall, "https://detail.tmall.com/item.htm?id=4002").SkuMaps.Select(m => m.OutSkuId + "=" + m.Price)));
-            Assert.Equal("4201=299.00;4202=269.00", string.Join(";", Product("TianMao", tmall, "https://detail.tmall.com/item.htm?id=4002").Skus.Select(s => s.OutSkuId + "=" + s.SalePrice)));
+            var tmallProduct = Product("TianMao", tmall, "https://detail.tmall.com/item.htm?id=4002");
+            Assert.Equal(("4201=299.00;4202=269.00", ""), (string.Join(";", tmallProduct.Skus.Select(s => s.OutSkuId + "=" + s.SalePrice)), tmallProduct.Description));
+
+            var alibaba = Product("ALBB", Page("shop/1688-8001.html").Replace("<tbody>", "").Replace("</tbody>", "").Replace("<td class=\"de-feature\">材质", "<td>说明</td><td class=\"de-feature\">材质")
+                .Replace("<td class=\"de-value\">义乌</td>", "").Replace("icoss8001", "icoss8999").Replace("tab-content-container", "gallery-none"), "https://detail.1688.com/offer/8001.html");
+            Assert.Equal(("材质=纯棉", "", 0), (string.Join(";", alibaba.Propertys.Select(p => p.Key.AttributeName + "=" + p.Value.ValueStr)), alibaba.Description, alibaba.ItemImgs.Count));
+            var thann = Page("thann.html");
+            Assert.Null(Item("THANN", thann.Replace("entry-title", "page-title"), "https://www.thann.co.th/product/lotion").ProductName);
+            var lotion = Item("THANN", thann.Replace("itemprop=\"image\"", ""), "https://www.thann.co.th/product/lotion");
+            Assert.Equal(("Aromatic Wood Body Lotion", null), (lotion.ProductName, lotion.Background));
+            Assert.Equal(2, Product("TaoBao", Page("taobao.html").Replace("<div class=\"tb-skin\">", "<div class=\"tb-skin\"><dl><dt>说明</dt></dl>"), "https://item.taobao.com/item.htm?id=5002").Skus.Count);
         }
 
         [Fact]

@@ -186,6 +186,8 @@ namespace Mellatec.Tests
         {
             var taobao = GoodsForTB.GetTBGoodsInfo("https://item.taobao.com/item.htm?id=5001", "", TaobaoCookie);
             Assert.Equal((25m, 22m, 6m, "限时打折"), (taobao.OriginalPrice, taobao.PromotionPrice, taobao.Feight, taobao.SellType));
+            var noPromotion = GoodsForTB.GetTBGoodsInfo("https://item.taobao.com/item.htm?id=5003", "", TaobaoCookie);
+            Assert.Equal((30m, 0m, 6m), (noPromotion.OriginalPrice, noPromotion.PromotionPrice, noPromotion.Feight));
 
             var tmall = GoodsForTB.GetTmallGoodsInfo("https://detail.tmall.com/item.htm?id=4001", "4101", TaobaoCookie);
             Assert.Equal((99m, 89m, 10m, "店铺优惠", "红色(1627207:3232483),"), (tmall.OriginalPrice, tmall.PromotionPrice, tmall.Feight, tmall.SellType, tmall.SkuTitle));

@@ -241,9 +241,9 @@ namespace Mellatec.WebCrawler.Service.OrdersInfo
                 {
                     hwr.Headers.Set("Cookie", _cookie);
                 }
-                Stream smWrite = hwr.GetResponse().GetResponseStream();
+                using Stream smWrite = hwr.GetResponse().GetResponseStream();
                 Encoding encode = System.Text.Encoding.GetEncoding("UTF-8");
-                StreamReader srReader = new StreamReader(smWrite, encode);
+                using StreamReader srReader = new StreamReader(smWrite, encode);
                 strResult = srReader.ReadToEnd();
             }
             catch (Exception ex)

@@ -509,7 +509,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 		private void GetProductImages()
 		{
 			_product.ItemImgs = new List<ItemImg>();
-			foreach (HtmlNode item in document.DocumentNode.SelectNodes("//*/div[@class='tab-content-container']/ul/li"))
+			foreach (HtmlNode item in document.DocumentNode.SelectNodes("//*/div[@class='tab-content-container']/ul/li") ?? Enumerable.Empty<HtmlNode>())
 			{
 				JObject jObject = (JObject)JsonConvert.DeserializeObject(item.Attributes["data-imgs"].Value);
 				_product.ItemImgs.Add(new ItemImg
@@ -531,9 +531,10 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 					URL = value,
 					ResultType = ResultType.String
 				};
-				string html = httpHelper.GetHtml(httpItem).Html;
+				var result = httpHelper.GetHtml(httpItem);
+				string html = result.StatusCode == System.Net.HttpStatusCode.OK ? result.Html : "";
 				html = html.Replace("var desc='", "");
-				html = html.Substring(0, html.Length - 3);
+				html = html.Substring(0, Math.Max(0, html.Length - 3));
 				_product.Description = html;
 			}
 		}
@@ -545,13 +546,13 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 			{
 				return;
 			}
-			HtmlNodeCollection htmlNodeCollection2 = htmlNode.SelectNodes("div[1]/table/tbody/tr");
-			foreach (HtmlNode item in htmlNodeCollection2)
+			HtmlNodeCollection htmlNodeCollection2 = htmlNode.SelectNodes("div[1]/table//tr");
+			foreach (HtmlNode item in htmlNodeCollection2 ?? Enumerable.Empty<HtmlNode>())
 			{
 				HtmlNodeCollection htmlNodeCollection3 = item.SelectNodes("td");
 				for (int i = 0; i < htmlNodeCollection3.Count; i++)
 				{
-					if (!(htmlNodeCollection3[i].InnerHtml.Trim() == "") && !(htmlNodeCollection3[i].Attributes["class"].Value != "de-feature"))
+					if (!(htmlNodeCollection3[i].InnerHtml.Trim() == "") && !(htmlNodeCollection3[i].GetAttributeValue("class", "") != "de-feature") && i + 1 < htmlNodeCollection3.Count)
 					{
 						Api.Domain.Attributes key = new Api.Domain.Attributes();
 						key.AttributeName = htmlNodeCollection3[i].InnerText;

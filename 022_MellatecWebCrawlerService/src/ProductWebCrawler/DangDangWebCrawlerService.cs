@@ -141,7 +141,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
             string shopId = "0";
 
             var shopNameNode = document.GetElementbyId("shop_inner_div");
-            shopName = shopNameNode.SelectSingleNode("h1[@class='legend']/p/a").InnerText;
+            shopName = shopNameNode?.SelectSingleNode("h1[@class='legend']/p/a").InnerText ?? shopName;
             shopId = document.GetElementbyId("stock_span").Attributes["shop_id"].Value;
 
             _item.ShopName = _product.ShopName = shopName;
@@ -192,7 +192,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 var sku = new TaoBaoSku();
                 sku.Name = htmlNode.SelectSingleNode("div[1]").InnerText.Trim();
                 var items = htmlNode.SelectNodes("div[2]/ul/li");
-                foreach (var item in items)
+                foreach (var item in items ?? Enumerable.Empty<HtmlNode>())
                 {
                     var styleAttribute = item.Attributes["style"];
                     if (styleAttribute == null || styleAttribute.Value.IndexOf("display:none") == -1)

@@ -115,7 +115,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 priceNode = document.DocumentNode.SelectSingleNode("//*[@class='pdp-mod-product-price']/div/span");
 
             }
-            _item.RmbPrice = _item.Price = priceNode.InnerHtml.Replace("฿", "");
+            _item.RmbPrice = _item.Price = priceNode?.InnerHtml.Replace("฿", "");
             _item.Price = LinkConst.GetPrice(_item.Price, _currencyCode, _language, _country, "THB");
             _item.CategoryId = "0";
         }
@@ -148,7 +148,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
                 var skunodes = childrenNode.SelectNodes("div[@class='pdp-mod-product-info-section sku-prop-selection']/div[@class='section-content']/div[@class='sku-prop-content']/span");
 
-                foreach (var item in skunodes)
+                foreach (var item in skunodes ?? Enumerable.Empty<HtmlNode>())
                 {
                     Skus sku = new Skus();
                     try

@@ -167,10 +167,10 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 hwr.Timeout = 30000;
                 hwr.Headers.Set("Pragma", "no-cache");
                 hwr.Headers.Set("Cookie", _cookie);
-                System.Net.HttpWebResponse hwrs = (System.Net.HttpWebResponse)hwr.GetResponse();
-                System.IO.Stream myStream = hwrs.GetResponseStream();
+                using System.Net.HttpWebResponse hwrs = (System.Net.HttpWebResponse)hwr.GetResponse();
+                using System.IO.Stream myStream = hwrs.GetResponseStream();
                 System.Text.Encoding encode = System.Text.Encoding.GetEncoding("UTF-8");
-                System.IO.StreamReader sr = new System.IO.StreamReader(myStream, encode);
+                using System.IO.StreamReader sr = new System.IO.StreamReader(myStream, encode);
                 strResult = sr.ReadToEnd();
             }
             catch (Exception) { }

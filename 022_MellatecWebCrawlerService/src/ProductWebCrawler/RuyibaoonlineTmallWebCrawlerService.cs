@@ -115,7 +115,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                 taoBao.Skus = new List<Mellatec.Api.Domain.Skus>();
                 var skus = node.SelectNodes("select[@class='form-control']/option");
                 int i = 0;
-                foreach (var sku in skus)
+                foreach (var sku in skus ?? Enumerable.Empty<HtmlNode>())
                 {
                     i++;
                     Mellatec.Api.Domain.Skus sku1 = new Mellatec.Api.Domain.Skus();

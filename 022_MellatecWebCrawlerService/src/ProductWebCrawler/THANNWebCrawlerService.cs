@@ -50,7 +50,11 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
         /// </summary>
         private void GetProductInfo()
         {
-            _item.ProductName = document.DocumentNode.SelectSingleNode("//*/h1[@class='entry-title']").InnerText;
+            _item.ProductName = document.DocumentNode.SelectSingleNode("//*/h1[@class='entry-title']")?.InnerText;
+            if (_item.ProductName == null)
+            {
+                return;
+            }
             if (LinkConst.ProductBlacklist(_item.ProductName, _websiteId, _country))
             {
                 _item.IsNameBlacklist = true;
@@ -58,7 +62,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
             }
             HtmlNode bgH = document.DocumentNode.SelectSingleNode("//*/a[@itemprop='image']");
             #region 获取背景图片与后台产品分的分类ID
-            _item.Background = bgH.Attributes["href"].Value;
+            _item.Background = bgH?.Attributes["href"].Value;
            _item.CategoryId = "0";
             _item.ProductUrl = _productUrl;
             #endregion

@@ -201,7 +201,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
         /// <returns></returns>
         public decimal GetDefPrice()
         {
-            var priceNode = document.GetElementbyId("J_StrPrice").SelectSingleNode("em[@class='tb-rmb-num']");
+            var priceNode = document.GetElementbyId("J_StrPrice")?.SelectSingleNode("em[@class='tb-rmb-num']");
             if (priceNode == null)
             {
                 Mellatec.Trace.ServerSide.Instance.Info("淘API获取商品默认价格失败。", "获取价格节点失败。类：TaoBaoWebCrawlerService，指定行：249", LinkConst.PageID);
@@ -277,6 +277,8 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
             {
                 foreach (var dlNode in skuAttrDls)
                 {
+                    if (dlNode.Attributes.SingleOrDefault(d => d.Name.ToLower() == "class") == null)
+                        continue;
                     var attrDivId = dlNode.Attributes["class"].Value;
                     if (attrDivId.IndexOf("J_Prop") == 0)
                     {
@@ -332,7 +334,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
                 #region 最低价格  
                 var preferentialPrice = GetPreferentialPrice();
-                if (preferentialPrice != null && preferentialPrice["def"][0]["price"] != null)
+                if (preferentialPrice != null && preferentialPrice["def"]?[0]["price"] != null)
                 {
                     string defValue = preferentialPrice["def"][0]["price"].ToString();
                     if (defValue.Contains("-"))

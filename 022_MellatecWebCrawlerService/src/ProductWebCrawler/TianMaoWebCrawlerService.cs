@@ -595,11 +595,12 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
                     ResultType = ResultType.String
                 };
 
-                string html = helper.GetHtml(item).Html;
+                var result = helper.GetHtml(item);
+                string html = result.StatusCode == System.Net.HttpStatusCode.OK ? result.Html : "";
 
                 html = html.Replace("var desc='", "");
 
-                html = html.Substring(0, html.Length - 3);
+                html = html.Substring(0, Math.Max(0, html.Length - 3));
 
                 _product.Description = html;
             }
