@@ -224,8 +224,8 @@ namespace Galrenex.Framework.Elasticsearch
 				MatchCollection c1 = Regex.Matches(keyword, @"[\u4e00-\u9fff]+");
 				foreach (Match m in c1)
 				{
-					var spilit = jieba.Cut(m.Value);
-					foreach (var item in spilit)
+					var split = jieba.Cut(m.Value);
+					foreach (var item in split)
 					{
 						if (item.Length > 1)
 						{
@@ -238,7 +238,7 @@ namespace Galrenex.Framework.Elasticsearch
 				foreach (Match m in c2)
 				{
 					var word = m.Value;
-					var split2 = word.Split(new[] { ' ', '　', '_', '-' }, StringSplitOptions.RemoveEmptyEntries) ?? null;
+					var split2 = word.Split(new[] { ' ', '　', '_', '-' }, StringSplitOptions.RemoveEmptyEntries);
 					splitkeywordlist.AddRange(split2);
 				}
 
@@ -367,26 +367,26 @@ namespace Galrenex.Framework.Elasticsearch
 				JiebaResourceManager.EnsureInitialized();
 				var jieba = new JiebaSegmenter();
 
-				var splitkeyworidlist = new List<string>();
+				var splitkeywordlist = new List<string>();
 				MatchCollection c1 = Regex.Matches(keyword, @"[\u4e00-\u9fff]+");
 				foreach (Match m in c1)
 				{
-					splitkeyworidlist.AddRange(jieba.Cut(m.Value).Where(x => x.Length > 1));
+					splitkeywordlist.AddRange(jieba.Cut(m.Value).Where(x => x.Length > 1));
 				}
 				MatchCollection c2 = Regex.Matches(keyword, @"[A-Za-z]+");
 				foreach (Match m in c2)
 				{
 					var word = m.Value;
 					var split2 = word.Split(new[] { ' ', '_', '-', '　' }, StringSplitOptions.RemoveEmptyEntries);
-					splitkeyworidlist.AddRange(split2);
+					splitkeywordlist.AddRange(split2);
 				}
 				MatchCollection c3 = Regex.Matches(keyword, @"[^\u4e00-\u9fffA-Za-z]+");
 				foreach (Match m in c3)
 				{
 					var word = m.Value;
-					splitkeyworidlist.Add(word);
+					splitkeywordlist.Add(word);
 				}
-				foreach (var splitkeyword in splitkeyworidlist.Distinct())
+				foreach (var splitkeyword in splitkeywordlist.Distinct())
 				{
 					if (!string.IsNullOrWhiteSpace(splitkeyword) && splitkeyword != keyword)
 					{

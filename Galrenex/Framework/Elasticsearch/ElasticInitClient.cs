@@ -109,15 +109,15 @@ namespace Galrenex.Framework.Elasticsearch
             var request = new PutIndexTemplateRequest(templateName)
             {
                 IndexPatterns = indexPattern,
-                // 2. 使用索引控制类, 指定索引分片数量与索引副本数量
+                // 使用索引控制类, 指定索引分片数量与索引副本数量
                 Settings = new IndexSettings {
                     NumberOfShards = 1, 
                     NumberOfReplicas = 1,
 
                 }, 
             };
-            //4.反射出model,检查属性特性，进行映射
-            var listPropertie = new Properties();
+            //反射出model,检查属性特性，进行映射
+            var listProperties = new Properties();
             foreach (var propertyInfo in typeof(T).GetProperties())
             {
                 foreach (var attr in propertyInfo.GetCustomAttributes(typeof(IProperty), false))
@@ -151,21 +151,21 @@ namespace Galrenex.Framework.Elasticsearch
                             default:
                                 throw new ArgumentException("未继承ES的IProperty的实现，或代码中遗漏的类型");
                         }
-                        listPropertie.Add(name, property);
+                        listProperties.Add(name, property);
                     }
 
                 }
             }
             request.Mappings = new TypeMapping()
             {
-                Properties = listPropertie
+                Properties = listProperties
             };
-            var reqeustAliases = new Aliases();
+            var requestAliases = new Aliases();
             aliases.ForEach(alias =>
             {
-                reqeustAliases.Add(alias, new Alias());
+                requestAliases.Add(alias, new Alias());
             });
-            request.Aliases = reqeustAliases;
+            request.Aliases = requestAliases;
             return _elasticClient.Indices.PutTemplate(request);
         }
 
