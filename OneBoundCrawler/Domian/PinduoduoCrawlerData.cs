@@ -15,9 +15,8 @@ namespace OneBoundCrawler.Domian
     {
         public PinduoduoItemGetResponse GetItemData(PinduoduoItemGetRequest httpClientConfigModel)
         {
-            var data = new PinduoduoItemGetResponse();
             var httpResponse = HttpClientRespose.Execute(HttpClientConfig.MontageUrl(httpClientConfigModel), httpClientConfigModel.HttpMethodValue);
-            data = HttpClientRespose.GetResult<PinduoduoItemGetResponse>(httpResponse);
+            var data = HttpClientRespose.GetResult<PinduoduoItemGetResponse>(httpResponse);
             if (data.StateCode == "200")
             {
                 var jsonitem = httpResponse["item"];     
@@ -29,8 +28,7 @@ namespace OneBoundCrawler.Domian
 
         GoodsSearchItem GetItem(JToken jsonitem)
         {
-            GoodsSearchItem goodsSearchItem = null;
-                goodsSearchItem = new GoodsSearchItem()
+            GoodsSearchItem goodsSearchItem = new GoodsSearchItem()
                 {
                     GoodsName = Regex.Unescape(jsonitem["title"].ToString()),
                     OutID = jsonitem["num_iid"].ToString(),

@@ -47,8 +47,7 @@ namespace OneBoundCrawler.Domian
             var RmbPrice = jsonitem["price"].ToString();
             RmbPrice = Regex.Matches(RmbPrice, @"[1-9]\d*\.?\d*|0\.\d*[1-9]\d*")[0].Value;
 
-            GoodsSearchItem goodsSearchItem = null;
-            goodsSearchItem = new GoodsSearchItem()
+            GoodsSearchItem goodsSearchItem = new GoodsSearchItem()
             {
                 GoodsName = Regex.Unescape(jsonitem["title"].ToString()),
                 OutID = jsonitem["num_iid"].ToString(),
