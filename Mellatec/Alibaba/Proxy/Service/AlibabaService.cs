@@ -145,9 +145,9 @@ namespace Mellatec.Alibaba.Proxy.Service
                 });
             });
 
-            var reulst = orderResultJson.getOrderPreviewResuslt().First();
-            orderResult.Freight = reulst.getSumCarriage() == null ? decimal.Zero : (decimal)reulst.getSumCarriage().Value / 100;
-            orderResult.NeedPayAmount = (decimal)reulst.getSumPayment().Value / 100;
+            var result = orderResultJson.getOrderPreviewResuslt().First();
+            orderResult.Freight = result.getSumCarriage() == null ? decimal.Zero : (decimal)result.getSumCarriage().Value / 100;
+            orderResult.NeedPayAmount = (decimal)result.getSumPayment().Value / 100;
 
             return orderResult;
         }
@@ -359,7 +359,7 @@ namespace Mellatec.Alibaba.Proxy.Service
         public List<GoodsListItem> MergeProductList(string keyword, int pageIndex, int pageSize, long? cid)
         {
             var rebate = OpenAccountUtils.GetRebateAccount();
-            var defult = OpenAccountUtils.Get901Account();
+            var defaultAccount = OpenAccountUtils.Get901Account();
 
             List<Task> tasks = new List<Task>();
             List<AlibabaCpsOpenOfferDTO> rebatelist = new List<AlibabaCpsOpenOfferDTO>();
@@ -374,7 +374,7 @@ namespace Mellatec.Alibaba.Proxy.Service
             }
             tasks.Add(Task.Run(async () =>
             {
-                var fxutil = new FXProductsUtils(defult.Token);
+                var fxutil = new FXProductsUtils(defaultAccount.Token);
                 yxlist = fxutil.GetJXHYProductList(keyword, pageIndex, pageSize, cid);
             }));
             Task.WhenAll(tasks.ToArray()).Wait();
