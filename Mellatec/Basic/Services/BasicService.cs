@@ -658,10 +658,10 @@ FROM  basic.Cities WHERE ProvinceId = @ProvinceId AND DeletionStateCode = 0  ORD
                        {
                            a = a,
                            b = b
-                       }).Where(h__TransparentIdentifier0 =>
-                           ((h__TransparentIdentifier0.b.TypeId == 1) && (h__TransparentIdentifier0.a.DeletionStateCode == 0))).OrderByDescending(h__TransparentIdentifier0 =>
-                           h__TransparentIdentifier0.a.SortOrder).Select(h__TransparentIdentifier0 =>
-                           h__TransparentIdentifier0.a).FirstOrDefault();
+                       }).Where(pair =>
+                           ((pair.b.TypeId == (int)CompanyTypes.LOGISTICS_COMPANY) && (pair.a.DeletionStateCode == 0))).OrderByDescending(pair =>
+                           pair.a.SortOrder).Select(pair =>
+                           pair.a).FirstOrDefault();
 
                     if (company_last != null)
                     {
@@ -689,7 +689,7 @@ FROM  basic.Cities WHERE ProvinceId = @ProvinceId AND DeletionStateCode = 0  ORD
                     db.SaveChanges();
                     Data.SqlClient.Company2CompanyTypes ty = new Data.SqlClient.Company2CompanyTypes
                         {
-                            TypeId = 1,
+                            TypeId = (int)CompanyTypes.LOGISTICS_COMPANY,
                             CompanyId = c.CompanyId
                         };
                     db.Company2CompanyTypes.AddObject(ty);
@@ -1217,10 +1217,10 @@ FROM  basic.Cities WHERE ProvinceId = @ProvinceId AND DeletionStateCode = 0  ORD
                        {
                            a = a,
                            b = b
-                       }).Where(h__TransparentIdentifier0 =>
-                            h__TransparentIdentifier0.b.UserID == userid
-                            ).Select(h__TransparentIdentifier0 =>
-                           h__TransparentIdentifier0.a).ToList().ForEach(delegate(Data.SqlClient.Supplier p)
+                       }).Where(pair =>
+                            pair.b.UserID == userid
+                            ).Select(pair =>
+                           pair.a).ToList().ForEach(delegate(Data.SqlClient.Supplier p)
                            {
                                Suppliers s = new Suppliers();
                                s.SupplierId = p.SupplierId;
