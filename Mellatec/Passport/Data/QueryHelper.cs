@@ -18,8 +18,7 @@ namespace Mellatec.Passport.Data
         /// <param name="reqId">ID</param>
         public string AppModNameQueryString(string keywords, int deletionStateCode, DropDownList ddlAppi, DropDownList ddlModi, string nameString, string vName, string reqId)
         {
-            string qs = "";
-            qs = string.Format(" select value e from ErpEntities.{0} as e where e.DeletionStateCode = {1} ", vName, deletionStateCode);
+            string qs = string.Format(" select value e from ErpEntities.{0} as e where e.DeletionStateCode = {1} ", vName, deletionStateCode);
 
             if (reqId != string.Empty)
             {
@@ -67,8 +66,7 @@ namespace Mellatec.Passport.Data
         /// <param name="reqId">ID</param>
         public string AppNameQueryString(string keywords, int deletionStateCode, DropDownList ddlAppi,  string nameString, string vName, string reqId)
         {
-            string qs = "";
-            qs = string.Format(" select value e from ErpEntities.{0} as e where e.DeletionStateCode = {1} ", vName, deletionStateCode);
+            string qs = string.Format(" select value e from ErpEntities.{0} as e where e.DeletionStateCode = {1} ", vName, deletionStateCode);
 
             if (reqId != string.Empty)
             {
