@@ -98,7 +98,7 @@ namespace Mellatec.Portal.ApiClient
             }
             if (string.IsNullOrEmpty(apiurl))
             {
-                throw new System.Exception($"没有配置名称为 {name.ToString()} 对应的confing节点");
+                throw new System.Exception($"没有配置名称为 {name} 对应的confing节点");
             }
             return apiurl;
         }

@@ -45,8 +45,8 @@ namespace Mellatec.Portal.ApiClient.Helpers
 
         private FrontWebsite GetSecureWebsite(string app_key)
         {
-            var centerCacheServicce = Kernel.GetService<ICenterCacheService>();
-            return centerCacheServicce.GetObject<FrontWebsite>($"App_Key:{app_key}");
+            var centerCacheService = Kernel.GetService<ICenterCacheService>();
+            return centerCacheService.GetObject<FrontWebsite>($"App_Key:{app_key}");
         }
 
         /// <summary>

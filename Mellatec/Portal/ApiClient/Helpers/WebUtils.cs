@@ -76,7 +76,7 @@ namespace Mellatec.Portal.ApiClient.Helpers
                 }
                 else
                 {
-                    string defult_str = "";
+                    string default_str = "";
                     if (tp == "System.Decimal")
                     {
                         
@@ -87,7 +87,7 @@ namespace Mellatec.Portal.ApiClient.Helpers
                         }                        
                         else if(a % 1 == 0 && val.IndexOf('.')<0)
                         {
-                            defult_str = val + ".0";                              
+                            default_str = val + ".0";                              
                         }
                     }
                      if (tp == "System.Double")
@@ -99,12 +99,12 @@ namespace Mellatec.Portal.ApiClient.Helpers
                          }
                          else if(a%1 == 0&& val.IndexOf('.')<0)
                          {
-                             defult_str = val + ".0";                            
+                             default_str = val + ".0";                            
                          }
                      }
                      if (!(t.IsClass && tp != "System.String"))
                      {
-                         dic.Add(name, defult_str.Length > 0? defult_str : objval.ToString());
+                         dic.Add(name, default_str.Length > 0? default_str : objval.ToString());
                     }
                 }
             }
