@@ -30,11 +30,11 @@ namespace Mellatec.Portal.Utils.Controller
             StringBuilder strSb = new StringBuilder();
             strSb.Append("<table class=\"progressBar\"><tr>");
 
-            strSb.AppendFormat("<td class='{0}'>{1}</td>", (byte)Curr >= (byte)ProgressBarCurr.购物车 ? "p1-c" : "p1",GetText("购物车"));
-            strSb.AppendFormat("<td class='{0}'>{1}</td>", (byte)Curr >= (byte)ProgressBarCurr.提交订单 ? "p2-c" : "p2", GetText("提交订单"));
-            strSb.AppendFormat("<td class='{0}'>{1}</td>", (byte)Curr >= (byte)ProgressBarCurr.正在审核 ? "p3-c" : "p3",GetText("正在审核"));
-            strSb.AppendFormat("<td class='{0}'>{1}</td>", (byte)Curr >= (byte)ProgressBarCurr.确认支付 ? "p4-c" : "p4", GetText("确认支付"));
-            strSb.AppendFormat("<td class='{0}'>{1}</td>", (byte)Curr >= (byte)ProgressBarCurr.确认收货 ? "p5-c" : "p5",GetText("确认收货"));
+            strSb.AppendFormat("<td class='{0}'>{1}</td>", Curr >= ProgressBarCurr.购物车 ? "p1-c" : "p1",GetText("购物车"));
+            strSb.AppendFormat("<td class='{0}'>{1}</td>", Curr >= ProgressBarCurr.提交订单 ? "p2-c" : "p2", GetText("提交订单"));
+            strSb.AppendFormat("<td class='{0}'>{1}</td>", Curr >= ProgressBarCurr.正在审核 ? "p3-c" : "p3",GetText("正在审核"));
+            strSb.AppendFormat("<td class='{0}'>{1}</td>", Curr >= ProgressBarCurr.确认支付 ? "p4-c" : "p4", GetText("确认支付"));
+            strSb.AppendFormat("<td class='{0}'>{1}</td>", Curr >= ProgressBarCurr.确认收货 ? "p5-c" : "p5",GetText("确认收货"));
             strSb.Append("</tr></table>");
             writer.Write(strSb.ToString());
         }
