@@ -20,12 +20,12 @@ namespace Mellatec.Taobao.Services
             wts.Add(Task.Run(async () =>
             {
 
-                TaobaoGetInfoRequest reqeust = new TaobaoGetInfoRequest()
+                TaobaoGetInfoRequest request = new TaobaoGetInfoRequest()
                 {
                     ItemId = productId,
                     Language = "en",
                 };
-                response = DAJIDefaultClinet<TaobaoGetInfoRequest, TaobaoGetInfoReponse>.Invoke(reqeust);
+                response = DAJIDefaultClinet<TaobaoGetInfoRequest, TaobaoGetInfoReponse>.Invoke(request);
 
             }));
             Task.WhenAll(wts.ToArray()).Wait();
@@ -130,11 +130,11 @@ namespace Mellatec.Taobao.Services
         /// 按指定顺序排列两个商品属性列表(因为商品详情的key值与skuid映射列表的属性顺序不一致，又必须要保持他们的类似skukey一样)
         /// </summary>
         /// <param name="masterlist"></param>
-        /// <param name="miltiSkuItems"></param>
+        /// <param name="multiSkuItems"></param>
         /// <returns></returns>
-        private List<SkuPropertyProperty> SortListBySkuList(SkuPropertyProperty[] masterlist, SkuPropertyProperty[] miltiSkuItems)
+        private List<SkuPropertyProperty> SortListBySkuList(SkuPropertyProperty[] masterlist, SkuPropertyProperty[] multiSkuItems)
         {
-            return masterlist.Select(a => miltiSkuItems.FirstOrDefault(b => b.PropId == a.PropId))
+            return masterlist.Select(a => multiSkuItems.FirstOrDefault(b => b.PropId == a.PropId))
                 .Where(b => b != null).ToList(); //按属性的原顺序获取新顺序的相应属性
         }
 
@@ -153,7 +153,7 @@ namespace Mellatec.Taobao.Services
                     sortkey = "SALE_QTY_DESC"; break;
             }
 
-            TaobaoGetListRequest reqeust = new TaobaoGetListRequest()
+            TaobaoGetListRequest request = new TaobaoGetListRequest()
             {
                 Keyword = keyword,
                 PageNo = pageIndex,
@@ -161,10 +161,10 @@ namespace Mellatec.Taobao.Services
             };
             if (!string.IsNullOrEmpty(sortkey))
             {
-                reqeust.Sort = sortkey;
+                request.Sort = sortkey;
             }
-            reqeust.Language = "en";
-            var response = DAJIDefaultClinet<TaobaoGetListRequest, TaobaoGetListResponse>.Invoke(reqeust);
+            request.Language = "en";
+            var response = DAJIDefaultClinet<TaobaoGetListRequest, TaobaoGetListResponse>.Invoke(request);
             if (response.Code != 200)
                 return new List<GoodsListItem>();
             var list = response.Data.PageData;

@@ -111,7 +111,7 @@ namespace Mellatec.Taobao.Services
                         attributes.Add(att);
                     }
                     var skuvalue = string.IsNullOrEmpty(skuitem.ValueDesc) ? skuitem.ValueName : skuitem.ValueDesc;
-                    var lanskuvalue = string.IsNullOrEmpty(langskuitem.ValueDesc) ? langskuitem.ValueName : langskuitem.ValueDesc;
+                    var langskuvalue = string.IsNullOrEmpty(langskuitem.ValueDesc) ? langskuitem.ValueName : langskuitem.ValueDesc;
                     if (!att.Values.Exists(p => p.Name == skuvalue))
                     {
                         //加载值对应的产品图片
@@ -119,8 +119,8 @@ namespace Mellatec.Taobao.Services
                         att.Values.Add(new SkuItemValue
                         {
                             Name = skuvalue,
-                            AttributeValueEnName = lanskuvalue,
-                            AttributeValueName = lanskuvalue,
+                            AttributeValueEnName = langskuvalue,
+                            AttributeValueName = langskuvalue,
                             ImgUrl = imgUrl,
                             Value = skuvalue
                         });
@@ -133,9 +133,9 @@ namespace Mellatec.Taobao.Services
             return db;
         }
 
-        List<SkuPropertyProperty> SortListBySkuList(SkuPropertyProperty[] masterlist, SkuPropertyProperty[] miltiSkuItems)
+        List<SkuPropertyProperty> SortListBySkuList(SkuPropertyProperty[] masterlist, SkuPropertyProperty[] multiSkuItems)
         {
-            return masterlist.Select(a => miltiSkuItems.FirstOrDefault(b => b.PropId == a.PropId)).Where(b => b != null).ToList();
+            return masterlist.Select(a => multiSkuItems.FirstOrDefault(b => b.PropId == a.PropId)).Where(b => b != null).ToList();
         }
         public List<GoodsListItem> GetProductList(string keyword, int pageIndex, int pageSize, GoodsListSortType sort)
         {

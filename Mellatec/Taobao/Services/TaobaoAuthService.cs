@@ -9,15 +9,15 @@ namespace Mellatec.Taobao.Services
         public AuthTokenDto GenerateAccessToken(string code)
         {
             var taoObj = new JalneNoManager();
-            var resp1 = taoObj.GenerateAccessToken(code);
-            return MapToAuthTokenDto(resp1);
+            var response = taoObj.GenerateAccessToken(code);
+            return MapToAuthTokenDto(response);
         }
 
         public AuthTokenDto RefreshAccessToken(string refreshToken)
         {
             var taoObj = new JalneNoManager();
-            var resp1 = taoObj.RefreshAccessToken(refreshToken);
-            return MapToAuthTokenDto(resp1);
+            var response = taoObj.RefreshAccessToken(refreshToken);
+            return MapToAuthTokenDto(response);
         }
 
         private AuthTokenDto MapToAuthTokenDto(AuthTokenResponse response)

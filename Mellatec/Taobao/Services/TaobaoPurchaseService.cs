@@ -54,7 +54,7 @@ namespace Mellatec.Taobao.Services
         public PurchaseOrderDto CancelOrder(long accountid,string purchaseOrderIds,string remark)
         {
             var acmodel = TaobaoOpenAccountUtils.GetAccountForId(accountid);
-            if (acmodel.AccountTypeId == 2)
+            if (acmodel.AccountTypeId == (byte)AccountType.Dorbetix)
             {
                 var cgorder = DefaultClient.CancelOrder(purchaseOrderIds, remark);
                 return new PurchaseOrderDto()
@@ -86,7 +86,7 @@ namespace Mellatec.Taobao.Services
         public PurchaseOrderDto CreatePurchaseOrder(long accountid,CreatePurchaseOrderInput input)
         {
             var acmodel = TaobaoOpenAccountUtils.GetAccountForId(accountid);
-            if (acmodel.AccountTypeId == 2)
+            if (acmodel.AccountTypeId == (byte)AccountType.Dorbetix)
             {
                 var order = DefaultClient.CreatePurchaseOrder(MapToDORNEVELCreateOrderInput(input));
                 return new PurchaseOrderDto()
@@ -113,7 +113,7 @@ namespace Mellatec.Taobao.Services
         public PurchaseOrderDto GetPurchaseOrder(long accountid, string purchaseOrderId, bool force = false)
         {
             var acmodel = TaobaoOpenAccountUtils.GetAccountForId(accountid);
-            if (acmodel.AccountTypeId != 2)
+            if (acmodel.AccountTypeId != (byte)AccountType.Dorbetix)
             {
                 var order = new JalneNoManager(acmodel.Token).GetPurchaseOrderList(purchaseOrderId).Data.PurchaseOrders.First();
                 return new PurchaseOrderDto()
@@ -168,7 +168,7 @@ namespace Mellatec.Taobao.Services
         public PurchaseOrderDto PayOrder(long accountid, string purchaseOrderIds, string remark)
         {
             var acmodel = TaobaoOpenAccountUtils.GetAccountForId(accountid);
-            if (acmodel.AccountTypeId == 2)
+            if (acmodel.AccountTypeId == (byte)AccountType.Dorbetix)
             {
                 var order = Dorbetix.Services.DefaultClient.PayOrder(purchaseOrderIds, remark);
                 return new PurchaseOrderDto()
