@@ -68,30 +68,30 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 		
 		private void GetProductInfo()
 		{
-			HtmlNode htmlNode = document.DocumentNode.SelectSingleNode("//*[@id='PDetail']/li[1]/table/tbody/tr[1]/td/span");
-			HtmlNode htmlNode2 = document.DocumentNode.SelectSingleNode("//*[@id='productImage']");
-			if (htmlNode == null || htmlNode2 == null)
+			HtmlNode title = document.DocumentNode.SelectSingleNode("//*[@id='PDetail']/li[1]/table/tbody/tr[1]/td/span");
+			HtmlNode image = document.DocumentNode.SelectSingleNode("//*[@id='productImage']");
+			if (title == null || image == null)
 			{
 				_item.ProductName = null;
 				return;
 			}
-			_item.ProductName = htmlNode.InnerHtml.Replace("&nbsp", "").Replace(";", "").Trim();
-			_item.Background = htmlNode2.Attributes["src"].Value;
+			_item.ProductName = title.InnerHtml.Replace("&nbsp", "").Replace(";", "").Trim();
+			_item.Background = image.Attributes["src"].Value;
 			_item.ProductUrl = _productUrl;
 			_item.ProductId = document.DocumentNode.SelectSingleNode("//*[@id='PDetail']/li[1]/table/tbody/tr[2]").InnerText.Replace("รหัสสินค้า", "").Trim();
 			_item.MallId = 31L;
-			HtmlNode htmlNode3 = document.DocumentNode.SelectSingleNode("//*[@id='PDetail']/li[2]/div[1]/div[1]/div[2]/span[2]");
-			if (htmlNode3 == null)
+			HtmlNode price = document.DocumentNode.SelectSingleNode("//*[@id='PDetail']/li[2]/div[1]/div[1]/div[2]/span[2]");
+			if (price == null)
 			{
-				HtmlNode htmlNode4 = document.DocumentNode.SelectSingleNode("//*[@id='PDetail']/li[3]/div[1]/div[1]/div[2]/span[2]");
-				_item.Price = htmlNode4.InnerHtml.Replace("<span class=\"baht\">&#3647;</span>", "").Trim();
+				HtmlNode fallbackPrice = document.DocumentNode.SelectSingleNode("//*[@id='PDetail']/li[3]/div[1]/div[1]/div[2]/span[2]");
+				_item.Price = fallbackPrice.InnerHtml.Replace("<span class=\"baht\">&#3647;</span>", "").Trim();
 				_item.RmbPrice = _item.Price;
 				_item.Price = LinkConst.GetPrice(_item.Price, _currencyCode, _language, _country, "THB");
 				_item.CategoryId = "0";
 			}
 			else
 			{
-				_item.Price = htmlNode3.InnerHtml.Replace("<span class=\"baht\">&#3647;</span>", "").Trim();
+				_item.Price = price.InnerHtml.Replace("<span class=\"baht\">&#3647;</span>", "").Trim();
 				_item.RmbPrice = _item.Price;
 				_item.Price = LinkConst.GetPrice(_item.Price, _currencyCode, _language, _country, "THB");
 				_item.CategoryId = "0";

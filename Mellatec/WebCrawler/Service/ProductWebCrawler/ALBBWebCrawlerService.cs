@@ -61,37 +61,37 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
 		public string GetProductFreight(string Amount,string cookie)  
 		{
-			string text = "";
+			string urlOfferId = "";
 			if (_productUrl.Contains("offerId"))
 			{
-				var num9 = _productUrl.IndexOf("offerId") + 8;
-				text = _productUrl.Substring(num9);
+				var start = _productUrl.IndexOf("offerId") + 8;
+				urlOfferId = _productUrl.Substring(start);
 			}
 			else
 			{
-				int num = _productUrl.IndexOf("offer/");
-				int length = _productUrl.IndexOf(".html") - (num + 6);
-				text = _productUrl.Substring(num + 6, length);
+				int start = _productUrl.IndexOf("offer/");
+				int length = _productUrl.IndexOf(".html") - (start + 6);
+				urlOfferId = _productUrl.Substring(start + 6, length);
 			}
 			
-			JObject obj = JsonConvert.DeserializeObject<JObject>(LinkConst.GetTaoBaoItemHtmlByItemUrl("https://laputa.1688.com/offer/ajax/widgetList.do?callback=Myjosn&data=offerdetail_ditto_title%2Cofferdetail_common_report%2Cofferdetail_ditto_serviceDesc%2Cofferdetail_ditto_preferential%2Cofferdetail_ditto_postage%2Cofferdetail_ditto_offerSatisfaction%2Cofferdetail_w1190_guarantee%2Cofferdetail_w1190_tradeWay%2Cofferdetail_w1190_samplePromotion&offerId=" + text, cookie).Replace("\r\nMyjosn(", "").TrimEnd(')'));
+			JObject widgets = JsonConvert.DeserializeObject<JObject>(LinkConst.GetTaoBaoItemHtmlByItemUrl("https://laputa.1688.com/offer/ajax/widgetList.do?callback=Myjosn&data=offerdetail_ditto_title%2Cofferdetail_common_report%2Cofferdetail_ditto_serviceDesc%2Cofferdetail_ditto_preferential%2Cofferdetail_ditto_postage%2Cofferdetail_ditto_offerSatisfaction%2Cofferdetail_w1190_guarantee%2Cofferdetail_w1190_tradeWay%2Cofferdetail_w1190_samplePromotion&offerId=" + urlOfferId, cookie).Replace("\r\nMyjosn(", "").TrimEnd(')'));
 
-			if(obj["data"]["data"]["offerdetail_ditto_postage"]["freightTemplateId"] == null)
+			if(widgets["data"]["data"]["offerdetail_ditto_postage"]["freightTemplateId"] == null)
 			{
 				return "0";
 			}
 
-			string freightTemplateId = obj["data"]["data"]["offerdetail_ditto_postage"]["freightTemplateId"].ToString();
-			string beginAmount = obj["data"]["data"]["offerdetail_ditto_postage"]["beginAmount"].ToString();
+			string freightTemplateId = widgets["data"]["data"]["offerdetail_ditto_postage"]["freightTemplateId"].ToString();
+			string beginAmount = widgets["data"]["data"]["offerdetail_ditto_postage"]["beginAmount"].ToString();
 			if(Amount != null && Amount != "")
 			{
 				beginAmount = Amount;
 			}
-			string unitWeight = obj["data"]["data"]["offerdetail_ditto_postage"]["unitWeight"].ToString();
-			string price = obj["data"]["data"]["offerdetail_ditto_postage"]["price"].ToString();
-			string memberId = obj["data"]["data"]["offerdetail_common_report"]["memberId"].ToString();
-			string offerId = obj["data"]["data"]["offerdetail_common_report"]["offerId"].ToString();
-			string volume = obj["data"]["data"]["offerdetail_ditto_postage"]["countdown"].ToString();
+			string unitWeight = widgets["data"]["data"]["offerdetail_ditto_postage"]["unitWeight"].ToString();
+			string price = widgets["data"]["data"]["offerdetail_ditto_postage"]["price"].ToString();
+			string memberId = widgets["data"]["data"]["offerdetail_common_report"]["memberId"].ToString();
+			string offerId = widgets["data"]["data"]["offerdetail_common_report"]["offerId"].ToString();
+			string volume = widgets["data"]["data"]["offerdetail_ditto_postage"]["countdown"].ToString();
 			decimal weight = decimal.Parse(unitWeight) * decimal.Parse(beginAmount);
 		 
 			var osd = document.DocumentNode.SelectNodes("//*[@id='mod-detail-price']/div[@class='d-content']/table/tr[@class='price']/td");
@@ -115,9 +115,9 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 				}
 			}
 
-			JObject obj1 = JsonConvert.DeserializeObject<JObject>(LinkConst.GetTaoBaoItemHtmlByItemUrl("https://laputa.1688.com/offer/ajax/CalculateFreight.do?callback=Yunfei&amount="+ beginAmount  + "&weight=" + weight  + "&price="+price +"&templateId=" + freightTemplateId + "&memberId=" + memberId + "&volume="+ volume +"&offerId=" + offerId + "&flow=general&excludeAreaCode4FreePostage=ALL&countryCode=1001&provinceCode=2614&cityCode=2615", "", null).Replace("Yunfei(", "").TrimEnd(')'));
+			JObject freight = JsonConvert.DeserializeObject<JObject>(LinkConst.GetTaoBaoItemHtmlByItemUrl("https://laputa.1688.com/offer/ajax/CalculateFreight.do?callback=Yunfei&amount="+ beginAmount  + "&weight=" + weight  + "&price="+price +"&templateId=" + freightTemplateId + "&memberId=" + memberId + "&volume="+ volume +"&offerId=" + offerId + "&flow=general&excludeAreaCode4FreePostage=ALL&countryCode=1001&provinceCode=2614&cityCode=2615", "", null).Replace("Yunfei(", "").TrimEnd(')'));
 
-			return obj1["data"]["costs"][0]["cost"].ToString();
+			return freight["data"]["costs"][0]["cost"].ToString();
 		}
 
 		public TaoBaoItem Item
@@ -139,15 +139,15 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 				}
 				GetItemSku();
 				GetItemSkuMapJson();
-				bool b = false;
-				var list = LinkConst.GetBlacklist("1688");
-				if (list != null)
+				bool blacklisted = false;
+				var blacklist = LinkConst.GetBlacklist("1688");
+				if (blacklist != null)
 				{
-					b = list.Contains(_item.ShopName);
-					_item.IsBlacklist = b;
+					blacklisted = blacklist.Contains(_item.ShopName);
+					_item.IsBlacklist = blacklisted;
 				}
-				b = LinkConst.ProductBlacklist(_item.ProductName, _websiteId,_country);
-				if (b)
+				blacklisted = LinkConst.ProductBlacklist(_item.ProductName, _websiteId,_country);
+				if (blacklisted)
 				{
 					_item.IsNameBlacklist = true;
 				}
@@ -180,31 +180,31 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
 		private void GetProductInfo()
 		{
-			HtmlNode htmlNode = document.DocumentNode.SelectSingleNode("//*[@id=\"mod-detail-bd\"]/div[1]/div/div/div/div/div[1]/div/a/img");
-			if (htmlNode == null)
+			HtmlNode mainImage = document.DocumentNode.SelectSingleNode("//*[@id=\"mod-detail-bd\"]/div[1]/div/div/div/div/div[1]/div/a/img");
+			if (mainImage == null)
 			{
 				_item.ProductName = null;
 				return;
 			}
-			_item.ProductName = (_product.ProductName=htmlNode.Attributes["alt"].Value);
-			_item.Background = (_product.ImageUrl = htmlNode.Attributes["src"].Value);
+			_item.ProductName = (_product.ProductName=mainImage.Attributes["alt"].Value);
+			_item.Background = (_product.ImageUrl = mainImage.Attributes["src"].Value);
 			_item.Imgs.Add(_item.Background);
-			string text = string.Empty;
-			HtmlNode htmlNode2 = document.DocumentNode.SelectSingleNode("//*/meta [@name='b2c_auction']");
-			if (htmlNode2 != null)
+			string offerId = string.Empty;
+			HtmlNode auctionMeta = document.DocumentNode.SelectSingleNode("//*/meta [@name='b2c_auction']");
+			if (auctionMeta != null)
 			{
-				text = htmlNode2.Attributes["content"].Value;
+				offerId = auctionMeta.Attributes["content"].Value;
 			}
 			else
 			{
-				text = document.GetElementbyId("desc-lazyload-container").Attributes["data-offerId"].Value;
+				offerId = document.GetElementbyId("desc-lazyload-container").Attributes["data-offerId"].Value;
 			}
-			_item.ProductId = (_product.OutId = text);
+			_item.ProductId = (_product.OutId = offerId);
 			_item.ProductUrl = (_product.OutUrl = _productUrl);
 			_product.Weight = 0.5m;
 			_product.MallId = 15L;
 			_item.MallId = 15L;
-			var price= GetDefPrice().OrderBy((StepPrice p) => p.MixNum).First().Price;
+			var price= GetDefPrice().OrderBy(p => p.MixNum).First().Price;
 			_product.LowestSalePrice = price;
 			_item.RmbPrice = (_item.Price = price.ToString());
 			_product.CategoryId = 0L;
@@ -213,7 +213,7 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
 		public List<StepPrice> GetDefPrice()
 		{
-			List<StepPrice> obj = new List<StepPrice>();
+			List<StepPrice> prices = new List<StepPrice>();
 			var iDetailData = document.GetElementbyId("mod-detail-price");
 			if (iDetailData == null)
 			{
@@ -221,17 +221,17 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 				decimal value = 0m;
 				foreach (Match match in LinkConst.ObtainTheMatchingString(_reg_price, _html))
 				{
-					string value2 = match.Groups[1].Value.Trim();
-					if (!string.IsNullOrEmpty(value2))
+					string refPrice = match.Groups[1].Value.Trim();
+					if (!string.IsNullOrEmpty(refPrice))
 					{
-						value = Convert.ToDecimal(value2);
+						value = Convert.ToDecimal(refPrice);
 					}
 				}
 				stepPrice.Price = value;
 				stepPrice.MixNum = 0;
-				obj.Add(stepPrice);
+				prices.Add(stepPrice);
 
-				return obj;
+				return prices;
 			}
 			var osd = document.DocumentNode.SelectNodes("//*[@id='mod-detail-price']/div[@class='d-content']/table/tr[@class='price']/td");
 			foreach (HtmlNode item in osd ?? Enumerable.Empty<HtmlNode>())
@@ -246,54 +246,54 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 						string minOrderCount = jo["begin"].ToString();
 						stepPrice.Price = Convert.ToDecimal(price);
 						stepPrice.MixNum = Convert.ToInt32(minOrderCount);
-						obj.Add(stepPrice);
+						prices.Add(stepPrice);
 					}
 				}
 				catch (Exception)
 				{
 				}
 			}
-			if (obj.Count == 0)
+			if (prices.Count == 0)
 			{
-				StepPrice stepPrice2 = new StepPrice();
+				StepPrice stepPrice = new StepPrice();
 				var priceNode = document.DocumentNode.SelectSingleNode("//*[@id='mod-detail-price']/div[@class='d-content']/table/tr[@class='price']/td[@class='ladder-1-1']/div[@class='price-discount-sku']/span[@class='value']");//折扣价
 				if (priceNode == null)
 				{
 					priceNode = document.DocumentNode.SelectSingleNode("//*[@id='mod-detail-price']/div[@class='d-content']/table/tr[@class='price']/td[@class='ladder-1-1']/div[@class='price-original-sku']/span[@class='value']"); //原价
 				}
-				stepPrice2.Price = priceNode == null ? 0m : decimal.Parse(priceNode.InnerHtml.ToString());
-				stepPrice2.MixNum = 0;
-				obj.Add(stepPrice2);
+				stepPrice.Price = priceNode == null ? 0m : decimal.Parse(priceNode.InnerHtml.ToString());
+				stepPrice.MixNum = 0;
+				prices.Add(stepPrice);
 			}
-			return obj;
+			return prices;
 		}
 
 		private void GetShopInfo()
 		{
-			string text = "";
+			string shopName = "";
 			_item.ShopId = "0";
 			_product.ShopId = 0L;
-			HtmlNode htmlNode = document.DocumentNode.SelectSingleNode("/html/head/meta[@property='og:product:nick']");
-			if (htmlNode != null)
+			HtmlNode nickMeta = document.DocumentNode.SelectSingleNode("/html/head/meta[@property='og:product:nick']");
+			if (nickMeta != null)
 			{
-				text = htmlNode.Attributes["content"].Value.Split(';')[0].Substring(5);
+				shopName = nickMeta.Attributes["content"].Value.Split(';')[0].Substring(5);
 			}
-			_item.ShopName = (_product.ShopName = text);
+			_item.ShopName = (_product.ShopName = shopName);
 		}
 
 		private void GetProductSku()
 		{
-			List<ProductSkuItem> list = new List<ProductSkuItem>();
+			List<ProductSkuItem> skuItems = new List<ProductSkuItem>();
 			JObject skuMap = GetSkuMap();
 
 			if (skuMap != null && skuMap.Count > 0)
 			{
-				JToken jToken = skuMap["sku"]["skuProps"];
+				JToken skuProps = skuMap["sku"]["skuProps"];
 				//Skus属性
-				for (int i = 0; i < Enumerable.Count(jToken); i++)
+				for (int i = 0; i < Enumerable.Count(skuProps); i++)
 				{
-					JToken jToken2 = skuMap["sku"]["skuProps"][i]["value"];
-					for (int j = 0; j < Enumerable.Count(jToken2); j++)
+					JToken skuValues = skuMap["sku"]["skuProps"][i]["value"];
+					for (int j = 0; j < Enumerable.Count(skuValues); j++)
 					{
 						ProductSkuItem skuItem = new ProductSkuItem();
 						skuItem.AttributeName = skuMap["sku"]["skuProps"][i]["prop"].ToString();
@@ -303,32 +303,32 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 						{
 							skuItem.ImageUrl = imageUrl.ToString();
 						}
-						list.Add(skuItem);
+						skuItems.Add(skuItem);
 					}
 				}
 			}
 			if (skuMap != null && skuMap.Count > 0)
 			{
 				_product.HasSKU = true;
-				List<JToken> list2 = skuMap["sku"]["skuMap"].ToList();
-				string str = skuMap["sku"]["price"].ToString();
-				if (string.IsNullOrEmpty(str))
+				List<JToken> skuMapItems = skuMap["sku"]["skuMap"].ToList();
+				string price = skuMap["sku"]["price"].ToString();
+				if (string.IsNullOrEmpty(price))
 				{
-					str = skuMap["sku"]["priceRange"][0][1].ToString();
+					price = skuMap["sku"]["priceRange"][0][1].ToString();
 				}
 				//skuMap属性
-				foreach (JToken item in list2)
+				foreach (JToken item in skuMapItems)
 				{
-					string skuPrice = str;
-					string text2 = item.ToString().Split(':')[0];
-					text2 = text2.Substring(1, text2.Length - 2);
-					string[] array = text2.Replace("&gt;", "☆").Split('☆');
-					string outSkuId = skuMap["sku"]["skuMap"][text2]["specId"].ToString();
-					var tmpPrice = skuMap["sku"]["skuMap"][text2]["price"];
+					string skuPrice = price;
+					string skuKey = item.ToString().Split(':')[0];
+					skuKey = skuKey.Substring(1, skuKey.Length - 2);
+					string[] valueNames = skuKey.Replace("&gt;", "☆").Split('☆');
+					string outSkuId = skuMap["sku"]["skuMap"][skuKey]["specId"].ToString();
+					var tmpPrice = skuMap["sku"]["skuMap"][skuKey]["price"];
 					
 					if(tmpPrice== null)
 					{
-						tmpPrice = skuMap["sku"]["skuMap"][text2]["discountPrice"];
+						tmpPrice = skuMap["sku"]["skuMap"][skuKey]["discountPrice"];
 					}			
 					if(tmpPrice!=null)
 					{
@@ -338,13 +338,12 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 					ProductSku productSku = new ProductSku();
 					productSku.OutSkuId = outSkuId;
 					productSku.SalePrice = Convert.ToDecimal(skuPrice.Trim());
-					productSku.Stock = Convert.ToInt32(skuMap["sku"]["skuMap"][text2]["canBookCount"].ToString());
-					string[] array2 = array;
-					foreach (string text3 in array2)
+					productSku.Stock = Convert.ToInt32(skuMap["sku"]["skuMap"][skuKey]["canBookCount"].ToString());
+					foreach (string valueName in valueNames)
 					{
-						if (!string.IsNullOrEmpty(text3))
+						if (!string.IsNullOrEmpty(valueName))
 						{
-							ProductSkuItem productSkuItem = list.SingleOrDefault((ProductSkuItem d) => d.ValueName == text3);
+							ProductSkuItem productSkuItem = skuItems.SingleOrDefault(d => d.ValueName == valueName);
 							if (productSkuItem != null)
 							{
 								productSku.SkuItems.Add(productSkuItem);
@@ -363,23 +362,23 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 			JObject skuMap = GetSkuMap();
 			if (skuMap != null && skuMap.Count > 0 && skuMap["sku"] != null)
 			{
-				JArray j_array = skuMap["sku"]["skuProps"] as JArray;
-				for (int i = 0; i < Enumerable.Count(j_array); i++)
+				JArray skuProps = skuMap["sku"]["skuProps"] as JArray;
+				for (int i = 0; i < Enumerable.Count(skuProps); i++)
 				{
 					TaoBaoSku taoBaoSku = new TaoBaoSku();
-					taoBaoSku.Name = j_array[i]["prop"].ToString();
-					JArray j_array2 = j_array[i]["value"] as JArray;
-					for (int j = 0; j < Enumerable.Count(j_array2); j++)
+					taoBaoSku.Name = skuProps[i]["prop"].ToString();
+					JArray skuValues = skuProps[i]["value"] as JArray;
+					for (int j = 0; j < Enumerable.Count(skuValues); j++)
 					{
-						if (Enumerable.Count(j_array2[j]) != 0)
+						if (Enumerable.Count(skuValues[j]) != 0)
 						{
 							Skus skus = new Skus();
-							if(j_array2[j]["name"] != null)
+							if(skuValues[j]["name"] != null)
 							{
-								skus.Name = j_array2[j]["name"].ToString();
+								skus.Name = skuValues[j]["name"].ToString();
 							}
 							skus.Value = "";
-							JToken imageUrl = j_array2[j]["imageUrl"];
+							JToken imageUrl = skuValues[j]["imageUrl"];
 							if (imageUrl != null)
 							{
 								skus.BackgroundUrl = imageUrl.ToString();
@@ -409,13 +408,13 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 				foreach (JToken item in skuMap["sku"]["skuMap"])
 				{
 					string skuPrice = price;
-					string JObjectName = item.ToString();
-					JObjectName = JObjectName.Substring(1, JObjectName.IndexOf("\":") - 1);
-					string outSkuId = skuMap["sku"]["skuMap"][JObjectName]["specId"].ToString();
-					var tmpPrice = skuMap["sku"]["skuMap"][JObjectName]["price"];
+					string skuKey = item.ToString();
+					skuKey = skuKey.Substring(1, skuKey.IndexOf("\":") - 1);
+					string outSkuId = skuMap["sku"]["skuMap"][skuKey]["specId"].ToString();
+					var tmpPrice = skuMap["sku"]["skuMap"][skuKey]["price"];
 					if(tmpPrice == null)
 					{
-						tmpPrice = skuMap["sku"]["skuMap"][JObjectName]["discountPrice"];
+						tmpPrice = skuMap["sku"]["skuMap"][skuKey]["discountPrice"];
 					}
 					if(tmpPrice != null)
 					{
@@ -435,14 +434,14 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 						skuPrice = LinkConst.GetPrice(skuPrice, _currencyCode, _language, _country, "RMB");
 					}
 					
-					var t = new { id= outSkuId, d= skuPrice, c= _item.RmbPrice };
-					stringBuilder.AppendFormat("\"{0}\":",JObjectName);
-					stringBuilder.Append(JsonConvert.SerializeObject(t) + ",");
+					var sku = new { id= outSkuId, d= skuPrice, c= _item.RmbPrice };
+					stringBuilder.AppendFormat("\"{0}\":",skuKey);
+					stringBuilder.Append(JsonConvert.SerializeObject(sku) + ",");
 					_item.Price = skuPrice;
 					_item.SkuMaps.Add(new TaoBaoSkuMap
 					{
 						OutSkuId = outSkuId,
-						SkuValue = JObjectName,
+						SkuValue = skuKey,
 						Price = skuPrice
 					});
 				}
@@ -521,10 +520,10 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
 		private void GetProductDetail()
 		{
-			HtmlNode elementbyId = document.GetElementbyId("desc-lazyload-container");
-			if (elementbyId != null)
+			HtmlNode descContainer = document.GetElementbyId("desc-lazyload-container");
+			if (descContainer != null)
 			{
-				string value = elementbyId.Attributes["data-tfs-url"].Value;
+				string value = descContainer.Attributes["data-tfs-url"].Value;
 				HttpHelper httpHelper = new HttpHelper();
 				HttpItem httpItem = new HttpItem
 				{
@@ -541,24 +540,24 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
 		private void GetProductPropertys()
 		{
-			HtmlNode htmlNode = document.GetElementbyId("mod-detail-attributes");
-			if (htmlNode == null)
+			HtmlNode attributesNode = document.GetElementbyId("mod-detail-attributes");
+			if (attributesNode == null)
 			{
 				return;
 			}
-			HtmlNodeCollection htmlNodeCollection2 = htmlNode.SelectNodes("div[1]/table//tr");
-			foreach (HtmlNode item in htmlNodeCollection2 ?? Enumerable.Empty<HtmlNode>())
+			HtmlNodeCollection rows = attributesNode.SelectNodes("div[1]/table//tr");
+			foreach (HtmlNode item in rows ?? Enumerable.Empty<HtmlNode>())
 			{
-				HtmlNodeCollection htmlNodeCollection3 = item.SelectNodes("td");
-				for (int i = 0; i < htmlNodeCollection3.Count; i++)
+				HtmlNodeCollection cells = item.SelectNodes("td");
+				for (int i = 0; i < cells.Count; i++)
 				{
-					if (!(htmlNodeCollection3[i].InnerHtml.Trim() == "") && !(htmlNodeCollection3[i].GetAttributeValue("class", "") != "de-feature") && i + 1 < htmlNodeCollection3.Count)
+					if (!(cells[i].InnerHtml.Trim() == "") && !(cells[i].GetAttributeValue("class", "") != "de-feature") && i + 1 < cells.Count)
 					{
 						Api.Domain.Attributes key = new Api.Domain.Attributes();
-						key.AttributeName = htmlNodeCollection3[i].InnerText;
+						key.AttributeName = cells[i].InnerText;
 						i++;
 						AttributesValue value = new AttributesValue();
-						value.AliasName = (value.ValueStr = htmlNodeCollection3[i].InnerText);
+						value.AliasName = (value.ValueStr = cells[i].InnerText);
 						_product.Propertys.Add(key, value);
 					}
 				}

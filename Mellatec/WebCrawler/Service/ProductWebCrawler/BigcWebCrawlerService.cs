@@ -50,16 +50,16 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
 		private void GetProductInfo()
 		{
-			HtmlNode htmlNode = document.DocumentNode.SelectSingleNode("//*/h1[@class='h1']");
-			_item.ProductName = htmlNode.InnerText;
+			HtmlNode title = document.DocumentNode.SelectSingleNode("//*/h1[@class='h1']");
+			_item.ProductName = title.InnerText;
 
 			if(LinkConst.ProductBlacklist(_item.ProductName, _websiteId, _country))
 			{
 				_item.IsNameBlacklist = true;
 				return;
 			}
-			HtmlNode htmlNode2 = document.DocumentNode.SelectSingleNode("//*[@id='amasty_zoom']");
-			_item.Background = htmlNode2.Attributes["src"].Value;
+			HtmlNode image = document.DocumentNode.SelectSingleNode("//*[@id='amasty_zoom']");
+			_item.Background = image.Attributes["src"].Value;
 			_item.CategoryId = "0";
 			_item.ProductUrl = _productUrl;
 			var price= GetDefPrice();
@@ -69,13 +69,13 @@ namespace Mellatec.WebCrawler.Service.ProductWebCrawler
 
 		public decimal GetDefPrice()
 		{
-			string s = document.DocumentNode.SelectSingleNode("//*/span[@class='price']").InnerText.Replace("฿", "").Replace("\n", "");
-			HtmlNode htmlNode = document.DocumentNode.SelectSingleNode("//*/p[@class='special-price']/span[2]");
-			if (htmlNode != null)
+			string price = document.DocumentNode.SelectSingleNode("//*/span[@class='price']").InnerText.Replace("฿", "").Replace("\n", "");
+			HtmlNode specialPrice = document.DocumentNode.SelectSingleNode("//*/p[@class='special-price']/span[2]");
+			if (specialPrice != null)
 			{
-				s = htmlNode.InnerText.Replace("฿", "").Replace("\n", "");
+				price = specialPrice.InnerText.Replace("฿", "").Replace("\n", "");
 			}
-			return Convert.ToDecimal(s);
+			return Convert.ToDecimal(price);
 		}
 
 		private void GetShopInfo()
