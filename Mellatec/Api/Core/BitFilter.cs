@@ -1,3 +1,4 @@
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.Api.Core
@@ -12,7 +13,7 @@ namespace Mellatec.Api.Core
         public static void RequireBitNullable(string bit, string fieldName, string language)
         {
             if (!string.IsNullOrEmpty(bit) && bit != "0" && bit != "1")
-                throw new MellatecException(300, 255, 11, language, fieldName, bit);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 11, language, fieldName, bit);
         }
     }
 }

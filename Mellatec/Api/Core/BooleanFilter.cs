@@ -1,3 +1,4 @@
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.Api.Core
@@ -15,7 +16,7 @@ namespace Mellatec.Api.Core
             input = input.ToLower();
             if (input == "true" || input == "1") return true;
             if (input == "false" || input == "0") return false;
-            throw new MellatecException(300, 255, 1, language, fieldName, input);
+            throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 1, language, fieldName, input);
         }
     }
 }

@@ -1,3 +1,4 @@
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.Api.Core
@@ -12,7 +13,7 @@ namespace Mellatec.Api.Core
         public static byte RequireByte(string input, string fieldName, string language)
         {
             if (!DataTypeHelper.IsByte(input))
-                throw new MellatecException(300, 255, 12, language, fieldName, input);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 12, language, fieldName, input);
             return DataTypeHelper.GetByte(input);
         }
     }

@@ -1,5 +1,6 @@
 using System.Linq;
 using Mellatec.Api.Domain;
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.Api.Core
@@ -18,7 +19,7 @@ namespace Mellatec.Api.Core
             {
                 var shopBank = db.Companies.FirstOrDefault(o => o.CompanyId == bankId);
                 if (shopBank == null)
-                    throw new MellatecException(300, 255, 15, language, fieldName, bank_id);
+                    throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 15, language, fieldName, bank_id);
 
                 return new Company
                 {

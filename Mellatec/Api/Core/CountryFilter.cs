@@ -1,3 +1,4 @@
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 using System.Linq;
 
@@ -14,7 +15,7 @@ namespace Mellatec.Api.Core
         {
             StringFilter.RequireString(country_code, filedName, language);
             if (country_code.Length != 2)
-                throw new MellatecException(300, 255, 17, language, filedName, country_code);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 17, language, filedName, country_code);
         }
 
 
@@ -30,7 +31,7 @@ namespace Mellatec.Api.Core
             {
                 var country = db.Countries.FirstOrDefault(o => o.CountryCode == country_code);
                 if (country == null)
-                    throw new MellatecException(300, 255, 18, language, filedName, country_code);
+                    throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 18, language, filedName, country_code);
 
                 countryId = country.CountryId;
             }

@@ -1,3 +1,4 @@
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.Api.Core
@@ -13,7 +14,7 @@ namespace Mellatec.Api.Core
         {
             StringFilter.RequireString(input, fieldName, language);
             if (input.Length != 3)
-                throw new MellatecException(300, 255, 16, language, fieldName, input);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 16, language, fieldName, input);
         }
     }
 }

@@ -1,4 +1,5 @@
 using Mellatec.Api.Domain;
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 using System.Linq;
 
@@ -20,7 +21,7 @@ namespace Mellatec.Api.Core
             {
                 var shopCustomerList = db.MemberLoginAccounts.FirstOrDefault(o => o.AccountId == _userId && o.CustomerId == _customerId);
                 if (shopCustomerList == null)
-                    throw new MellatecException(300, 255, 19, "EN", customer_id, user_id);
+                    throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 19, "EN", customer_id, user_id);
             }
             userId = _userId;
             customerId = _customerId;
@@ -37,7 +38,7 @@ namespace Mellatec.Api.Core
             {
                 var shopCustomerList = db.MemberLoginAccounts.FirstOrDefault(o => o.AccountId == userId && o.CustomerId == customerId);
                 if (shopCustomerList == null)
-                    throw new MellatecException(300, 255, 19, "EN", customer_id, user_id);
+                    throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 19, "EN", customer_id, user_id);
                 customer = new Customer();
                 customer.CustomerId = shopCustomerList.CustomerId;
                 customer.CustomerCode = shopCustomerList.CustomerCode;
@@ -56,7 +57,7 @@ namespace Mellatec.Api.Core
             {
                 var shopCustomerList = db.MemberLoginAccounts.FirstOrDefault(o => o.AccountId == userId && o.CustomerId == customerId);
                 if (shopCustomerList == null)
-                    throw new MellatecException(300, 255, 19, "EN", customer_id, user_id);
+                    throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 19, "EN", customer_id, user_id);
                 user = new CustomerLoginAccount();
                 user.Customer = new Customer();
                 user.UserId = shopCustomerList.AccountId;

@@ -1,3 +1,4 @@
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 using System;
 
@@ -13,7 +14,7 @@ namespace Mellatec.Api.Core
         public static DateTime RequireDate(string date, string fieldName, string language)
         {
             if (!StringExtension.IsDateFormat(date))
-                throw new MellatecException(300, 255, 7, language, fieldName);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 7, language, fieldName);
             return DateTime.Parse(date).Date;
         }
 
@@ -25,7 +26,7 @@ namespace Mellatec.Api.Core
         public static DateTime RequireDateTime(string date, string fieldName, string language)
         {
             if (!StringExtension.IsDateFormat(date))
-                throw new MellatecException(300, 255, 8, language, fieldName);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 8, language, fieldName);
             return DateTime.Parse(date);
         }
     }

@@ -1,3 +1,4 @@
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.Api.Core
@@ -19,7 +20,7 @@ namespace Mellatec.Api.Core
         public static decimal RequireDecimal(string number, string fieldName, string language, bool unusable)
         {
             if (!DataTypeHelper.IsDecimal(number))
-                throw new MellatecException(300, 255, 4, language, fieldName, number);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 4, language, fieldName, number);
             return DataTypeHelper.GetDecimal(number);
         }
 
@@ -32,7 +33,7 @@ namespace Mellatec.Api.Core
         public static void RequireDecimal(string number, string fieldName, decimal minValue, string language)
         {
             if (DataTypeHelper.GetDecimal(number) < minValue)
-                throw new MellatecException(300, 255, 9, language, fieldName, minValue);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 9, language, fieldName, minValue);
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Text;
 using Mellatec.Api.Domain;
 using Mellatec.Cache.Contracts;
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.Api.Core
@@ -38,7 +39,7 @@ namespace Mellatec.Api.Core
             if (!match)
             {
                 string list = sb.ToString().TrimEnd('；');
-                throw new MellatecException(300, 255, 20, "EN", filed_name, value, dictionary_name, list);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 20, "EN", filed_name, value, dictionary_name, list);
             }
             return byte.Parse(value);
         }

@@ -1,3 +1,4 @@
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.Api.Core
@@ -12,7 +13,7 @@ namespace Mellatec.Api.Core
         public static void RequireEmail(string email, string filedName, string language)
         {
             if (!StringExtension.IsValidEmail(email))
-                throw new MellatecException(300, 255, 14, language, filedName, email);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 14, language, filedName, email);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.Api.Core
@@ -13,7 +14,7 @@ namespace Mellatec.Api.Core
         public static Guid RequireGuid(string input, string fieldName, string language)
         {
             if (!DataTypeHelper.IsGuid(input))
-                throw new MellatecException(300, 255, 10, language, fieldName, input);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 10, language, fieldName, input);
             return DataTypeHelper.GetGuid(input);
         }
     }

@@ -1,3 +1,4 @@
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.Api.Core
@@ -12,7 +13,7 @@ namespace Mellatec.Api.Core
         public static int RequireInt32(string number, string fieldName, string language, bool unusable)
         {
             if (!DataTypeHelper.IsInt(number))
-                throw new MellatecException(300, 255, 5, language, fieldName, number);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 5, language, fieldName, number);
             return DataTypeHelper.GetInt(number);
         }
 

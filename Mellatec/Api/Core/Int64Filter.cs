@@ -1,3 +1,4 @@
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.Api.Core
@@ -12,7 +13,7 @@ namespace Mellatec.Api.Core
         public static long RequireLong(string input, string fieldName, string language)
         {
             if (!DataTypeHelper.IsLong(input))
-                throw new MellatecException(300, 255, 3, language, fieldName, input);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 3, language, fieldName, input);
             return DataTypeHelper.GetLongNull(input).Value;
         }
 

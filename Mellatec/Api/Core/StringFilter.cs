@@ -1,3 +1,5 @@
+using Mellatec.Utilities.Configuration;
+
 namespace Mellatec.Api.Core
 {
     public class StringFilter
@@ -10,14 +12,14 @@ namespace Mellatec.Api.Core
         public static void RequireString(string input, string fieldName, string language)
         {
             if (string.IsNullOrEmpty(input))
-                throw new MellatecException(300, 255, 2, language, fieldName);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 2, language, fieldName);
         }
 
         public static void RequireString(string input, string filedName, int minLength)
         {
             RequireString(input, filedName, "EN");
             if (input.Length < minLength)
-                throw new MellatecException(300, 255, 21, "EN", filedName, input, minLength);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 21, "EN", filedName, input, minLength);
         }
 
         public static void RequireString(string input, string filedName, int minLength, int maxLength)
@@ -33,7 +35,7 @@ namespace Mellatec.Api.Core
         public static void CheckMaxLength(string input, string fieldName, int maxLength, string language)
         {
             if (!string.IsNullOrEmpty(input) && input.Length > maxLength)
-                throw new MellatecException(300, 255, 6, language, fieldName, maxLength);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 6, language, fieldName, maxLength);
         }
     }
 }

@@ -1,3 +1,4 @@
+using Mellatec.Utilities.Configuration;
 using Mellatec.Utilities.Helpers;
 
 namespace Mellatec.Api.Core
@@ -12,7 +13,7 @@ namespace Mellatec.Api.Core
         public static void RequireUrl(string url, string filedName, string language)
         {
             if (!StringExtension.IsUrlFormat(url))
-                throw new MellatecException(300, 255, 13, language, filedName, url);
+                throw new MellatecException(300, (int)LogicLayerError.ApiPortal, 13, language, filedName, url);
         }
     }
 }
