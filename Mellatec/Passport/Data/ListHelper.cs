@@ -23,7 +23,7 @@ namespace Mellatec.Passport.Data
                 using (PassportEntities entities = new PassportEntities())
                 {
                     var listApp = from e in entities.Applications
-                                  where e.DeletionStateCode == 0
+                                  where e.DeletionStateCode == DeletionStateCode.未删除
                                   select new
                                   {
                                       e.DeletionStateCode,
@@ -59,7 +59,7 @@ namespace Mellatec.Passport.Data
                 using (PassportEntities entities = new PassportEntities())
                 {
                     var listApp = from e in entities.Modules
-                                  where e.DeletionStateCode == 0 && e.ApplicationId == modId
+                                  where e.DeletionStateCode == DeletionStateCode.未删除 && e.ApplicationId == modId
                                   select new
                                   {
                                       e.DeletionStateCode,
